@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using OctaneEngineDotNet;
 
 namespace MelveRo.OctaneRender.RhinoPlugin
 {

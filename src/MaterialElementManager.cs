@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using OctaneEngineDotNet;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 using Rhino;
 using Rhino.Geometry;
 using Rhino.Render;
-using Rhino.Render.DataSources;
 
 namespace MelveRo.OctaneRender.RhinoPlugin
 {

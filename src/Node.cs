@@ -1,4 +1,3 @@
-using MelveRo.OctaneRender.RhinoPlugin.Properties;
 using Rhino;
 using Rhino.UI;
 using System;
@@ -10,7 +9,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.IO;
 using System.Xml;
-using Octane;
 
 namespace MelveRo.OctaneRender.RhinoPlugin
 {

@@ -6,7 +6,6 @@ using Rhino.Collections;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;
-using Rhino.Input;
 
 using Rhino.Render;
 using Rhino.Render.UI;

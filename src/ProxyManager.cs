@@ -8,7 +8,6 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Commands;
 using Rhino.Display;
-using Rhino.Input.Custom;
 
 namespace MelveRo.OctaneRender.RhinoPlugin
 {

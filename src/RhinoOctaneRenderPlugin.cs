@@ -351,6 +351,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 else
                 {
                     RenderManager.StartRender(this.GetRenderWindow());
+                    // A cancelled or failed scene load ends the render.
+                    if (RenderManager.m_CancelLoad)
+                        return false;
                 }
 
 

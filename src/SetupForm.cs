@@ -323,6 +323,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             RhinoApp.Idle += RhinoApp_Idle;
 
             Command.BeginCommand += Command_BeginCommand;
+            Command.EndCommand += AnimationForm.Command_EndCommand;
 
             RenderContent.ContentAdded += RenderContent_ContentAdded;
             RenderContent.ContentChanged += RenderContent_ContentChanged;
@@ -1997,7 +1998,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         /// <summary>
         /// Resets the animation frame counter and camera arrays whenever a RecordAnimation run
-        /// starts.
+        /// starts, and starts capturing the camera until the run ends.
         /// </summary>
         void Command_BeginCommand(object sender, CommandEventArgs e)
         {
@@ -2008,6 +2009,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
               AnimationForm.m_CurrentRenderAnimationFrameNumber = 0;
               AnimationForm.ClearCameraPositionArrays();
+              AnimationForm.m_CaptureCamera = true;
             }
           }
           catch (System.Exception ex)

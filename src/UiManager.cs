@@ -636,8 +636,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // start the render
                 RenderManager.StartRender(null);
 
-                // If the render load was cancelled, the new viewport form is never shown but stays
-                // in m_ViewportForm.
+                // If the render load was cancelled, StartRender has already shut down and
+                // disposed the new viewport form, so it is never shown.
                 if (RenderManager.m_CancelLoad == true)
                 {
                     return;

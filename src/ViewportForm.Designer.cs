@@ -1412,9 +1412,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
         }
 
-        static int FIRST_INFO_RENDER_PASS = 11;
+        internal static int FIRST_INFO_RENDER_PASS = 11;
 
-        static string[] RenderPasses = 
+        internal static string[] RenderPasses = 
         {
             "Beauty",
             "Environment",
