@@ -10,6 +10,8 @@ using Rhino.Commands;
 using Rhino.PlugIns;
 using Rhino.UI;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("OctaneRenderForRhino.Tests")]
+
 namespace RhinoHost
 {
     class MainWindow : Form
@@ -20,7 +22,7 @@ namespace RhinoHost
         PlugIn m_PlugIn;
         bool m_ShutDown;
 
-        MainWindow(string pluginPath)
+        internal MainWindow(string pluginPath)
         {
             Text = "RhinoHost";
             Width = 1200;
