@@ -98,6 +98,40 @@ namespace OctaneRenderForRhino.Tests
             Messages.Clear();
         }
 
+        /// <summary>Polls the condition on the UI thread until it holds or the time is up.</summary>
+        public static bool WaitUntil(Func<bool> condition, int milliseconds = 20000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!Ui(condition))
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+
+        /// <summary>A control or component of a form, by its field name (most of the plug-in's controls are private fields).</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>Clicks a button, check box (OnClick toggles it) or menu item of a form the way a user does, on the UI thread.</summary>
+        public static void Click(Func<object> owner, string name)
+        {
+            Ui(() =>
+            {
+                object control = Field<object>(owner(), name);
+                if (control is ToolStripItem)
+                    ((ToolStripItem)control).PerformClick();
+                else if (control is Button)
+                    ((Button)control).PerformClick();
+                else
+                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+            });
+        }
+
         public static string WriteFile(string name, string text)
         {
             string path = Path.Combine(TempDir, name);
