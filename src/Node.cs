@@ -2054,7 +2054,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 // Selection events are off while the old item is removed and the new one inserted,
                 // so the panel is not built for a half-replaced node.
-                treeView.Nodes.Remove(oldTreeNode);
+                oldTreeNode.Remove();
                 oldParentTreeNode.Nodes.Insert(index, newTreeNode);
 
                 ReplaceNode(oldNode, newNode);

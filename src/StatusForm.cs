@@ -7,7 +7,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
     /// <summary>
     /// Small "please wait" window for long operations on the UI thread. The constructor shows
     /// and paints it at once, because the caller keeps the UI thread busy and never calls Show().
-    /// Hiding it closes and disposes it.
+    /// Hiding it disposes it.
     /// </summary>
     public class StatusForm : Form
     {
@@ -37,7 +37,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         {
             base.OnVisibleChanged(e);
             if (!Visible && IsHandleCreated)
-                BeginInvoke(new MethodInvoker(Close));
+                BeginInvoke(new MethodInvoker(Dispose));
         }
     }
 }

@@ -126,6 +126,23 @@ namespace Rhino.Render
             return true;
         }
 
+        /// <summary>Removes a material from its document: announced first, then taken off the objects and layers using it and out of the editor.</summary>
+        internal static bool Delete(RenderMaterial material)
+        {
+            RhinoDoc doc = material.m_Doc;
+            if (doc == null || !doc.m_RenderMaterials.Contains(material))
+                return false;
+            ContentDeleting?.Invoke(material, new RenderContentEventArgs(material));
+            doc.m_RenderMaterials.Remove(material);
+            foreach (RhinoObject o in doc.Objects.m_Objects.Where(o => o.RenderMaterial == material))
+                o.RenderMaterial = null;
+            foreach (Layer layer in doc.Layers.Where(l => l.RenderMaterial == material))
+                layer.RenderMaterial = null;
+            if (MaterialEditor.Current != null && MaterialEditor.Current.m_Content == material)
+                MaterialEditor.Current.Close();
+            return true;
+        }
+
         public static RenderContent FromId(RhinoDoc doc, Guid renderContentId)
         {
             RenderContent found = doc.m_RenderMaterials.FirstOrDefault(m => m.Id == renderContentId);

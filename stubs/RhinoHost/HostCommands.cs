@@ -23,7 +23,7 @@ namespace RhinoHost
         List<Tuple<Point3d, Point3d>> m_AnimationFrames = new List<Tuple<Point3d, Point3d>>();
 
         static readonly string[] s_Names = { "Render", "New", "Save", "Open", "Import", "ImportObj", "Options", "OptionsPage", "Select", "Move", "Delete",
-            "Block", "Camera", "View", "Light", "Sun", "Material", "RecordAnimation", "ViewFirstFrame", "SaveRenderWindow", "Exit" };
+            "Block", "Camera", "View", "Light", "Sun", "Material", "DeleteMaterial", "RecordAnimation", "ViewFirstFrame", "SaveRenderWindow", "Exit" };
 
         internal HostCommands(MainWindow window) { m_Window = window; }
 
@@ -82,6 +82,7 @@ namespace RhinoHost
                 case "light": return () => AddLight(a);
                 case "sun": return () => Sun(a);
                 case "material": return () => NewMaterial(rest);
+                case "deletematerial": return () => DeleteMaterial(rest);
                 case "recordanimation": return () => RecordAnimation(int.Parse(a[0]));
                 case "viewfirstframe": return ViewFirstFrame;
                 case "saverenderwindow": return () => SaveRenderWindow(rest);
@@ -240,6 +241,15 @@ namespace RhinoHost
                 Doc.Objects.ModifyRenderMaterial(o.Id, (RenderMaterial)material);
             material.OpenInEditor();
             return true;
+        }
+
+        /// <summary>Deletes the document's materials of that name.</summary>
+        bool DeleteMaterial(string name)
+        {
+            List<RenderMaterial> materials = Doc.RenderMaterials.Where(m => m.Name == name).ToList();
+            foreach (RenderMaterial material in materials)
+                RenderContent.Delete(material);
+            return materials.Count > 0;
         }
 
         /// <summary>Renders N frames, turning the active camera 360/N degrees about the vertical through its target after each.</summary>

@@ -1,0 +1,240 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using MelveRo.OctaneRender.RhinoPlugin;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Render.Fields;
+using Xunit;
+
+namespace OctaneRenderForRhino.Tests
+{
+    /// <summary>The plug-in's own material type: made with the host's Material command, edited in the host's material editor.</summary>
+    public class MaterialTests
+    {
+        /// <summary>A box with the panel open (a second open only says so); the box is selected, so a new material goes on it.</summary>
+        static void Start()
+        {
+            Host.Reset();
+            Host.Run("OctaneRenderForRhino");
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            Host.Run("Select box");
+            Host.Messages.Clear();
+        }
+
+        static OctaneRenderMaterial Material(string name)
+        {
+            return Host.Ui(() => RhinoDoc.ActiveDoc.RenderMaterials.OfType<OctaneRenderMaterial>().FirstOrDefault(m => m.Name == name));
+        }
+
+        static RhinoObject Object(string name)
+        {
+            return Host.Ui(() => RhinoDoc.ActiveDoc.Objects.First(o => Host.Field<string>(o.Attributes, "<Name>k__BackingField") == name));
+        }
+
+        /// <summary>The node tree as the material saves it with the document.</summary>
+        static string Saved(OctaneRenderMaterial material)
+        {
+            return Host.Ui(() => ((StringField)material.Fields.GetField("octanenodes")).Value);
+        }
+
+        static int Type(IntPtr node)
+        {
+            return Host.Ui(() => OctaneWrapper.GetNodeType(node));
+        }
+
+        /// <summary>The value of the node on a pin of an engine node.</summary>
+        static Float4 Value(IntPtr node, string pin)
+        {
+            return Host.Ui(() =>
+            {
+                Float4 value = new Float4();
+                OctaneWrapper.GetFloat4Param(OctaneWrapper.GetPinNodeByName(node, pin), 0, ref value);
+                return value;
+            });
+        }
+
+        /// <summary>The plug-in's section of the open material editor.</summary>
+        static OctaneMaterialTreeControl Editor()
+        {
+            return Host.Ui(() =>
+            {
+                Form editor = Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MaterialEditor" && f.Visible);
+                return FindSection(editor);
+            });
+        }
+
+        static OctaneMaterialTreeControl FindSection(Control c)
+        {
+            if (c is OctaneMaterialTreeControl)
+                return (OctaneMaterialTreeControl)c;
+            foreach (Control child in c.Controls)
+            {
+                OctaneMaterialTreeControl found = FindSection(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>Clicks the tree item of a pin of the material (the root for null); returns its node.</summary>
+        static Node Select(OctaneMaterialTreeControl editor, string pin)
+        {
+            return Host.Ui(() =>
+            {
+                TreeNode root = editor.treeView1.Nodes[0];
+                TreeNode item = pin == null ? root : root.Nodes.Cast<TreeNode>().First(t => ((Node)t.Tag).m_PinName == pin);
+                editor.treeView1.SelectedNode = item;
+                return (Node)item.Tag;
+            });
+        }
+
+        static string[] TreeTexts(OctaneMaterialTreeControl editor)
+        {
+            return Host.Ui(() => editor.treeView1.Nodes[0].Nodes.Cast<TreeNode>().Select(t => t.Text).ToArray());
+        }
+
+        [Fact]
+        public void NewMaterialLivesInTheEngineTheDocumentAndTheDisplayUntilDeleted()
+        {
+            Start();
+            Assert.True(Host.Run("Material Red"));
+            OctaneRenderMaterial red = Material("Red");
+            Assert.Same(red, Object("box").RenderMaterial);
+            IntPtr node = Host.Ui(() => red.OctaneApiNode);
+            Assert.Equal(16, Type(node));
+            Assert.Contains("<NodeType>glossy</NodeType>", Saved(red));
+
+            string file = Path.Combine(Host.TempDir, "red.3dm");
+            Host.Run("Save " + file);
+            Host.Run("Open " + file);
+            OctaneRenderMaterial reopened = Material("Red");
+            Assert.Same(reopened, Object("box").RenderMaterial);
+            Assert.Equal(Saved(red), Saved(reopened));
+
+            // The display colour is the engine's diffuse colour, as the host's display asks for it.
+            Rhino.DocObjects.Material shown = new Rhino.DocObjects.Material();
+            Host.Ui(() => reopened.SimulateMaterial(ref shown, false));
+            Float4 diffuse = Node.ConvertLinearToRgb(Value(reopened.OctaneApiNode, "diffuse"));
+            Assert.Equal(diffuse.x * 255, shown.DiffuseColor.R, 0);
+            Assert.Equal(16, Type(reopened.OctaneApiNode));
+
+            node = Host.Ui(() => reopened.OctaneApiNode);
+            Assert.True(Host.Run("DeleteMaterial Red"));
+            Assert.Equal(0, Type(node));
+            Assert.Null(Object("box").RenderMaterial);
+        }
+
+        [Fact]
+        public void EditorChangesAValueAndANodeTypeWithATextureFile()
+        {
+            Start();
+            Host.Run("Material Red");
+            OctaneRenderMaterial red = Material("Red");
+            OctaneMaterialTreeControl editor = Editor();
+
+            Node roughness = Select(editor, "roughness");
+            Host.Ui(() => Host.Field<TextBox>(roughness, "m_NodeEditCtrl_TextBox1").Text = "0.5");
+            Assert.Equal(0.5f, Value(red.OctaneApiNode, "roughness").x);
+            Assert.Contains("Roughness : 0.5", TreeTexts(editor));
+            Assert.Equal("0.5", Host.Ui(() => XElement.Parse(Saved(red)).Descendants("NodeSerializer")
+                .First(n => (string)n.Element("PinName") == "roughness").Element("NodeValueFloat4").Element("x").Value));
+
+            string png = Path.Combine(Host.TempDir, "bricks.png");
+            using (Bitmap bitmap = new Bitmap(4, 4))
+                bitmap.Save(png);
+            Node diffuse = Select(editor, "diffuse");
+            Host.Answer(png);
+            Host.Ui(() => Host.Field<ComboBox>(diffuse, "m_NodeEditCtrl_NodeTypeComboBox").SelectedItem = "Image texture");
+            IntPtr image = Host.Ui(() => OctaneWrapper.GetPinNodeByName(red.OctaneApiNode, "diffuse"));
+            Assert.Equal(34, Type(image));
+            Assert.Equal(png, Host.Ui(() => OctaneWrapper.GetStringAttribute(image, "filename")));
+            Assert.Equal(new[] { "Diffuse : " + png }, TreeTexts(editor).Where(t => t.StartsWith("Diffuse")));
+            Assert.Contains("<NodeValueString>" + png + "</NodeValueString>", Saved(red));
+        }
+
+        [Fact]
+        public void ImportReplacesTheMaterialFromAFileAndRefusesAFileWithTwoMaterials()
+        {
+            Start();
+            Host.Run("Material Red");
+            OctaneRenderMaterial red = Material("Red");
+            OctaneMaterialTreeControl editor = Editor();
+            string blue = Host.WriteFile("blue.orbx", "<scene><node type=\"diffuse\"><node type=\"rgbspectrum\" name=\"diffuse\" value=\"0.1 0.2 0.3\"/>" +
+                "<node type=\"floattexture\" name=\"roughness\" value=\"0.4\"/></node></scene>");
+            Host.Answer(blue);
+            Host.Click(() => editor, "importMaterialButton");
+            IntPtr node = Host.Ui(() => red.OctaneApiNode);
+            Assert.Equal(17, Type(node));
+            Assert.Equal(0.3f, Value(node, "diffuse").z);
+            Assert.Equal(0.4f, Value(node, "roughness").x);
+            Assert.Contains("Roughness : 0.4", TreeTexts(editor));
+            Assert.Contains("<NodeType>diffuse</NodeType>", Saved(red));
+            Assert.Same(red, Object("box").RenderMaterial);
+
+            // Cancelling the file dialog changes nothing; a file with two materials gets the code's message.
+            Host.Click(() => editor, "importMaterialButton");
+            Host.Answer(Host.WriteFile("two.orbx", "<scene><node type=\"diffuse\"/><node type=\"glossy\"/></scene>"));
+            Host.Click(() => editor, "importMaterialButton");
+            Assert.Equal(new[] { "Error loading OCS/ORBX.  Either zero, or multiple disconnected material nodes were found." }, Host.Messages);
+            Assert.Equal(node, Host.Ui(() => red.OctaneApiNode));
+        }
+
+        [Fact]
+        public void LiveDbAndExportGiveTheDemoMessages()
+        {
+            Start();
+            Host.Run("Material Red");
+            OctaneMaterialTreeControl editor = Editor();
+            Host.Click(() => editor, "loadFromLiveDbButton");
+            Host.Click(() => editor, "exportMaterialToOrbxButton");
+            Assert.Equal(new[] { "The LiveDb is not available in the demo version of the plugin", "Export to ORBX is not available in the demo version of the plugin" },
+                Host.Messages);
+        }
+
+        [Fact]
+        public void ConvertAllMaterialsMakesPlugInMaterialsAndLeavesThePlugInsOwnAlone()
+        {
+            Start();
+            Host.Run("ImportObj " + Host.BoxObj("ball"));
+            Host.Run("Select ball");
+            Host.Run("Material Red");
+            // The box gets a plain host material of its own: brick red, not shiny.
+            string file = Path.Combine(Host.TempDir, "plain.3dm");
+            Host.Run("Save " + file);
+            XElement doc = XElement.Load(file);
+            doc.AddFirst(new XElement("material", new XAttribute("id", Guid.NewGuid()), new XAttribute("name", "Brick"),
+                new XAttribute("diffuse", Color.FromArgb(200, 60, 40).ToArgb()), new XAttribute("emission", Color.Black.ToArgb()),
+                new XAttribute("transparency", 0), new XAttribute("reflectivity", 0), new XAttribute("shine", 0)));
+            XElement box = doc.Elements("object").First(o => (string)o.Attribute("name") == "box");
+            box.SetAttributeValue("materialsource", "MaterialFromObject");
+            box.SetAttributeValue("materialindex", 0);
+            doc.Save(file);
+            Host.Run("Open " + file);
+            OctaneRenderMaterial red = Material("Red");
+            string redSaved = Saved(red);
+
+            bool statusShown = false;
+            EventHandler<RhinoModifyObjectAttributesEventArgs> watch = (s, e) => statusShown |= Application.OpenForms.OfType<StatusForm>().Any(f => f.Visible);
+            RhinoDoc.ModifyObjectAttributes += watch;
+            Host.Click(() => UiManager.GetSetupForm(), "convertAllRhinoMaterialsToOctaneMaterialsToolStripMenuItem");
+            RhinoDoc.ModifyObjectAttributes -= watch;
+            Assert.True(statusShown);
+            Assert.True(Host.WaitUntil(() => !Application.OpenForms.OfType<StatusForm>().Any()));
+            Assert.Equal(new[] { "All used Rhino materials and layers have been converted to Octane materials." }, Host.Messages);
+
+            OctaneRenderMaterial brick = Material("Brick (Octane)");
+            Assert.Same(brick, Object("box").RenderMaterial);
+            Assert.Equal(17, Type(brick.OctaneApiNode));
+            Assert.Equal(Node.ConvertRgbToLinear(new Float4(200 / 255f, 60 / 255f, 40 / 255f, 0)).y, Value(brick.OctaneApiNode, "diffuse").y, 4);
+            Assert.Contains("<NodeType>diffuse</NodeType>", Saved(brick));
+
+            Assert.Same(red, Object("ball").RenderMaterial);
+            Assert.Equal(redSaved, Saved(red));
+            Assert.Equal(new[] { "Red", "Brick (Octane)" }, Host.Ui(() => RhinoDoc.ActiveDoc.RenderMaterials.Select(m => m.Name).ToArray()));
+        }
+    }
+}
