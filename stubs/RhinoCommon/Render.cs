@@ -260,12 +260,12 @@ namespace Rhino.Render
     }
 
     /// <summary>
-    /// A modal render: Render() opens the render window, calls OnRenderBegin, then ContinueModal while pumping
-    /// messages until it returns false (or the user closes the window: Cancel), then OnRenderEnd.
+    /// A modal render: Render() opens the render window, calls OnRenderBegin (false: the render failed), then
+    /// ContinueModal while pumping messages until it returns false (or the user closes the window: Cancel), then OnRenderEnd.
     /// </summary>
     public abstract class RenderPipeline
     {
-        public enum RenderReturnCode { Ok = 0, Cancel = 2 }
+        public enum RenderReturnCode { Ok = 0, Cancel = 2, Failed = 3 }
 
         RhinoDoc m_Doc;
         PlugIn m_PlugIn;
@@ -305,7 +305,7 @@ namespace Rhino.Render
             m_Window.ShowWindow(m_Caption);
 
             if (!OnRenderBegin())
-                return RenderReturnCode.Cancel;
+                return RenderReturnCode.Failed;
             bool cancelled = false;
             while (ContinueModal())
             {

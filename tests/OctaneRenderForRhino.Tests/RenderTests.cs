@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MelveRo.OctaneRender.RhinoPlugin;
+using Xunit;
+
+namespace OctaneRenderForRhino.Tests
+{
+    public class RenderTests
+    {
+        /// <summary>The panel stays open across tests; the command says so when it is.</summary>
+        internal static void OpenPanel()
+        {
+            Host.Run("OctaneRenderForRhino");
+            Host.Messages.Clear();
+        }
+
+        static Node CameraPin(string pin)
+        {
+            return RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera").GetChildNode(pin);
+        }
+
+        static Float4 EngineValue(Node node)
+        {
+            Float4 value = new Float4();
+            OctaneWrapper.GetFloat4Param(node.m_OctaneApiNode, 0, ref value);
+            return value;
+        }
+
+        /// <summary>Runs a host command while recording every progress text a render window shows.</summary>
+        static List<string> RunRecordingProgress(string command)
+        {
+            List<string> texts = new List<string>();
+            HashSet<Form> hooked = new HashSet<Form>();
+            System.Windows.Forms.Timer timer = Host.Ui(() => new System.Windows.Forms.Timer { Interval = 1 });
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "RenderWindowForm" && hooked.Add(f)))
+                    foreach (Label label in form.Controls.OfType<Label>())
+                        label.TextChanged += (s2, e2) => texts.Add(label.Text);
+            };
+            Host.Ui(() => timer.Start());
+            Host.Run(command);
+            Host.Ui(() => timer.Dispose());
+            return texts;
+        }
+
+        [Fact]
+        public void RenderFillsTheWindowWithCameraSunAndSizeThenPutsTheResolutionBack()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            OpenPanel();
+            Host.Run("Camera 10 -10 5 1 1 1");
+            Host.Run("Sun On 0 1 -1");
+            Int3 before = Host.Ui(() => RenderManager.GetCurrentRenderTargetNode().GetChildNode("resolution").m_NodeValueInt3);
+
+            List<string> progress = RunRecordingProgress("Render");
+
+            string image = Path.Combine(Host.TempDir, "render.png");
+            Assert.True(Host.Run("SaveRenderWindow " + image));
+            using (Bitmap bitmap = new Bitmap(image))
+                Assert.NotEqual(Color.FromArgb(0, 0, 0, 0).ToArgb(), bitmap.GetPixel(bitmap.Width / 2, bitmap.Height / 2).ToArgb());
+            Assert.Equal(new[] { "Rendering 500/500", "Finished Rendering" }, progress.Skip(progress.Count - 2));
+            Host.Ui(() =>
+            {
+                ApiVector eye = HostManager.ConvertAxis(10f, -10f, 5f);
+                Assert.Equal(eye.x, CameraPin("pos").m_NodeValueFloat4.x, 3);
+                Assert.Equal(eye.z, EngineValue(CameraPin("pos")).z, 3);
+                Node sundir = RenderManager.GetCurrentRenderTargetNode().GetChildNode("environment").GetChildNode("sundir");
+                ApiVector sun = HostManager.ConvertAxis(0f, 1f, -1f);
+                Assert.Equal(-sun.y, sundir.m_NodeValueFloat4.y, 3);
+                Int3 after = RenderManager.GetCurrentRenderTargetNode().GetChildNode("resolution").m_NodeValueInt3;
+                Assert.Equal(before.x, after.x);
+                Assert.Equal(before.y, after.y);
+            });
+            Assert.Empty(Host.Messages);
+        }
+
+        [Fact]
+        public void RenderOfAnEmptySceneSaysSoAndEndsTheRender()
+        {
+            Host.Reset();
+            OpenPanel();
+            List<string> progress = RunRecordingProgress("Render");
+            Assert.Contains("No scene geometry was visible to render", Host.Messages);
+            Assert.DoesNotContain("Finished Rendering", progress);
+        }
+
+        [Fact]
+        public void RecordAnimationCapturesOneCameraPerFrameWithoutRendering()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            OpenPanel();
+            Host.Run("Camera 10 0 0 0 0 0");
+            List<string> progress = RunRecordingProgress("RecordAnimation 4");
+            Assert.Empty(progress);
+            Host.Ui(() =>
+            {
+                Assert.False(AnimationForm.m_CaptureCamera);
+                Assert.Equal(4, AnimationForm.m_CameraEyePositions.Count);
+                Assert.Equal(10, AnimationForm.m_CameraEyePositions[0].X, 6);
+                Assert.Equal(10, AnimationForm.m_CameraEyePositions[1].Y, 6);
+                Assert.Equal(-10, AnimationForm.m_CameraEyePositions[2].X, 6);
+                Assert.Equal(4, AnimationForm.m_CameraTargets.Count);
+                Assert.Equal(4, AnimationForm.m_CameraUpDirections.Count);
+            });
+            Assert.Empty(Host.Messages);
+        }
+
+        [Fact]
+        public void AnimationDialogLoadsTheTrackAndAShutterMakesTheRenderExtendIt()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            OpenPanel();
+            Host.Run("Camera 10 0 0 0 0 0");
+            Host.Run("OctaneRenderOpenViewport");
+            Host.Click(() => UiManager.GetViewportForm(), "animationButton");
+            Assert.Contains("No camera track found.  Make sure an animation is setup with Capture Method set the RenderFull.", Host.Messages);
+
+            // Four quarter turns bring the camera back to where the viewport last saw it.
+            Host.Run("RecordAnimation 4");
+            Host.Answer((Func<Form, bool>)(form =>
+            {
+                Host.Field<NumericUpDown>(form, "frameNumericUpDown").Value = 1;
+                Host.Field<NumericUpDown>(form, "shutterNumericUpDown").Value = 50;
+                Host.Field<Button>(form, "loadButton").PerformClick();
+                return true;
+            }));
+            Host.Click(() => UiManager.GetViewportForm(), "animationButton");
+            Host.Ui(() =>
+            {
+                Assert.Equal(50, AnimationForm.m_ShutterSpeed);
+                ApiVector frame1 = HostManager.ConvertAxis(0f, 10f, 0f);
+                Assert.Equal(frame1.x, EngineValue(CameraPin("pos")).x, 3);
+                Assert.Equal(frame1.z, EngineValue(CameraPin("pos")).z, 3);
+            });
+
+            Host.Run("OctaneRenderCloseViewport");
+            Host.Run("Camera 0 -20 0 0 0 0");
+            Host.Run("Render");
+            Host.Ui(() =>
+            {
+                Assert.Equal(5, AnimationForm.m_CameraEyePositions.Count);
+                Assert.Equal(4, AnimationForm.m_CurrentRenderAnimationFrameNumber);
+                ApiVector last = HostManager.ConvertAxis(0f, -20f, 0f);
+                Assert.Equal(last.z, EngineValue(CameraPin("pos")).z, 3);
+            });
+            Assert.Single(Host.Messages);
+        }
+    }
+}
