@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using MelveRo.OctaneRender.RhinoPlugin;
+using Rhino;
+using Xunit;
+
+namespace OctaneRenderForRhino.Tests
+{
+    public class DocumentTests
+    {
+        static System.Collections.Generic.Dictionary<Guid, int> LiveGeometry()
+        {
+            return (System.Collections.Generic.Dictionary<Guid, int>)typeof(UiManager).Assembly
+                .GetType("MelveRo.OctaneRender.RhinoPlugin.ProxyManager").GetField("m_LiveGeometryObjects").GetValue(null);
+        }
+
+        static Node Exposure()
+        {
+            return ViewManager.GetDefaultSceneRenderTargetNode().GetChildNode("imager").GetChildNode("exposure");
+        }
+
+        /// <summary>A box made live, a view with its own render target, an edited exposure, a shutter and the sync flag, saved.</summary>
+        static string SaveSceneWithPlugInData(out Guid boxId)
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            RenderTests.OpenPanel();
+            Host.Run("Material Red");
+            Host.Run("Select box");
+            Host.WaitUntil(() => UiManager.GetSetupForm().liveUpdateCheckBox.Enabled);
+            Host.Click(() => UiManager.GetSetupForm(), "liveUpdateCheckBox");
+            Host.Click(() => UiManager.GetSetupForm(), "saveRendertargetToViewToolStripMenuItem1");
+            Host.Click(() => UiManager.GetSetupForm(), "syncEnvironmentStripMenuItem");
+            Host.Ui(() =>
+            {
+                Exposure().m_NodeValueFloat4.x = 2.5f;
+                AnimationForm.m_ShutterSpeed = 40;
+            });
+            boxId = Host.Ui(() => RhinoDoc.ActiveDoc.Objects.First().Id);
+            string file = Path.Combine(Host.TempDir, "scene-" + Guid.NewGuid().ToString("N") + ".3dm");
+            Assert.True(Host.Run("Save " + file));
+            Host.Run("New");
+            return file;
+        }
+
+        [Fact]
+        public void SavedPlugInDataComesBackWhenTheFileIsOpened()
+        {
+            Guid boxId;
+            string file = SaveSceneWithPlugInData(out boxId);
+            Assert.True(Host.Run("Open " + file));
+            Host.Ui(() =>
+            {
+                Assert.Equal(2.5f, Exposure().m_NodeValueFloat4.x);
+                Assert.Single(ViewElementManager.m_Views);
+                Assert.True(LiveGeometry().ContainsKey(boxId));
+                Assert.Equal(40, AnimationForm.m_ShutterSpeed);
+                Assert.True(UiManager.GetSetupForm().syncEnvironmentStripMenuItem.Checked);
+            });
+            Assert.Empty(Host.Messages);
+        }
+
+        [Fact]
+        public void AnOlderFileWithoutVersionShutterAndSyncFlagStillLoads()
+        {
+            Guid boxId;
+            string file = SaveSceneWithPlugInData(out boxId);
+            // An older plug-in wrote everything up to the proxy materials: drop the version, shutter and sync flag.
+            XElement root = XElement.Load(file);
+            byte[] data = Convert.FromBase64String(root.Element("plugin").Value);
+            root.Element("plugin").Value = Convert.ToBase64String(data.Take(data.Length - 9).ToArray());
+            root.Save(file);
+
+            Assert.True(Host.Run("Open " + file));
+            Host.Ui(() =>
+            {
+                // Without a version the file counts as older than 2.5 and its exposure is scaled by 0.4627^(gamma-1).
+                float gamma = ViewManager.GetDefaultSceneRenderTargetNode().GetChildNode("imager").GetChildNode("gamma").m_NodeValueFloat4.x;
+                Assert.Equal(2.5 * Math.Pow(0.4627450980392157, gamma - 1), Exposure().m_NodeValueFloat4.x, 4);
+                Assert.Single(ViewElementManager.m_Views);
+                Assert.True(LiveGeometry().ContainsKey(boxId));
+                Assert.Equal(0, AnimationForm.m_ShutterSpeed);
+                Assert.False(UiManager.GetSetupForm().syncEnvironmentStripMenuItem.Checked);
+            });
+            Assert.Empty(Host.Messages);
+        }
+    }
+}
