@@ -86,5 +86,39 @@ namespace OctaneRenderForRhino.Tests
             });
             Assert.Empty(Host.Messages);
         }
+
+        static System.Collections.IDictionary Proxies()
+        {
+            return (System.Collections.IDictionary)typeof(UiManager).Assembly
+                .GetType("MelveRo.OctaneRender.RhinoPlugin.ProxyManager").GetField("m_Proxys").GetValue(null);
+        }
+
+        [Fact]
+        public void ImportingAFileWithAProxyBlockMakesTheProxyActive()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("part"));
+            RenderTests.OpenPanel();
+            Host.Run("Select part");
+            Host.Run("Block Part");
+            Host.Run("Select Part");
+            Assert.True(Host.WaitUntil(() => UiManager.GetSetupForm().objSelectFileButton.Enabled));
+            Host.Ui(() => UiManager.GetSetupForm().tabControl1.SelectedTab = UiManager.GetSetupForm().geometryTabPage);
+            Host.Answer(Host.BoxObj("proxy"));
+            Host.Click(() => UiManager.GetSetupForm(), "objSelectFileButton");
+            Assert.Equal(Path.Combine(Host.TempDir, "proxy.obj"), Host.Ui(() => UiManager.GetSetupForm().objFileTextBox.Text));
+            string file = Path.Combine(Host.TempDir, "blocks.3dm");
+            Host.Run("Save " + file);
+
+            Host.Run("New");
+            Assert.Equal(0, Host.Ui(() => Proxies().Count));
+            Assert.True(Host.Run("Import " + file));
+            Host.Ui(() =>
+            {
+                Guid imported = RhinoDoc.ActiveDoc.Objects.First().Id;
+                Assert.True(Proxies().Contains(imported));
+            });
+            Assert.Empty(Host.Messages);
+        }
     }
 }
