@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using MelveRo.OctaneRender.RhinoPlugin;
 using Rhino;
@@ -119,6 +120,66 @@ namespace OctaneRenderForRhino.Tests
                 Assert.True(Proxies().Contains(imported));
             });
             Assert.Empty(Host.Messages);
+        }
+
+        static string ConfigFile()
+        {
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "OctaneRender for Rhinoceros", "config.xml");
+        }
+
+        static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void OptionsPageSavesEachSettingToTheConfigurationFileAndKeepsOldValuesForBadText()
+        {
+            Host.Reset();
+            RenderTests.OpenPanel();
+            int interval = Host.Ui(() => UiManager.Configuration.ProgressiveSaveInterval);
+            Host.Answer((Func<Form, bool>)(dialog =>
+            {
+                ConfigurationForm page = Find<ConfigurationForm>(dialog);
+                Host.Field<TextBox>(page, "refreshRateTextBox").Text = "321";
+                Host.Field<TextBox>(page, "progressiveSaveSamplesTextBox").Text = "1000 samples";
+                Host.Field<CheckBox>(page, "useViewportRendertargetCheckBox").Checked = true;
+                dialog.DialogResult = DialogResult.OK;
+                return true;
+            }));
+            Host.Ui(() => UiManager.GetSetupForm().tabControl1.SelectedIndex = 0);
+            Host.Click(() => UiManager.GetSetupForm(), "ConfigurationButton");
+
+            Assert.Contains("<RefreshRate>321</RefreshRate>", File.ReadAllText(ConfigFile()));
+            ConfigurationData readBack = Host.Ui(() => new Configuration().m_ConfigurationData);
+            Assert.Equal(321, readBack.RefreshRate);
+            Assert.True(readBack.UseExistingRendertarget);
+            Assert.Equal(interval, readBack.ProgressiveSaveInterval);
+            Assert.Empty(Host.Messages);
+            Host.Ui(() =>
+            {
+                UiManager.Configuration.UseExistingRendertarget = false;
+                UiManager.GetConfiguration().SaveSettings();
+            });
+        }
+
+        [Fact]
+        public void ADamagedConfigurationFileIsRecreatedWithDefaultsWhenTheUserAgrees()
+        {
+            Host.Reset();
+            File.WriteAllText(ConfigFile(), "<ConfigurationData><RefreshRate>12");
+            Host.Answer("Yes");
+            ConfigurationData loaded = Host.Ui(() => new Configuration().m_ConfigurationData);
+            Assert.Equal(new[] { "Error loading OctaneRender for Rhino configuration.  Recreate configuration file with default settings?" }, Host.Messages);
+            Assert.Equal(200, loaded.RefreshRate);
+            Assert.Contains("<RefreshRate>200</RefreshRate>", File.ReadAllText(ConfigFile()));
+            Host.Ui(() => UiManager.GetConfiguration().SaveSettings());
         }
     }
 }
