@@ -153,5 +153,24 @@ namespace OctaneRenderForRhino.Tests
             });
             Assert.Single(Host.Messages);
         }
+
+        [Fact]
+        public void MaterialEditorShowsTheEnginesFullQualityPreview()
+        {
+            Host.Reset();
+            OpenPanel();
+            Host.Run("Material Preview");
+            Host.Ui(() =>
+            {
+                Form editor = Application.OpenForms.Cast<Form>().Single(f => f.Text.StartsWith("Material Editor"));
+                Bitmap preview = (Bitmap)Host.Field<PictureBox>(editor, "m_Preview").Image;
+                Assert.Equal(new Size(120, 120), preview.Size);
+                // The engine's swatch lies on an 8-pixel grey checker board.
+                Color a = preview.GetPixel(0, 0), b = preview.GetPixel(8, 0);
+                Assert.NotEqual(a, b);
+                Assert.True(a.R == a.G && a.G == a.B && b.R == b.G && b.G == b.B);
+            });
+            Assert.Empty(Host.Messages);
+        }
     }
 }
