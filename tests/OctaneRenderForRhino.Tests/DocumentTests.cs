@@ -119,6 +119,9 @@ namespace OctaneRenderForRhino.Tests
                 Guid imported = RhinoDoc.ActiveDoc.Objects.First().Id;
                 Assert.True(Proxies().Contains(imported));
             });
+            // Opened rather than imported, the document's own proxies come back too.
+            Assert.True(Host.Run("Open " + file));
+            Assert.True(Host.Ui(() => Proxies().Contains(RhinoDoc.ActiveDoc.Objects.First().Id)));
             Assert.Empty(Host.Messages);
         }
 
