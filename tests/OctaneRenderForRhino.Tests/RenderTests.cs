@@ -172,5 +172,31 @@ namespace OctaneRenderForRhino.Tests
             });
             Assert.Empty(Host.Messages);
         }
+
+        static void SetDevices(bool active)
+        {
+            Host.Ui(() =>
+            {
+                SetupForm panel = UiManager.GetSetupForm();
+                panel.tabControl1.SelectedTab = Host.Field<TabPage>(panel, "cudaDevicesTabPage");
+                for (int i = 0; i < OctaneWrapper.GetDeviceCount(); i++)
+                    panel.m_CudaCheckBoxes[i].Checked = active;
+            });
+            Host.Click(() => UiManager.GetSetupForm(), "cudaDevicesApplyButton");
+        }
+
+        [Fact]
+        public void AnEngineErrorWhileRenderingIsShownAndEndsTheRender()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            OpenPanel();
+            SetDevices(false);
+            List<string> progress = RunRecordingProgress("Render");
+            SetDevices(true);
+            Assert.Equal(new[] { "Cuda Error Rendering Scene : No active render device" }, Host.Messages);
+            Assert.Equal("Finished Rendering", progress.Last());
+            Assert.DoesNotContain(progress, p => p.StartsWith("Rendering "));
+        }
     }
 }
