@@ -1,0 +1,103 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using MelveRo.OctaneRender.RhinoPlugin;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Render;
+using System.Windows.Forms;
+using Xunit;
+
+namespace OctaneRenderForRhino.Tests
+{
+    public class GeometryTests
+    {
+        static SetupForm Panel() { return UiManager.GetSetupForm(); }
+
+        /// <summary>The node on the render target's "mesh" pin (the geometry list the loader built).</summary>
+        static IntPtr GeometryList()
+        {
+            return OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
+        }
+
+        /// <summary>What the engine stand-in holds for a mesh node: its private MeshData, field by field.</summary>
+        static T MeshField<T>(IntPtr mesh, string field)
+        {
+            IDictionary nodes = (IDictionary)typeof(OctaneWrapper).GetField("s_Nodes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object node = nodes[mesh];
+            object data = node.GetType().GetField("Mesh").GetValue(node);
+            return (T)data.GetType().GetField(field).GetValue(data);
+        }
+
+        /// <summary>The vectors' components in model units (the document is in millimetres, the engine in metres).</summary>
+        static double[] Millimetres(ApiVector[] v)
+        {
+            return v.SelectMany(a => new[] { a.x, a.y, a.z }).Select(f => Math.Round(f * 1000.0, 3) + 0.0).ToArray();
+        }
+
+        static List<string> PinNames(IntPtr node)
+        {
+            List<string> names = new List<string>();
+            for (int i = 0; i < OctaneWrapper.GetPinCount(node); i++)
+                names.Add(OctaneWrapper.GetPinName(node, i));
+            return names;
+        }
+
+        /// <summary>A static member of one of the plug-in's internal classes (ProxyManager, ProxyInfo...).</summary>
+        static object Static(string type, string field)
+        {
+            return typeof(UiManager).Assembly.GetType("MelveRo.OctaneRender.RhinoPlugin." + type).GetField(field).GetValue(null);
+        }
+
+        static void OpenPanelAndSelect(string name)
+        {
+            Host.Run("OctaneRenderForRhino");
+            Host.Run("Select " + name);
+            Host.Ui(() => Application.DoEvents());
+        }
+
+        [Fact]
+        public void SceneLoadSendsEachMeshAsBuiltToTheEngine()
+        {
+            Host.Reset();
+            // A quad with UVs and normals, then a triangle with neither (the host computes its normals).
+            string obj = Host.WriteFile("export.obj", "v 0 0 0\nv 2 0 0\nv 2 3 0\nv 0 3 0\nvt 0 0\nvt 1 0\nvt 1 1\nvt 0 1\nvn 0 0 1\n" +
+                "g quad\nf 1/1/1 2/2/1 3/3/1 4/4/1\ng tri\nf 1 2 3\n");
+            Assert.True(Host.Run("ImportObj " + obj));
+            Host.Run("Select tri");
+            Host.Run("Material Red");
+            Host.Run("OctaneRenderForRhino");
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                Assert.True(Host.Ui(() => UiManager.IsViewportOpen()), string.Join(" | ", Host.Messages));
+                Host.Ui(() =>
+                {
+                    IntPtr list = GeometryList();
+                    IntPtr mesh = OctaneWrapper.GetPinNode(list, 0);
+                    OctaneRenderMaterial red = OctaneRenderMaterial.FindOctaneRenderMaterialByName("Red");
+                    string unknown = "Unknown";
+                    // Host (x, y, z) in metres becomes (x, z, -y); the two objects share one main mesh.
+                    Assert.Equal(new double[] { 0, 0, 0, 2, 0, 0, 2, 0, -3, 0, 0, -3, 0, 0, 0, 2, 0, 0, 2, 0, -3 }, Millimetres(MeshField<ApiVector[]>(mesh, "Vertices")));
+                    Assert.Equal(new[] { 4, 3 }, MeshField<int[]>(mesh, "VerticesPerPoly"));
+                    Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, MeshField<int[]>(mesh, "PolyVertexIndices"));
+                    // Normals go through the same axis and unit conversion as points.
+                    Assert.Equal(new double[] { 0, 1, 0, 0, 1, 0, 0, 1, 0, 0, 1, 0, 0, 1, 0, 0, 1, 0, 0, 1, 0 }, Millimetres(MeshField<ApiVector[]>(mesh, "Normals")));
+                    Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, MeshField<int[]>(mesh, "PolyNormalIndices"));
+                    // UV 0 is the loader's reserved zero; the quad's four follow; the triangle points at 0.
+                    Assert.Equal(new float[] { 0, 0, 0, 0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 1, 0 }, MeshField<ApiVector[]>(mesh, "Uvws").SelectMany(a => new[] { a.x, a.y, a.z }));
+                    Assert.Equal(new[] { 1, 2, 3, 4, 0, 0, 0 }, MeshField<int[]>(mesh, "PolyUvwIndices"));
+                    Assert.Equal(new[] { 0, 1 }, MeshField<int[]>(mesh, "PolyMaterialIndices"));
+                    Assert.Equal(new List<string> { unknown, "Red " + red.Id }, PinNames(mesh));
+                    Assert.Equal(red.OctaneApiNode, OctaneWrapper.GetPinNode(mesh, 1));
+                });
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
+    }
+}
