@@ -51,7 +51,14 @@ namespace Rhino.DocObjects
             return Document.Materials.m_Default;
         }
 
-        public bool IsMeshable(MeshType meshType) { return Geometry is Mesh || Geometry is Surface; }
+        /// <summary>A mesh or surface is; a block instance is when its definition holds a meshable object.</summary>
+        public bool IsMeshable(MeshType meshType)
+        {
+            InstanceObject instance = this as InstanceObject;
+            if (instance != null)
+                return instance.InstanceDefinition.m_Objects.Exists(o => o.IsMeshable(meshType));
+            return Geometry is Mesh || Geometry is Surface;
+        }
 
         public MeshingParameters GetRenderMeshParameters() { return new MeshingParameters(); }
 

@@ -22,10 +22,10 @@ namespace Rhino.DocObjects.Tables
         public IEnumerator<RhinoObject> GetEnumerator() { return Live.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
-        /// <summary>Finds an object of the document or of a block definition; null when there is none.</summary>
+        /// <summary>Finds an object of the document or of a block definition; null when there is none or it is deleted.</summary>
         public RhinoObject Find(Guid objectId)
         {
-            foreach (RhinoObject o in m_Objects)
+            foreach (RhinoObject o in Live)
             {
                 if (o.Id == objectId)
                     return o;

@@ -99,5 +99,106 @@ namespace OctaneRenderForRhino.Tests
                 Host.Run("OctaneRenderCloseViewport");
             }
         }
+
+        static Guid IdOf(string name)
+        {
+            PropertyInfo nameOf = typeof(ObjectAttributes).GetProperty("Name");
+            return Host.Ui(() => RhinoDoc.ActiveDoc.Objects.First(o => (string)nameOf.GetValue(o.Attributes) == name).Id);
+        }
+
+        static IDictionary LiveObjects() { return (IDictionary)Static("ProxyManager", "m_LiveGeometryObjects"); }
+
+        static IDictionary LivePins() { return (IDictionary)Static("ProxyManager", "m_LiveGeometryReferences"); }
+
+        [Fact]
+        public void SelectionDecidesWhichGeometrySettingsAreOffered()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("plain"));
+            Host.Run("ImportObj " + Host.BoxObj("member"));
+            Host.Run("Select member");
+            Host.Run("Block Tree");
+            Host.Run("Light Rectangular 0 0 10 4 0 0 0 2 0");
+            Host.Run("OctaneRenderForRhino");
+
+            Host.Run("Select plain");
+            Assert.True(Host.WaitUntil(() => Panel().liveUpdateCheckBox.Enabled && !Panel().objSelectFileButton.Enabled && !Panel().createEmitterButton.Enabled));
+            Host.Run("Select Tree");
+            Assert.True(Host.WaitUntil(() => !Panel().liveUpdateCheckBox.Enabled && Panel().objSelectFileButton.Enabled && Panel().objFileTextBox.Text == ""));
+            // A mesh, a block and the light: no live update with a block, an emitter from the one light.
+            Host.Run("Select All");
+            Assert.True(Host.WaitUntil(() => !Panel().liveUpdateCheckBox.Enabled && Panel().createEmitterButton.Enabled));
+        }
+
+        [Fact]
+        public void LiveCheckBoxMarksTheSelectedObjects()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("a"));
+            Host.Run("ImportObj " + Host.BoxObj("b"));
+            Host.Run("OctaneRenderForRhino");
+            Host.Run("Select a");
+            Assert.True(Host.WaitUntil(() => Panel().liveUpdateCheckBox.Enabled && !Panel().liveUpdateCheckBox.Checked));
+            Host.Click(() => Panel(), "liveUpdateCheckBox");
+            Assert.True(Host.Ui(() => LiveObjects().Contains(IdOf("a")) && LiveObjects().Count == 1));
+            // A mix of live and non-live objects can't be shown by one check box.
+            Host.Run("Select All");
+            Assert.True(Host.WaitUntil(() => !Panel().liveUpdateCheckBox.Enabled));
+            Host.Run("Select a");
+            Assert.True(Host.WaitUntil(() => Panel().liveUpdateCheckBox.Enabled && Panel().liveUpdateCheckBox.Checked));
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                Host.Click(() => Panel(), "liveUpdateCheckBox");
+                Assert.Contains("You will need to refresh the Octane scene in order for this change to be made.", Host.Messages);
+                Assert.Equal(0, Host.Ui(() => LiveObjects().Count));
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
+
+        [Fact]
+        public void LiveObjectChangesReachTheEngineOnIdle()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("live"));
+            Host.Run("ImportObj " + Host.BoxObj("still"));
+            Host.Run("OctaneRenderForRhino");
+            Host.Run("Select live");
+            Assert.True(Host.WaitUntil(() => Panel().liveUpdateCheckBox.Enabled));
+            Host.Click(() => Panel(), "liveUpdateCheckBox");
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                Guid live = IdOf("live");
+                // Pin 0 holds the main mesh; with no ground plane the live object follows on pin 1.
+                Assert.Equal(1, Host.Ui(() => (int)LivePins()[live]));
+                IntPtr before = Host.Ui(() => OctaneWrapper.GetPinNode(GeometryList(), 1));
+                Assert.Equal(8, Host.Ui(() => MeshField<ApiVector[]>(before, "Vertices").Length));
+
+                Host.Run("Move 10 0 0");
+                Assert.True(Host.WaitUntil(() => OctaneWrapper.GetPinNode(GeometryList(), 1) != before));
+                Host.Ui(() =>
+                {
+                    double[] vertices = Millimetres(MeshField<ApiVector[]>(OctaneWrapper.GetPinNode(GeometryList(), 1), "Vertices"));
+                    Assert.Equal(new double[] { 10, 0, 0, 12, 0, 0 }, vertices.Take(6));
+                });
+
+                IntPtr moved = Host.Ui(() => OctaneWrapper.GetPinNode(GeometryList(), 1));
+                Host.Run("Material Blue");
+                Assert.True(Host.WaitUntil(() => OctaneWrapper.GetPinNode(GeometryList(), 1) != moved));
+                Host.Ui(() => Assert.Equal(new List<string> { "Blue " + OctaneRenderMaterial.FindOctaneRenderMaterialByName("Blue").Id },
+                    PinNames(OctaneWrapper.GetPinNode(GeometryList(), 1))));
+
+                Host.Run("Delete");
+                Assert.True(Host.WaitUntil(() => OctaneWrapper.GetPinNode(GeometryList(), 1) == IntPtr.Zero && !LivePins().Contains(live)));
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
     }
 }
