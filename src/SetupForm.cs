@@ -3286,8 +3286,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         /// <summary>
         /// Creates a proxy for the selected block instance on first load, then reads the OBJ. The
-        /// refresh prompt comes before the text box update, and the proxy is saved to the scene
-        /// after it.
+        /// proxy is saved to the scene before the refresh prompt, since a refresh drops proxies
+        /// without saved data, and the text box is updated after it.
         /// </summary>
         private void objSelectFileButton_Click(object sender, EventArgs e)
         {
@@ -3318,6 +3318,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
               this.Cursor = Cursors.WaitCursor;
               theProxyInfo.LoadObj();
               this.Cursor = Cursors.Default;
+              theProxyInfo.SaveToSceneData();
 
               if (UiManager.IsViewportOpen())
               {
@@ -3328,7 +3329,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
               }
 
               objFileTextBox.Text = objFileDialog.FileName;
-              theProxyInfo.SaveToSceneData();
               SetObjButtonStatus();
               SetCsvButtonStatus();
               RenderManager.UpdateChangeManager(false);
@@ -4089,6 +4089,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
               theProxyInfo.SetIsOrbx();
               theProxyInfo.LoadObj();
               this.Cursor = Cursors.Default;
+              theProxyInfo.SaveToSceneData();
 
               if (UiManager.IsViewportOpen())
               {
@@ -4099,7 +4100,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
               }
 
               objFileTextBox.Text = objFileDialog.FileName;
-              theProxyInfo.SaveToSceneData();
               SetObjButtonStatus();
               SetCsvButtonStatus();
               RenderManager.UpdateChangeManager(false);

@@ -200,5 +200,127 @@ namespace OctaneRenderForRhino.Tests
                 Host.Run("OctaneRenderCloseViewport");
             }
         }
+
+        const string RefreshPrompt = "You will need to refresh the Octane scene for this change to be seen.  Refresh now?";
+
+        /// <summary>A one-triangle OBJ with one material, 1 unit a side.</summary>
+        static string Leaf()
+        {
+            return Host.WriteFile("leaf.obj", "v 0 0 0\nv 1 0 0\nv 0 1 0\nusemtl green\nf 1 2 3\n");
+        }
+
+        /// <summary>A box made into block "Tree", with the panel open and the block selected.</summary>
+        static void Tree()
+        {
+            Host.Run("ImportObj " + Host.BoxObj("member"));
+            Host.Run("Select member");
+            Host.Run("Block Tree");
+            Host.Run("OctaneRenderForRhino");
+            Host.Ui(() => Panel().tabControl1.SelectedTab = Panel().geometryTabPage);
+            Host.Run("Select Tree");
+            Assert.True(Host.WaitUntil(() => Panel().objSelectFileButton.Enabled));
+        }
+
+        static object Proxy(Guid id)
+        {
+            IDictionary proxies = (IDictionary)Static("ProxyManager", "m_Proxys");
+            return proxies.Contains(id) ? proxies[id] : null;
+        }
+
+        static T ProxyField<T>(Guid id, string field)
+        {
+            object proxy = Proxy(id);
+            return (T)proxy.GetType().GetField(field).GetValue(proxy);
+        }
+
+        static string UserString(Guid id, string key)
+        {
+            return Host.Ui(() => RhinoDoc.ActiveDoc.Objects.Find(id).Geometry.GetUserString(key));
+        }
+
+        /// <summary>The mesh at the end of a proxy's scatter → placement → placement → placement chain.</summary>
+        static IntPtr ProxyMesh(IntPtr scatter)
+        {
+            IntPtr node = OctaneWrapper.GetPinNode(scatter, 0);
+            for (int i = 0; i < 3; i++)
+                node = OctaneWrapper.GetPinNodeByName(node, "geometry");
+            return node;
+        }
+
+        static float[] EngineFloats(IntPtr node)
+        {
+            IDictionary nodes = (IDictionary)typeof(OctaneWrapper).GetField("s_Nodes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object n = nodes[node];
+            return (float[])n.GetType().GetField("FloatArray").GetValue(n);
+        }
+
+        static Float4 Value(IntPtr node)
+        {
+            Float4 value = new Float4();
+            OctaneWrapper.GetFloat4Param(node, 0, ref value);
+            return value;
+        }
+
+        [Fact]
+        public void ObjProxyReplacesTheBlockAfterTheRefresh()
+        {
+            Host.Reset();
+            Tree();
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                string leaf = Leaf();
+                Guid tree = IdOf("Tree");
+                Host.Answer(leaf, "Yes");
+                Host.Click(() => Panel(), "objSelectFileButton");
+                Assert.Contains(RefreshPrompt, Host.Messages);
+                Assert.Equal(leaf, UserString(tree, "OctaneProxy_ObjFilename"));
+                Host.Ui(() =>
+                {
+                    Assert.Equal(leaf, Panel().objFileTextBox.Text);
+                    // The main mesh is empty (the block is the proxy), so the proxy's scatter node is on pin 1.
+                    IntPtr scatter = OctaneWrapper.GetPinNode(GeometryList(), 1);
+                    Assert.Equal(OctaneWrapper.NodesEnum.NT_SCATTER, OctaneWrapper.GetNodeType(scatter));
+                    Assert.Equal(new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0 }, EngineFloats(scatter));
+                    IntPtr mesh = ProxyMesh(scatter);
+                    Assert.Equal(new float[] { 0, 0, 0, 1, 0, 0, 0, 1, 0 }, MeshField<ApiVector[]>(mesh, "Vertices").SelectMany(a => new[] { a.x, a.y, a.z }));
+                    Assert.Equal(new List<string> { "green" }, PinNames(mesh));
+                    // The material is named "<mesh name>_<pin>"; the mesh name drops only a folder written with '\\', so here it keeps the path.
+                    Assert.Equal(OctaneRenderMaterial.FindOctaneRenderMaterialByName(leaf.Substring(0, leaf.Length - 4) + "_green").OctaneApiNode, OctaneWrapper.GetPinNode(mesh, 0));
+                });
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
+
+        [Fact]
+        public void OrbxProxyAndTheProxyFileErrors()
+        {
+            Host.Reset();
+            Tree();
+            Guid tree = IdOf("Tree");
+            Leaf();
+            string bad = Host.WriteFile("two.orbx", "<orbx><node type=\"mesh\" file=\"leaf.obj\"/><node type=\"mesh\" file=\"leaf.obj\"/></orbx>");
+            Host.Answer(bad);
+            Host.Click(() => Panel(), "objSelectORBXButton");
+            Assert.Contains("Error loading ORBX File " + bad + ".  Either zero, or multiple disconnected Mesh nodes were found.", Host.Messages);
+
+            string orbx = Host.WriteFile("leaf.orbx", "<orbx><node type=\"mesh\" file=\"leaf.obj\"/></orbx>");
+            Host.Answer(orbx);
+            Host.Click(() => Panel(), "objSelectORBXButton");
+            Assert.True(Host.Ui(() => ProxyField<bool>(tree, "m_IsOrbx")));
+            IntPtr mesh = Host.Ui(() => ProxyField<IntPtr>(tree, "m_MeshApiNode"));
+            Assert.Equal(3, Host.Ui(() => MeshField<ApiVector[]>(mesh, "Vertices").Length));
+
+            // The document keeps the proxy; opened again after its file has gone, the file is reported missing.
+            string doc = System.IO.Path.Combine(Host.TempDir, "proxy.3dm");
+            Host.Run("Save " + doc);
+            System.IO.File.Delete(orbx);
+            Host.Messages.Clear();
+            Host.Run("Open " + doc);
+            Assert.Contains("Cannot find geometry proxy file " + orbx + ".", Host.Messages);
+        }
     }
 }
