@@ -134,7 +134,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 }
                 else
                 {
-                    MessageBox.Show("Unable to load " + m_CsvFilename + " due to a transform formating error in line " + (i - 1)
+                    MessageBox.Show("Unable to load " + m_CsvFilename + " due to a transform formating error in line " + (i + 1)
                                 + ".  Transforms need to be 12 comma separated numbers per line.");
                 }
             }

@@ -548,7 +548,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
                 if (!UiManager.IsViewportOpen())
                 {
-                    m_ViewportTimer.Stop();
+                    ((System.Windows.Forms.Timer)sender).Stop();
                     m_ViewportTimer = null;
                 }
                 else

@@ -51,13 +51,6 @@ namespace OctaneRenderForRhino.Tests
             return typeof(UiManager).Assembly.GetType("MelveRo.OctaneRender.RhinoPlugin." + type).GetField(field).GetValue(null);
         }
 
-        static void OpenPanelAndSelect(string name)
-        {
-            Host.Run("OctaneRenderForRhino");
-            Host.Run("Select " + name);
-            Host.Ui(() => Application.DoEvents());
-        }
-
         [Fact]
         public void SceneLoadSendsEachMeshAsBuiltToTheEngine()
         {
@@ -72,7 +65,7 @@ namespace OctaneRenderForRhino.Tests
             Host.Run("OctaneRenderOpenViewport");
             try
             {
-                Assert.True(Host.Ui(() => UiManager.IsViewportOpen()), string.Join(" | ", Host.Messages));
+                Assert.True(Host.Ui(() => UiManager.IsViewportOpen()));
                 Host.Ui(() =>
                 {
                     IntPtr list = GeometryList();
@@ -321,6 +314,164 @@ namespace OctaneRenderForRhino.Tests
             Host.Messages.Clear();
             Host.Run("Open " + doc);
             Assert.Contains("Cannot find geometry proxy file " + orbx + ".", Host.Messages);
+        }
+
+        /// <summary>Tree() with leaf.obj loaded as its proxy through the Load OBJ button (viewport closed).</summary>
+        static Guid TreeWithLeaf()
+        {
+            Tree();
+            Host.Answer(Leaf());
+            Host.Click(() => Panel(), "objSelectFileButton");
+            Guid tree = IdOf("Tree");
+            Assert.NotNull(Host.Ui(() => Proxy(tree)));
+            return tree;
+        }
+
+        [Fact]
+        public void RemovingTheProxyClearsItFromTheBlock()
+        {
+            Host.Reset();
+            Guid tree = TreeWithLeaf();
+            Assert.True(Host.Ui(() => Panel().objDeleteButton.Enabled));
+            Host.Click(() => Panel(), "objDeleteButton");
+            Assert.Null(Host.Ui(() => Proxy(tree)));
+            Assert.Null(UserString(tree, "OctaneProxy_ObjFilename"));
+            Assert.True(Host.Ui(() => Panel().objFileTextBox.Text == "" && !Panel().objDeleteButton.Enabled && !Panel().csvSelectFileButton.Enabled));
+        }
+
+        [Fact]
+        public void CsvScattersTheProxyAndReportsABadLine()
+        {
+            Host.Reset();
+            Guid tree = TreeWithLeaf();
+            string csv = Host.WriteFile("two.csv", "1,0,0,5,0,1,0,0,0,0,1,0\n2,0,0,0,0,2,0,3,0,0,2,0\n");
+            Host.Answer(csv);
+            Host.Click(() => Panel(), "csvSelectFileButton");
+            IntPtr scatter = Host.Ui(() => ProxyField<IntPtr>(tree, "m_ScatterApiNode"));
+            Assert.Equal(new float[] { 1, 0, 0, 5, 0, 1, 0, 0, 0, 0, 1, 0, 2, 0, 0, 0, 0, 2, 0, 3, 0, 0, 2, 0 }, Host.Ui(() => EngineFloats(scatter)));
+            Assert.Equal(csv, UserString(tree, "OctaneProxy_CsvFilename"));
+
+            string bad = Host.WriteFile("bad.csv", "1,0,0,0,0,1,0,0,0,0,1,0\n1,0,0,0,0,1,0,0,0,0,1,0\n1,0,0,0,0,1,0\n");
+            Host.Answer(bad);
+            Host.Click(() => Panel(), "csvSelectFileButton");
+            Assert.Contains("Unable to load " + bad + " due to a transform formating error in line 3.  Transforms need to be 12 comma separated numbers per line.", Host.Messages);
+
+            // Without a CSV the proxy is placed once, untransformed.
+            Host.Click(() => Panel(), "csvDeleteButton");
+            Assert.Equal(new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0 }, Host.Ui(() => EngineFloats(scatter)));
+            Assert.Equal("", UserString(tree, "OctaneProxy_CsvFilename"));
+        }
+
+        [Fact]
+        public void ScaleRotationAndHideReachTheProxy()
+        {
+            Host.Reset();
+            Guid tree = TreeWithLeaf();
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                Host.Ui(() => Panel().xScaleTextBox.Text = "250");
+                Host.Ui(() => Panel().yRotationTextBox.Text = "90");
+                IntPtr scale = Host.Ui(() => ProxyField<IntPtr>(tree, "m_ScaleApiNode"));
+                IntPtr rotation = Host.Ui(() => ProxyField<IntPtr>(tree, "m_RotationApiNode"));
+                Assert.Equal(new Float4(2.5f, 2.5f, 2.5f, 0), Host.Ui(() => Value(scale)));
+                Assert.Equal(new Float4(0, 90, 0, 0), Host.Ui(() => Value(rotation)));
+                Assert.Equal("250", Host.Ui(() => Panel().zScaleTextBox.Text));
+                // Text that doesn't parse keeps the value; too large a value is clamped to the slider's end.
+                Host.Ui(() => Panel().xScaleTextBox.Text = "abc");
+                Assert.Equal(250.0, Host.Ui(() => ProxyField<double>(tree, "m_XScale")));
+                Host.Ui(() => Panel().xScaleTextBox.Text = "1500");
+                Assert.Equal(new Float4(10, 10, 10, 0), Host.Ui(() => Value(scale)));
+                Assert.Equal("1000", Host.Ui(() => Panel().xScaleTextBox.Text));
+
+                Host.Click(() => Panel(), "proxyHideCheckBox");
+                Assert.Equal("True", UserString(tree, "OctaneProxy_HideProxyItem"));
+                // A hidden proxy is not loaded at the next refresh.
+                Host.Click(() => UiManager.GetViewportForm(), "ViewportRefreshButton");
+                Assert.Equal(IntPtr.Zero, Host.Ui(() => ProxyField<IntPtr>(tree, "m_MeshApiNode")));
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
+
+        [Fact]
+        public void ProxyUnitsScaleTheObjAtTheRefresh()
+        {
+            Host.Reset();
+            Guid tree = TreeWithLeaf();
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                Host.Answer("Yes");
+                Host.Ui(() => Panel().objScaleComboBox.SelectedIndex = 0);
+                Assert.Contains(RefreshPrompt, Host.Messages);
+                Assert.Equal("1", UserString(tree, "OctaneProxy_OctaneScale"));
+                IntPtr mesh = Host.Ui(() => ProxyMesh(OctaneWrapper.GetPinNode(GeometryList(), 1)));
+                Assert.Equal(new double[] { 0, 0, 0, 1, 0, 0, 0, 1, 0 }, Host.Ui(() => Millimetres(MeshField<ApiVector[]>(mesh, "Vertices"))));
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
+
+        [Fact]
+        public void ReplicateCopiesTheProxyToEveryInstanceOfTheBlock()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("member"));
+            Host.Run("Select member");
+            Host.Run("Block Tree");
+            // A second instance of the block: the saved document with the instance repeated under another id and name.
+            string doc = System.IO.Path.Combine(Host.TempDir, "trees.3dm");
+            Host.Run("Save " + doc);
+            System.Xml.Linq.XDocument xml = System.Xml.Linq.XDocument.Load(doc);
+            System.Xml.Linq.XElement second = new System.Xml.Linq.XElement(xml.Root.Elements("object").Single(e => (string)e.Attribute("name") == "Tree"));
+            second.SetAttributeValue("id", Guid.NewGuid());
+            second.SetAttributeValue("name", "Tree2");
+            xml.Root.Add(second);
+            xml.Save(doc);
+            Host.Run("Open " + doc);
+            Host.Run("OctaneRenderForRhino");
+            Host.Ui(() => Panel().tabControl1.SelectedTab = Panel().geometryTabPage);
+            Host.Run("Select Tree");
+            Assert.True(Host.WaitUntil(() => Panel().objSelectFileButton.Enabled));
+
+            Host.Click(() => Panel(), "objReplicateButton");
+            Assert.Contains("There is no proxy information saved to this block instance.", Host.Messages);
+
+            string leaf = Leaf();
+            Host.Answer(leaf);
+            Host.Click(() => Panel(), "objSelectFileButton");
+            Host.Ui(() => Panel().xScaleTextBox.Text = "50");
+            Host.Click(() => Panel(), "objReplicateButton");
+            Guid tree2 = IdOf("Tree2");
+            Assert.Equal(leaf, UserString(tree2, "OctaneProxy_ObjFilename"));
+            Assert.Equal("50", UserString(tree2, "OctaneProxy_XScale"));
+            Assert.NotEqual(IntPtr.Zero, Host.Ui(() => ProxyField<IntPtr>(tree2, "m_MeshApiNode")));
+        }
+
+        [Fact]
+        public void EmitterSurfaceFromTheRectangularLight()
+        {
+            Host.Reset();
+            Host.Run("Light Rectangular 0 0 10 4 0 0 0 2 0");
+            Host.Run("OctaneRenderForRhino");
+            Host.Ui(() => Panel().tabControl1.SelectedTab = Panel().geometryTabPage);
+            Host.Run("Select All");
+            Assert.True(Host.WaitUntil(() => Panel().createEmitterButton.Enabled));
+            Host.Click(() => Panel(), "createEmitterButton");
+            Host.Ui(() =>
+            {
+                RhinoObject emitter = RhinoDoc.ActiveDoc.Objects.Find(IdOf("Emitter_1"));
+                Assert.Equal("Emitter_1", emitter.GetMaterial(false).Name);
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), emitter.GetMaterial(false).EmissionColor.ToArgb());
+                // The surface spans the light: its centre is the light's.
+                Rhino.Geometry.Point3d centre = emitter.Geometry.GetBoundingBox(true).Center;
+                Assert.Equal(new double[] { 2, 1, 10 }, new[] { centre.X, centre.Y, centre.Z }.Select(d => Math.Round(d, 6)));
+            });
         }
     }
 }
