@@ -71,8 +71,7 @@ namespace OctaneRenderForRhino.Tests
                     IntPtr list = GeometryList();
                     IntPtr mesh = OctaneWrapper.GetPinNode(list, 0);
                     OctaneRenderMaterial red = OctaneRenderMaterial.FindOctaneRenderMaterialByName("Red");
-                    string unknown = "Unknown";
-                    // Host (x, y, z) in metres becomes (x, z, -y); the two objects share one main mesh.
+                    // Host (x, y, z) in millimetres becomes (x, z, -y) in metres; the two objects share one main mesh.
                     Assert.Equal(new double[] { 0, 0, 0, 2, 0, 0, 2, 0, -3, 0, 0, -3, 0, 0, 0, 2, 0, 0, 2, 0, -3 }, Millimetres(MeshField<ApiVector[]>(mesh, "Vertices")));
                     Assert.Equal(new[] { 4, 3 }, MeshField<int[]>(mesh, "VerticesPerPoly"));
                     Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, MeshField<int[]>(mesh, "PolyVertexIndices"));
@@ -83,8 +82,39 @@ namespace OctaneRenderForRhino.Tests
                     Assert.Equal(new float[] { 0, 0, 0, 0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 1, 0 }, MeshField<ApiVector[]>(mesh, "Uvws").SelectMany(a => new[] { a.x, a.y, a.z }));
                     Assert.Equal(new[] { 1, 2, 3, 4, 0, 0, 0 }, MeshField<int[]>(mesh, "PolyUvwIndices"));
                     Assert.Equal(new[] { 0, 1 }, MeshField<int[]>(mesh, "PolyMaterialIndices"));
-                    Assert.Equal(new List<string> { unknown, "Red " + red.Id }, PinNames(mesh));
+                    // The first object has no material the document knows.
+                    Assert.Equal(new List<string> { "Unknown", "Red " + red.Id }, PinNames(mesh));
                     Assert.Equal(red.OctaneApiNode, OctaneWrapper.GetPinNode(mesh, 1));
+                });
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
+
+        [Fact]
+        public void BlockIsSentOnceWithEachInstanceTransform()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("member"));
+            Host.Run("Select member");
+            Host.Run("Block Tree");
+            Host.Run("Select Tree");
+            Host.Run("Move 0 0 5");
+            Host.Run("OctaneRenderForRhino");
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                Host.Ui(() =>
+                {
+                    // Pin 0 is the (empty) main mesh, pin 1 the block: its mesh under a scatter node with the instance transforms.
+                    IntPtr instances = OctaneWrapper.GetPinNode(GeometryList(), 1);
+                    Assert.Equal(OctaneWrapper.NodesEnum.NT_SCATTER, OctaneWrapper.GetNodeType(instances));
+                    Assert.Equal(new double[] { 1, 0, 0, 0, 0, 1, 0, 0.005, 0, 0, 1, 0 }, EngineFloats(instances).Select(f => Math.Round(f, 6)));
+                    IntPtr mesh = OctaneWrapper.GetPinNode(instances, 0);
+                    Assert.Equal(new double[] { 0, 0, 0, 2, 0, 0, 2, 0, -2 }, Millimetres(MeshField<ApiVector[]>(mesh, "Vertices")).Take(9));
+                    Assert.Equal(Enumerable.Repeat(4, 6), MeshField<int[]>(mesh, "VerticesPerPoly"));
                 });
             }
             finally
