@@ -536,6 +536,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         public void StartTimer()
         {
+            if (m_ViewportTimer != null) m_ViewportTimer.Stop();
             m_ViewportTimer = new System.Windows.Forms.Timer();
             m_ViewportTimer.Interval = UiManager.GetConfiguration().m_ConfigurationData.RefreshRate;
             m_ViewportTimer.Tick += new EventHandler(TimerTickEvent);
