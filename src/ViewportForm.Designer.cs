@@ -549,7 +549,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
                 if (!UiManager.IsViewportOpen())
                 {
-                    ((System.Windows.Forms.Timer)sender).Stop();
+                    m_ViewportTimer.Stop();
                     m_ViewportTimer = null;
                 }
                 else
