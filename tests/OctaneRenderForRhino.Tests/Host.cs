@@ -46,6 +46,8 @@ namespace OctaneRenderForRhino.Tests
             Directory.CreateDirectory(TempDir);
             // The plug-in keeps its configuration, resolutions and defaults under the local application data folder.
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(TempDir, "appdata"));
+            // Mono's file dialogs keep their last folder and recent files under the home folder; a fresh one each run.
+            Environment.SetEnvironmentVariable("HOME", TempDir);
             string plugIn = Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "OctaneRenderForRhino.dll");
             RhinoHost.MainWindow window = null;
             ManualResetEvent started = new ManualResetEvent(false);
