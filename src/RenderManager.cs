@@ -292,6 +292,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     {
                         renderWindow.SetProgress(status, progress);
                     }
+                    Application.DoEvents();
                     thread.Join(50);
                 }
                 thread.Join();
