@@ -154,7 +154,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job04_OpenByCommandAndAgainSaysSo()
+        public void OpenByCommandAndAgainSaysSo()
         {
             OpenViewport();
             Host.Run("OctaneRenderOpenViewport");
@@ -164,7 +164,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job04_OpenFromPanelButton()
+        public void OpenFromPanelButton()
         {
             Host.Reset();
             Assert.True(Host.Run("ImportObj " + Host.BoxObj("box")));
@@ -176,7 +176,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job05_CloseBoxAndCommandClose()
+        public void CloseBoxAndCommandClose()
         {
             OpenViewport();
             Host.Ui(() => Viewport().Location = new Point(40, 30));
@@ -196,7 +196,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job43_EmptySceneGivesMessageAndLeavesNoViewportThenOpensWithGeometry()
+        public void EmptySceneGivesMessageAndLeavesNoViewportThenOpensWithGeometry()
         {
             Host.Reset();
             Panel();
@@ -213,7 +213,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job43_RefreshReloadsTheSceneGeometry()
+        public void RefreshReloadsTheSceneGeometry()
         {
             OpenViewport();
             int before = EngineVertices();
@@ -227,7 +227,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job44_StatisticsGrowAndZoomShrinksTheImage()
+        public void StatisticsGrowAndZoomShrinksTheImage()
         {
             OpenViewport();
             int first = Samples();
@@ -242,7 +242,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job45_CameraFollowsTheActiveView()
+        public void CameraFollowsTheActiveView()
         {
             OpenViewport();
             Host.Run("Camera 0 -20 5 1 1 1");
@@ -253,7 +253,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job46_PauseStopsTheSamplesAndContinueGoesOn()
+        public void PauseStopsTheSamplesAndContinueGoesOn()
         {
             OpenViewport();
             Host.Click(Viewport, "ViewportPauseButton");
@@ -270,7 +270,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job47_PickFocusSetsTheFocalDepth()
+        public void PickFocusSetsTheFocalDepth()
         {
             OpenViewport();
             Host.Click(Viewport, "AutofocusCheckBox");
@@ -284,7 +284,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job48_PickMaterialOpensTheOctaneMaterialOrSaysItIsNotOne()
+        public void PickMaterialOpensTheOctaneMaterialOrSaysItIsNotOne()
         {
             Host.Reset();
             Assert.True(Host.Run("ImportObj " + Host.BoxObj("box")));
@@ -318,7 +318,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job49_LockViewIgnoresOtherViews()
+        public void LockViewIgnoresOtherViews()
         {
             OpenViewport();
             Host.Click(Viewport, "lockViewCheckBox");
@@ -332,7 +332,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job50_PickWhiteBalanceSetsTheImager()
+        public void PickWhiteBalanceSetsTheImager()
         {
             OpenViewport();
             Float4 before = Host.Ui(() => Pin("imager", "white_balance").m_NodeValueFloat4);
@@ -345,7 +345,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job52_CameraLockDragAndWheelMoveTheCamera()
+        public void CameraLockDragAndWheelMoveTheCamera()
         {
             OpenViewport();
             Host.Click(Viewport, "cameraLockCheckBox");
@@ -366,7 +366,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job54_SaveRenderInEachFormat()
+        public void SaveRenderInEachFormat()
         {
             OpenViewport();
             Host.WaitUntil(() => Samples() > 0);
@@ -384,7 +384,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job55_SaveEnabledPasses()
+        public void SaveEnabledPasses()
         {
             OpenViewport();
             string path = Path.Combine(Host.TempDir, "passes.exr");
@@ -396,7 +396,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job26_LoadAndClearBackgroundImage()
+        public void LoadAndClearBackgroundImage()
         {
             OpenViewport();
             string png = Path.Combine(Directory.CreateDirectory(Path.Combine(Host.TempDir, "background")).FullName, "red.png");
@@ -419,7 +419,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job51_RenderRegionDragDarkensOutside()
+        public void RenderRegionDragDarkensOutside()
         {
             OpenViewport();
             Host.WaitUntil(() => Stats(3) == "Finished");
@@ -434,7 +434,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job53_ChangeLockHoldsChangesUntilReleased()
+        public void ChangeLockHoldsChangesUntilReleased()
         {
             OpenViewport();
             Assert.True(Host.WaitUntil(() => Stats(3) == "Finished"));
@@ -449,7 +449,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job56_ChooseAnEnabledRenderPass()
+        public void ChooseAnEnabledRenderPass()
         {
             OpenViewport();
             Color beauty = PixelAfterChange();
@@ -468,7 +468,7 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void Job57_ClayModeChangesTheImage()
+        public void ClayModeChangesTheImage()
         {
             OpenViewport();
             Color before = PixelAfterChange();
