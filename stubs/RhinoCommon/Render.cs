@@ -184,8 +184,61 @@ namespace Rhino.Render
     {
         protected RenderEnvironment() { }
 
-        /// <summary>The host program has no environments, so this stays null.</summary>
-        public static RenderEnvironment CurrentEnvironment { get; internal set; }
+        /// <summary>The active document's environment.</summary>
+        public static RenderEnvironment CurrentEnvironment { get { return RhinoDoc.ActiveDoc != null ? RhinoDoc.ActiveDoc.m_Environment : null; } }
+    }
+
+    // A document's environment: a plain background, or an image texture in its "texture" slot.
+    internal class BasicEnvironment : RenderEnvironment
+    {
+        public override string TypeName { get { return "Basic Environment"; } }
+        public override string TypeDescription { get { return "A background colour or image"; } }
+        public override Bitmap Icon(System.Drawing.Size size) { return new Bitmap(size.Width, size.Height); }
+        protected override void OnAddUserInterfaceSections() { }
+
+        /// <summary>Sets the image file of the "texture" child (made the first time); an empty name empties the slot.</summary>
+        internal void SetImage(string fileName)
+        {
+            if (fileName == "")
+            {
+                m_Children.Remove("texture");
+                return;
+            }
+            RenderContent texture = FindChild("texture");
+            if (texture == null)
+            {
+                texture = new ImageTexture();
+                m_Children["texture"] = texture;
+            }
+            texture.Fields.Set("filename", fileName);
+        }
+    }
+
+    // An image file texture; its "filename" field holds the path.
+    internal class ImageTexture : RenderTexture
+    {
+        internal ImageTexture() { Fields.Add("filename", ""); }
+
+        public override string TypeName { get { return "Image Texture"; } }
+        public override string TypeDescription { get { return "An image file"; } }
+        public override Bitmap Icon(System.Drawing.Size size) { return new Bitmap(size.Width, size.Height); }
+        protected override void OnAddUserInterfaceSections() { }
+
+        public override TextureEvaluator CreateEvaluator() { return new ImageEvaluator(((StringField)Fields.GetField("filename")).Value); }
+
+        class ImageEvaluator : TextureEvaluator
+        {
+            Bitmap m_Image;
+            internal ImageEvaluator(string fileName) { m_Image = new Bitmap(fileName); }
+
+            /// <summary>The pixel at (u, v), with v up from the bottom row.</summary>
+            public override Color4f GetColor(Point3d uvw, Vector3d duvwdx, Vector3d duvwdy)
+            {
+                int x = Math.Max(0, Math.Min(m_Image.Width - 1, (int)(uvw.X * m_Image.Width)));
+                int y = Math.Max(0, Math.Min(m_Image.Height - 1, (int)((1 - uvw.Y) * m_Image.Height)));
+                return new Color4f(m_Image.GetPixel(x, y));
+            }
+        }
     }
 
     public abstract class TextureEvaluator

@@ -23,6 +23,7 @@ namespace Rhino
     {
         internal List<RenderMaterial> m_RenderMaterials = new List<RenderMaterial>();
         internal string m_Path = "";
+        internal RenderEnvironment m_Environment = new BasicEnvironment();
 
         internal RhinoDoc()
         {

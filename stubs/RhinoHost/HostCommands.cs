@@ -23,7 +23,7 @@ namespace RhinoHost
         List<Tuple<Point3d, Point3d>> m_AnimationFrames = new List<Tuple<Point3d, Point3d>>();
 
         static readonly string[] s_Names = { "Render", "New", "Save", "Open", "Import", "ImportObj", "Options", "OptionsPage", "Select", "Move", "Delete",
-            "Block", "Camera", "View", "Light", "Sun", "Material", "RecordAnimation", "ViewFirstFrame", "SaveRenderWindow", "Exit" };
+            "Block", "Camera", "View", "Light", "Sun", "Environment", "Material", "RecordAnimation", "ViewFirstFrame", "SaveRenderWindow", "Exit" };
 
         internal HostCommands(MainWindow window) { m_Window = window; }
 
@@ -81,6 +81,7 @@ namespace RhinoHost
                 case "view": return () => SetView(rest);
                 case "light": return () => AddLight(a);
                 case "sun": return () => Sun(a);
+                case "environment": return () => SetEnvironment(rest);
                 case "material": return () => NewMaterial(rest);
                 case "recordanimation": return () => RecordAnimation(int.Parse(a[0]));
                 case "viewfirstframe": return ViewFirstFrame;
@@ -223,6 +224,13 @@ namespace RhinoHost
             bool on = a[0].Equals("On", StringComparison.OrdinalIgnoreCase);
             Vector3d vector = a.Length > 3 ? new Vector3d(D(a[1]), D(a[2]), D(a[3])) : Doc.Lights.Sun.Vector;
             Doc.Lights.SetSun(on, vector);
+            return true;
+        }
+
+        /// <summary>Environment FILE puts an image texture with that file in the environment's "texture" slot; None empties it.</summary>
+        bool SetEnvironment(string fileName)
+        {
+            ((BasicEnvironment)RenderEnvironment.CurrentEnvironment).SetImage(fileName.Equals("None", StringComparison.OrdinalIgnoreCase) ? "" : fileName);
             return true;
         }
 
