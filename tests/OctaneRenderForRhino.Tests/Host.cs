@@ -23,6 +23,7 @@ namespace OctaneRenderForRhino.Tests
         static RhinoHost.MainWindow s_Window;
         static readonly Queue<object> s_Answers = new Queue<object>();
         public static readonly List<string> Messages = new List<string>();
+        static readonly Dictionary<Form, DateTime> s_FileDialogSeen = new Dictionary<Form, DateTime>();
         public static readonly string TempDir = Path.Combine(Path.GetTempPath(), "octane-tests-" + Guid.NewGuid().ToString("N"));
 
         static readonly object s_StartLock = new object();
@@ -168,6 +169,13 @@ namespace OctaneRenderForRhino.Tests
                 }
                 else if (form.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm" && FindFileNameBox(form) != null)
                 {
+                    // Mono's file dialog makes thumbnails on a thread that calls back into the UI; closing it while that
+                    // runs deadlocks, so the dialog is answered only once it has been up for a while.
+                    if (!s_FileDialogSeen.ContainsKey(form))
+                        s_FileDialogSeen[form] = DateTime.Now;
+                    if (DateTime.Now - s_FileDialogSeen[form] < TimeSpan.FromMilliseconds(500))
+                        continue;
+                    s_FileDialogSeen.Remove(form);
                     string path = NextAnswer() as string;
                     if (path == null)
                     {

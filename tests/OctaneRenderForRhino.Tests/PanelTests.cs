@@ -171,6 +171,7 @@ namespace OctaneRenderForRhino.Tests
             Assert.Equal(second, Host.Ui(() => OctaneWrapper.GetStringAttribute(texture.m_OctaneApiNode, "filename")));
             Host.Run("OctaneRenderCloseViewport");
             Host.Run("Environment None");
+            Host.Ui(() => { UiManager.GetSetupForm().syncEnvironmentStripMenuItem.Checked = false; });
         }
 
         [Fact]
@@ -178,12 +179,14 @@ namespace OctaneRenderForRhino.Tests
         {
             Host.Reset();
             Panel();
-            Host.Run("Environment " + Host.WriteFile("sky1.hdr", "x"));
+            // A folder of its own, so the file dialog lists only these files.
+            Directory.CreateDirectory(Path.Combine(Host.TempDir, "pick"));
+            Host.Run("Environment " + Host.WriteFile("pick/sky1.hdr", "x"));
             Select("");
             Menu("loadEnvironmentFromRhinoToolStripMenuItem");
             Host.Run("Environment None");
             Node texture = Select("environment/texture");
-            string picked = Host.WriteFile("picked.png", "x");
+            string picked = Host.WriteFile("pick/picked.png", "x");
             Host.Answer(picked);
             Host.Ui(() => Host.Field<Button>(texture, "m_NodeEditCtrl_ImageButton").PerformClick());
             Assert.Equal(picked, texture.m_NodeValueString);

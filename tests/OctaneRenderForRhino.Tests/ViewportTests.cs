@@ -373,7 +373,7 @@ namespace OctaneRenderForRhino.Tests
             for (int format = 0; format < 4; format++)
             {
                 Host.Ui(() => UiManager.Configuration.FileSaveFormat = format);
-                string path = Path.Combine(Host.TempDir, "render" + format + (format <= 1 ? ".png" : ".exr"));
+                string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Host.TempDir, "saved")).FullName, "render" + format + (format <= 1 ? ".png" : ".exr"));
                 Host.Answer(path);
                 Host.Click(Viewport, "buttonSaveImage");
                 Assert.True(File.Exists(path), path);
@@ -387,7 +387,7 @@ namespace OctaneRenderForRhino.Tests
         public void SaveEnabledPasses()
         {
             OpenViewport();
-            string path = Path.Combine(Host.TempDir, "passes.exr");
+            string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Host.TempDir, "saved")).FullName, "passes.exr");
             Host.Answer(path);
             Host.Click(Viewport, "buttonSavePasses");
             Assert.True(File.Exists(path));
