@@ -2778,7 +2778,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     Node nodeChild = theNewSelectedTreeNode.m_FirstChild;
                     while (nodeChild != null)
                     {
-                      nodeChild.m_TreeView.Nodes.Remove(nodeChild.m_TreeNode);
+                      nodeChild.m_TreeNode.Remove();
                       nodeChild.m_TreeNode = null;
                       nodeChild = nodeChild.m_NextSibling;
                     }
