@@ -67,7 +67,7 @@ namespace OctaneRenderForRhino.Tests
             });
         }
 
-        static OctaneMaterialTreeControl FindSection(Control c)
+        internal static OctaneMaterialTreeControl FindSection(Control c)
         {
             if (c is OctaneMaterialTreeControl)
                 return (OctaneMaterialTreeControl)c;

@@ -50,20 +50,7 @@ namespace OctaneRenderForRhino.Tests
             Host.Run("ImportObj " + Host.BoxObj("box"));
             Host.Run("Select box");
             Host.Run("Material Red");
-            return Host.Ui(() => FindSection(Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MaterialEditor" && f.Visible)));
-        }
-
-        static OctaneMaterialTreeControl FindSection(Control c)
-        {
-            if (c is OctaneMaterialTreeControl)
-                return (OctaneMaterialTreeControl)c;
-            foreach (Control child in c.Controls)
-            {
-                OctaneMaterialTreeControl found = FindSection(child);
-                if (found != null)
-                    return found;
-            }
-            return null;
+            return Host.Ui(() => MaterialTests.FindSection(Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MaterialEditor" && f.Visible)));
         }
 
         /// <summary>Clicks the editor's tree item of a pin path such as "bump/transform/scale"; its edit controls are built.</summary>
