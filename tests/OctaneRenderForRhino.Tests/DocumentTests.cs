@@ -30,7 +30,7 @@ namespace OctaneRenderForRhino.Tests
             RenderTests.OpenPanel();
             Host.Run("Material Red");
             Host.Run("Select box");
-            Host.WaitUntil(() => UiManager.GetSetupForm().liveUpdateCheckBox.Enabled);
+            Host.WaitUntil(() => UiManager.GetSetupForm().liveUpdateCheckBox.Enabled && !UiManager.GetSetupForm().liveUpdateCheckBox.Checked);
             Host.Click(() => UiManager.GetSetupForm(), "liveUpdateCheckBox");
             Host.Click(() => UiManager.GetSetupForm(), "saveRendertargetToViewToolStripMenuItem1");
             Host.Click(() => UiManager.GetSetupForm(), "syncEnvironmentStripMenuItem");

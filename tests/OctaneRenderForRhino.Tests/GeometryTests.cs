@@ -190,7 +190,7 @@ namespace OctaneRenderForRhino.Tests
             Host.Run("ImportObj " + Host.BoxObj("still"));
             Host.Run("OctaneRenderForRhino");
             Host.Run("Select live");
-            Assert.True(Host.WaitUntil(() => Panel().liveUpdateCheckBox.Enabled));
+            Assert.True(Host.WaitUntil(() => Panel().liveUpdateCheckBox.Enabled && !Panel().liveUpdateCheckBox.Checked));
             Host.Click(() => Panel(), "liveUpdateCheckBox");
             Host.Run("OctaneRenderOpenViewport");
             try

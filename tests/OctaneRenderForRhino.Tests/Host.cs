@@ -25,6 +25,7 @@ namespace OctaneRenderForRhino.Tests
         public static readonly List<string> Messages = new List<string>();
         static readonly Dictionary<Form, DateTime> s_FileDialogSeen = new Dictionary<Form, DateTime>();
         public static readonly string TempDir = Path.Combine(Path.GetTempPath(), "octane-tests-" + Guid.NewGuid().ToString("N"));
+        static readonly string s_DialogFolder = Path.Combine(TempDir, "dialogs");
 
         static readonly object s_StartLock = new object();
 
@@ -44,7 +45,7 @@ namespace OctaneRenderForRhino.Tests
 
         static void Start()
         {
-            Directory.CreateDirectory(TempDir);
+            Directory.CreateDirectory(s_DialogFolder);
             // The plug-in keeps its configuration, resolutions and defaults under the local application data folder.
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(TempDir, "appdata"));
             // Mono's file dialogs keep their last folder and recent files under the home folder; a fresh one each run.
@@ -157,6 +158,10 @@ namespace OctaneRenderForRhino.Tests
 
         static void AnswerDialogs()
         {
+            // Mono's file dialog opens in the last folder used, and makes thumbnails of the images it lists on a thread
+            // of its own; an empty folder keeps that thread from running beside the plug-in's own drawing.
+            MethodInfo setConfig = typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig")?.GetMethod("SetValue");
+            setConfig?.Invoke(null, new object[] { "FileDialog", "LastFolder", s_DialogFolder });
             foreach (Form form in new ArrayList(Application.OpenForms))
             {
                 if (!form.Visible || !form.Modal)

@@ -110,6 +110,35 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void HostShutdownExitsTheEngine()
+        {
+            Host.Reset();
+            Panel();
+            // The host shuts the plug-in down on Exit and then ends; the engine's graph is put back afterwards for the other tests.
+            FieldInfo[] state = new[] { "s_Started", "s_RenderTarget", "s_Frame", "s_Paused" }
+                .Select(name => typeof(OctaneWrapper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static)).ToArray();
+            object[] saved = state.Select(f => f.GetValue(null)).ToArray();
+            System.Collections.IDictionary nodes = (System.Collections.IDictionary)typeof(OctaneWrapper).GetField("s_Nodes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            System.Collections.Hashtable savedNodes = new System.Collections.Hashtable(nodes);
+            try
+            {
+                Host.Ui(() => typeof(Rhino.PlugIns.PlugIn).GetMethod("Shutdown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(OctaneRenderForRhinoPlugIn.Instance, null));
+                Assert.False((bool)state[0].GetValue(null));
+                Assert.Empty(nodes);
+            }
+            finally
+            {
+                Host.Ui(() =>
+                {
+                    foreach (System.Collections.DictionaryEntry node in savedNodes)
+                        nodes[node.Key] = node.Value;
+                    for (int i = 0; i < state.Length; i++)
+                        state[i].SetValue(null, saved[i]);
+                });
+            }
+        }
+
+        [Fact]
         public void EditingFloatIntBoolVectorAndListValuesSetsTreeAndEngine()
         {
             Host.Reset();
