@@ -515,7 +515,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         /// <summary>
         /// Converts the first selected rectangular light into a surface carrying a new emissive
-        /// material. The break after the first light means at most one emitter is made per call.
+        /// material. The break after the first emitter means at most one emitter is made per call.
         /// </summary>
         public static void MenuCommand_CreateEmitter()
         {
@@ -615,9 +615,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             }
 
 
+                            break;
                         }
-
-                        break;
                     }
                 }
             } // foreach object

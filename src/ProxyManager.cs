@@ -142,6 +142,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             UiManager.GetSetupForm().objFilenameLabel.Enabled = enabled;
             UiManager.GetSetupForm().objDeleteButton.Enabled = enabled;
             UiManager.GetSetupForm().objSelectFileButton.Enabled = enabled;
+            UiManager.GetSetupForm().objSelectORBXButton.Enabled = enabled;
+            UiManager.GetSetupForm().objReplicateButton.Enabled = enabled;
         }
 
         static public void SetProxyOtherFieldsEnabled(bool enabled)
@@ -286,7 +288,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         /// <summary>
         /// Refreshes the setup panel from the current Rhino selection. The proxy fields are only
-        /// editable when exactly one selected meshable object is a block instance.
+        /// editable when the selection's one meshable object is a block instance.
         /// </summary>
         static public void SetupProxyButton()
         {
@@ -378,7 +380,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 return;
             }
 
-            if (instancedObjects.Count>1)
+            if (meshableObjects.Count>1)
             {
                 SetProxyObjNameEnabled(false);
                 SetProxyOtherFieldsEnabled(false);

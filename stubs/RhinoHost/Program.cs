@@ -57,8 +57,9 @@ namespace RhinoHost
             RhinoApp.s_RunScript = RunLine;
             m_Commands = new HostCommands(this);
 
-            // Idle is raised whenever the message queue empties; the timer makes sure it keeps coming.
-            Application.Idle += (s, e) => RhinoApp.OnIdle();
+            // Idle is raised whenever the message queue empties, except inside a modal dialog's loop (the CAD program raises
+            // it from its main loop only); the timer makes sure it keeps coming.
+            Application.Idle += (s, e) => { if (!Application.OpenForms.Cast<Form>().Any(f => f.Modal)) RhinoApp.OnIdle(); };
             System.Windows.Forms.Timer wake = new System.Windows.Forms.Timer { Interval = 250 };
             wake.Tick += (s, e) => { };
             wake.Start();

@@ -448,6 +448,20 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void BlockWithAProxySelectedWithOtherObjectsDisablesTheProxyFields()
+        {
+            Host.Reset();
+            TreeWithLeaf();
+            Host.Run("ImportObj " + Host.BoxObj("other"));
+            Host.Run("Light Point 0 0 10");
+            Host.Messages.Clear();
+            Host.Run("Select All");
+            Assert.True(Host.WaitUntil(() => !Panel().objSelectFileButton.Enabled));
+            Assert.True(Host.Ui(() => !Panel().objSelectORBXButton.Enabled && !Panel().objReplicateButton.Enabled && !Panel().xScaleTextBox.Enabled && !Panel().csvSelectFileButton.Enabled));
+            Assert.Empty(Host.Messages);
+        }
+
+        [Fact]
         public void ReplicateCopiesTheProxyToEveryInstanceOfTheBlock()
         {
             Host.Reset();
@@ -487,6 +501,8 @@ namespace OctaneRenderForRhino.Tests
         public void EmitterSurfaceFromTheRectangularLight()
         {
             Host.Reset();
+            // A point light selected beside it, ahead of it in the document.
+            Host.Run("Light Point 0 0 5");
             Host.Run("Light Rectangular 0 0 10 4 0 0 0 2 0");
             Host.Run("OctaneRenderForRhino");
             Host.Ui(() => Panel().tabControl1.SelectedTab = Panel().geometryTabPage);
