@@ -175,8 +175,22 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         chnode = node.GetChildNode("fov");
                         if (chnode != null)
                         {
-                            chnode.m_NodeValueFloat4.x = CameraChangeMonitor.CalculateFov(perspective);
-                            chnode.SetOctaneApiNodeValue();
+                            // A parallel view's negative width in millimetres goes to the scale pin
+                            // in metres, as in CameraChangeMonitor.UpdateOctaneCamera.
+                            float fov = CameraChangeMonitor.CalculateFov(perspective);
+                            Node scaleNode = node.GetChildNode("scale");
+                            if (fov < 0 && scaleNode != null)
+                            {
+                                scaleNode.m_NodeValueFloat4.x = -(fov / 1000);
+                                scaleNode.SetOctaneApiNodeValue();
+                                scaleNode.SetTreeItemText();
+                                chnode.GetOctaneApiNodeValue();
+                            }
+                            else
+                            {
+                                chnode.m_NodeValueFloat4.x = fov;
+                                chnode.SetOctaneApiNodeValue();
+                            }
                             chnode.SetTreeItemText();
                         }
 						// With a non-zero shutter speed, the camera is appended as the last

@@ -81,6 +81,25 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void RenderOfAParallelViewPutsItsWidthOnTheScalePin()
+        {
+            Host.Reset();
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            OpenPanel();
+            // The host's parallel view is as wide as its eye-target distance makes it.
+            Host.Run("Camera 1 1 10 1 1 0 50 Parallel");
+            Host.Run("Render");
+            float near = Host.Ui(() => EngineValue(CameraPin("scale")).x);
+            Host.Run("Camera 1 1 40 1 1 0 50 Parallel");
+            Host.Run("Render");
+            float far = Host.Ui(() => EngineValue(CameraPin("scale")).x);
+            Assert.Equal(4 * near, far, 4);
+            Assert.True(near > 0);
+            Assert.True(Host.Ui(() => CameraPin("fov").m_NodeValueFloat4.x) > 0);
+            Host.Run("View Perspective");
+        }
+
+        [Fact]
         public void RenderOfAnEmptySceneSaysSoAndEndsTheRender()
         {
             Host.Reset();
