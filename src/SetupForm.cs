@@ -267,11 +267,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             m_CudaDeviceLabels.Add(cudaDeviceLabel8);
 
 
-            HostManager.HandleViewChangeEvent();
-
             // ViewManager takes the tree and the parameter group box here. FillTreeView and
             // CreateNodeEditControls further down depend on it.
             ViewManager.SetTreeView(settingsTreeView, groupBoxSettings);
+            HostManager.HandleViewChangeEvent();
             SetupTreeIcons();
             // If the stored value differs from the designer default, setting Checked raises
             // resolutionLockCheckBox_CheckedChanged. That handler writes the value straight back
