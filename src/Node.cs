@@ -3027,7 +3027,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 node.m_Package = node.m_NodeValueString.Substring(node.m_NodeValueString.IndexOf(PKG_STRING) + 4);
                                 node.m_NodeValueString = node.m_NodeValueString.Substring(0,node.m_NodeValueString.IndexOf(PKG_STRING));
                             }
-                            else if (node.m_NodeValueString.Length > 0 && !node.m_NodeValueString.Contains("\\"))
+                            else if (node.m_NodeValueString.Length > 0 && !node.m_NodeValueString.Contains("\\") && !Path.IsPathRooted(node.m_NodeValueString))
                             {
                                 // it must be a texturemap in the favourites folder - convert to path
                                 node.m_NodeValueString = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\OctaneRender for Rhinoceros\\Favourites\\" + node.m_NodeValueString;

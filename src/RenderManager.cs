@@ -137,8 +137,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         /// </summary>
         public static void CheckCameraMonitor()
         {
-            // The timer still ticks while StartRender pumps messages during a scene load.
-            if (m_MeshLoader != null)
+            // The timer still ticks while StartRender pumps messages during a scene load, and under a
+            // prompt while a replaced render target's tree is read back (it has no camera yet).
+            if (m_MeshLoader != null || GetCurrentRenderTargetNode().GetChildNode("camera") == null)
             {
                 return;
             }
@@ -383,7 +384,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         /// </summary>
         public static void UpdateViewport()
         {
-            if (!UiManager.IsViewportOpen() || m_MeshLoader != null)
+            if (!UiManager.IsViewportOpen() || m_MeshLoader != null || GetCurrentRenderTargetNode().GetChildNode("camera") == null)
             {
                 return;
             }

@@ -537,6 +537,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         public static void ChangeToEnvironmentLighting(string hdrFile)
         {
+            StoreGeometrygroupApiNode();
            // if the user already has a default view selected, that's where we want to load the rendertarget for
             Node node = m_TreeView.Nodes[0].Tag as Node;
 

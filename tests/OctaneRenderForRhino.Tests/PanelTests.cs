@@ -204,6 +204,30 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void LoadingTheHostEnvironmentAfterTheRenderTargetWasReplacedKeepsTheGeometry()
+        {
+            Host.Reset();
+            Panel();
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            Host.Run("OctaneRenderOpenViewport");
+            Select("");
+            Menu("saveAsDeafultToolStripMenuItem1");
+            Menu("loadFromDefaultToolStripMenuItem");
+            // Reopening the viewport loads the scene anew; the geometry stored by Load from Default is gone.
+            Host.Run("OctaneRenderCloseViewport");
+            Host.Run("OctaneRenderOpenViewport");
+            Func<IntPtr> geometry = () => OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
+            IntPtr scene = Host.Ui(geometry);
+            Host.Run("Environment " + Host.WriteFile("sky1.hdr", "x"));
+            Select("");
+            Menu("loadEnvironmentFromRhinoToolStripMenuItem");
+            Assert.Equal(scene, Host.Ui(geometry));
+            Assert.NotEqual(IntPtr.Zero, scene);
+            Host.Run("OctaneRenderCloseViewport");
+            Host.Run("Environment None");
+        }
+
+        [Fact]
         public void ImageButtonPutsTheChosenFileOnTheTexturePin()
         {
             Host.Reset();
@@ -302,6 +326,34 @@ namespace OctaneRenderForRhino.Tests
             Node exposure = Pin("imager/exposure");
             Assert.Equal(1.75f, exposure.m_NodeValueFloat4.x);
             Assert.Equal(1.75f, EngineFloat(exposure).x);
+        }
+
+        [Fact]
+        public void AnImagePathSurvivesTheDefaultAndAMissingOneIsAskedForUnderTheViewport()
+        {
+            Host.Reset();
+            Panel();
+            string sky = Host.WriteFile("sky1.hdr", "x");
+            Host.Run("Environment " + sky);
+            Host.Run("ImportObj " + Host.BoxObj("box"));
+            Host.Run("OctaneRenderOpenViewport");
+            Select("");
+            Menu("loadEnvironmentFromRhinoToolStripMenuItem");
+            Menu("saveAsDeafultToolStripMenuItem1");
+            Menu("loadFromDefaultToolStripMenuItem");
+            Node texture = Pin("environment/texture");
+            Assert.Equal(sky, texture.m_NodeValueString);
+            Assert.Equal(sky, Host.Ui(() => OctaneWrapper.GetStringAttribute(texture.m_OctaneApiNode, "filename")));
+
+            // The relink prompt stays up for a while, so the viewport's timer ticks under it.
+            File.Delete(sky);
+            int prompts = 0;
+            Host.Answer(Enumerable.Repeat<Func<Form, bool>>(form => ++prompts < 20, 20).Cast<object>().ToArray());
+            Menu("loadFromDefaultToolStripMenuItem");
+            Assert.True(prompts > 1);
+            Assert.Empty(Host.Messages);
+            Host.Run("OctaneRenderCloseViewport");
+            Host.Run("Environment None");
         }
 
         [Fact]
