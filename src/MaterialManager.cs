@@ -24,7 +24,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         static public bool NodeIsAMaterial(Node node)
         {
-            return m_Materials.ContainsValue(node);
+            return node.IsOctaneRenderMaterial;
         }
 
         static public void ClearAllMaterials()

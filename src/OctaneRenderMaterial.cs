@@ -21,7 +21,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         /// The material's node tree. It stays null until CreateOctaneMaterial or
         /// CreateNodesFromApiNodes builds it, and DeleteMaterialNode resets it to null.
         /// </summary>
-        private Node m_MaterialNode;
+        internal Node m_MaterialNode;
 
         /// <summary>
         /// SaveNodesToField sets this to true only around its own Fields.Set call, then always

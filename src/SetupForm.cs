@@ -3760,9 +3760,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // Reloads the render target's maps and every material's maps, then issues a single
             // change update for all of them.
             RenderManager.GetCurrentRenderTargetNode().ReloadAllTexturemaps();
-            foreach (Node aMaterial in MaterialElementManager.m_Materials.Values)
+            foreach (RenderMaterial renderMaterial in RhinoDoc.ActiveDoc.RenderMaterials)
             {
-              aMaterial.ReloadAllTexturemaps();
+              OctaneRenderMaterial octaneRenderMaterial = renderMaterial as OctaneRenderMaterial;
+              if ((octaneRenderMaterial != null) && (octaneRenderMaterial.m_MaterialNode != null))
+                octaneRenderMaterial.m_MaterialNode.ReloadAllTexturemaps();
             }
             RenderManager.UpdateChangeManager(false);
           }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using MelveRo.OctaneRender.RhinoPlugin;
@@ -95,6 +96,54 @@ namespace OctaneRenderForRhino.Tests
         static string[] TreeTexts(OctaneMaterialTreeControl editor)
         {
             return Host.Ui(() => editor.treeView1.Nodes[0].Nodes.Cast<TreeNode>().Select(t => t.Text).ToArray());
+        }
+
+        /// <summary>Right-clicks the root item of the open editor's tree and clicks the named item of the menu that opens.</summary>
+        static void RootMenu(string item)
+        {
+            OctaneMaterialTreeControl editor = Editor();
+            Host.Ui(() =>
+            {
+                Rectangle r = editor.treeView1.Nodes[0].Bounds;
+                typeof(OctaneMaterialTreeControl).GetMethod("treeView1_MouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(editor, new object[] { editor.treeView1, new MouseEventArgs(MouseButtons.Right, 1, r.X + 2, r.Y + 2, 0) });
+            });
+            Host.Ui(() =>
+            {
+                ContextMenuStrip menu = Host.Field<ContextMenuStrip>(editor, "contextMenuStripMaterials");
+                ToolStripItem menuItem = menu.Items.Cast<ToolStripItem>().First(i => i.Text == item);
+                bool enabled = menuItem.Enabled;
+                menu.Close();
+                Assert.True(enabled);
+                menuItem.PerformClick();
+            });
+        }
+
+        /// <summary>The engine node on the material's pin of the meshes under the render target's "mesh" pin.</summary>
+        static IntPtr MeshPin(OctaneRenderMaterial material)
+        {
+            return Host.Ui(() =>
+            {
+                IntPtr list = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
+                for (int i = 0; i < OctaneWrapper.GetPinCount(list); i++)
+                {
+                    IntPtr mesh = OctaneWrapper.GetPinNode(list, i);
+                    for (int j = 0; j < OctaneWrapper.GetPinCount(mesh); j++)
+                        if (OctaneWrapper.GetPinName(mesh, j).EndsWith(material.Id.ToString()))
+                            return OctaneWrapper.GetPinNode(mesh, j);
+                }
+                return IntPtr.Zero;
+            });
+        }
+
+        /// <summary>The pixel at the centre of the viewport's image.</summary>
+        static Color ViewportCentre()
+        {
+            return Host.Ui(() =>
+            {
+                Bitmap image = (Bitmap)UiManager.GetViewportForm().pictureBox1.Image;
+                return image.GetPixel(image.Width / 2, image.Height / 2);
+            });
         }
 
         [Fact]
@@ -235,6 +284,73 @@ namespace OctaneRenderForRhino.Tests
             Assert.Same(red, Object("ball").RenderMaterial);
             Assert.Equal(redSaved, Saved(red));
             Assert.Equal(new[] { "Red", "Brick (Octane)" }, Host.Ui(() => RhinoDoc.ActiveDoc.RenderMaterials.Select(m => m.Name).ToArray()));
+        }
+
+        [Fact]
+        public void PastingAWholeMaterialMovesItsObjectToThePastedEngineNode()
+        {
+            Start();
+            Host.Run("ImportObj " + Host.BoxObj("ball"));
+            Host.Run("Material MatA");
+            Host.Ui(() => Host.Field<TextBox>(Select(Editor(), "roughness"), "m_NodeEditCtrl_TextBox1").Text = "0.5");
+            Host.Run("Select ball");
+            Host.Run("Material MatB");
+            OctaneRenderMaterial matA = Material("MatA"), matB = Material("MatB");
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                IntPtr old = Host.Ui(() => matB.OctaneApiNode);
+                Assert.Equal(old, MeshPin(matB));
+                Host.Ui(() => matA.OpenInEditor());
+                RootMenu("Copy");
+                Host.Ui(() => matB.OpenInEditor());
+                RootMenu("Paste");
+                IntPtr pasted = Host.Ui(() => matB.OctaneApiNode);
+                Assert.NotEqual(old, pasted);
+                Assert.Equal(0.5f, Value(pasted, "roughness").x);
+                Assert.Equal(pasted, MeshPin(matB));
+                Assert.Empty(Host.Messages);
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
+        }
+
+        [Fact]
+        public void ReloadAllTexturemapsReloadsTheMaterialsImageTexture()
+        {
+            Start();
+            Host.Run("Material Textured");
+            string png = Path.Combine(Host.TempDir, "green.png");
+            Action<Color> paint = colour =>
+            {
+                using (Bitmap bitmap = new Bitmap(4, 4))
+                {
+                    using (Graphics g = Graphics.FromImage(bitmap))
+                        g.Clear(colour);
+                    bitmap.Save(png);
+                }
+            };
+            paint(Color.Lime);
+            Node diffuse = Select(Editor(), "diffuse");
+            Host.Answer(png);
+            Host.Ui(() => Host.Field<ComboBox>(diffuse, "m_NodeEditCtrl_NodeTypeComboBox").SelectedItem = "Image texture");
+            Host.Run("OctaneRenderOpenViewport");
+            try
+            {
+                Assert.True(Host.WaitUntil(() => UiManager.GetViewportForm().pictureBox1.Image != null));
+                Assert.True(Host.WaitUntil(() => ViewportCentre().G > ViewportCentre().R), ViewportCentre().ToString());
+                paint(Color.Orange);
+                PanelTests.Select("");
+                PanelTests.Menu("reloadAllTexturemapsToolStripMenuItem1");
+                Assert.True(Host.WaitUntil(() => ViewportCentre().R > ViewportCentre().G), ViewportCentre().ToString());
+                Assert.Empty(Host.Messages);
+            }
+            finally
+            {
+                Host.Run("OctaneRenderCloseViewport");
+            }
         }
     }
 }
