@@ -296,7 +296,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
             catch (Exception ex)
             {
-                Log("Cannot load " + path + ": " + ex.Message, true);
+                Log("Cannot load " + path + ": " + ex.Message, false);
                 return IntPtr.Zero;
             }
         }

@@ -196,8 +196,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             var f = new Frame();
             EngineNode res = Child(rt, "resolution"), kernel = Child(rt, "kernel"), camera = Child(rt, "camera"), env = Child(rt, "environment"),
                 imager = Child(rt, "imager"), post = Child(rt, "postproc");
-            f.Width = Math.Max(1, Math.Min(16384, res == null ? 1024 : res.I.x));
-            f.Height = Math.Max(1, Math.Min(16384, res == null ? 576 : res.I.y));
+            f.Width = Math.Max(1, Math.Min(1000, res == null ? 1024 : res.I.x));   // the demo engine renders at most 1000 x 600
+            f.Height = Math.Max(1, Math.Min(600, res == null ? 576 : res.I.y));
             f.MaxSamples = Math.Max(1, IntX(kernel, "maxsamples", 500));
             f.Kernel = kernel == null ? T_DIRECT : kernel.Type;
             f.InfoType = IntX(kernel, "type", 0);

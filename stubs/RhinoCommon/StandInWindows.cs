@@ -43,7 +43,7 @@ namespace RhinoCommonStandIn
             s_Editor.Activate();
         }
 
-        /// <summary>Shows the content's new data in the open editor's sections.</summary>
+        /// <summary>Shows the content's new data in the open editor's sections and asks for a new preview.</summary>
         internal static void Refresh(RenderContent content)
         {
             if (Current == null || Current.m_Content != content)
@@ -54,6 +54,8 @@ namespace RhinoCommonStandIn
                 if (ui != null)
                     ui.UserInterfaceDisplayData(section, new RenderContent[] { content });
             }
+            // The content changed: a new preview, asked for once the plug-in's edit has returned.
+            Current.BeginInvoke((MethodInvoker)(() => { if (Current != null && Current.m_Content == content) Current.ShowPreview(content); }));
         }
 
         void Display(RenderContent content)
