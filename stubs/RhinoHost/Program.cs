@@ -58,8 +58,13 @@ namespace RhinoHost
             m_Commands = new HostCommands(this);
 
             // Idle is raised whenever the message queue empties, except inside a modal dialog's loop (the CAD program raises
-            // it from its main loop only); the timer makes sure it keeps coming.
-            Application.Idle += (s, e) => { if (!Application.OpenForms.Cast<Form>().Any(f => f.Modal)) RhinoApp.OnIdle(); };
+            // it from its main loop only): Mono raises Application.Idle in each message loop, also while a dialog is not yet
+            // or no longer listed as open, so the loops on the stack are counted. The timer makes sure Idle keeps coming.
+            Application.Idle += (s, e) =>
+            {
+                if (new System.Diagnostics.StackTrace().GetFrames().Count(f => f.GetMethod()?.Name == "RunLoop") <= 1)
+                    RhinoApp.OnIdle();
+            };
             System.Windows.Forms.Timer wake = new System.Windows.Forms.Timer { Interval = 250 };
             wake.Tick += (s, e) => { };
             wake.Start();

@@ -333,27 +333,41 @@ namespace OctaneRenderForRhino.Tests
         {
             Host.Reset();
             Panel();
+            // The default render target is put back afterwards: the other tests expect a daylight environment.
+            string defaults = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + Node.defaultsFolder + "\\rendertarget.xml";
+            byte[] saved = File.Exists(defaults) ? File.ReadAllBytes(defaults) : null;
             string sky = Host.WriteFile("sky1.hdr", "x");
             Host.Run("Environment " + sky);
             Host.Run("ImportObj " + Host.BoxObj("box"));
             Host.Run("OctaneRenderOpenViewport");
-            Select("");
-            Menu("loadEnvironmentFromRhinoToolStripMenuItem");
-            Menu("saveAsDeafultToolStripMenuItem1");
-            Menu("loadFromDefaultToolStripMenuItem");
-            Node texture = Pin("environment/texture");
-            Assert.Equal(sky, texture.m_NodeValueString);
-            Assert.Equal(sky, Host.Ui(() => OctaneWrapper.GetStringAttribute(texture.m_OctaneApiNode, "filename")));
+            try
+            {
+                Select("");
+                Menu("loadEnvironmentFromRhinoToolStripMenuItem");
+                Menu("saveAsDeafultToolStripMenuItem1");
+                Menu("loadFromDefaultToolStripMenuItem");
+                Node texture = Pin("environment/texture");
+                Assert.Equal(sky, texture.m_NodeValueString);
+                Assert.Equal(sky, Host.Ui(() => OctaneWrapper.GetStringAttribute(texture.m_OctaneApiNode, "filename")));
 
-            // The relink prompt stays up for a while, so the viewport's timer ticks under it.
-            File.Delete(sky);
-            int prompts = 0;
-            Host.Answer(Enumerable.Repeat<Func<Form, bool>>(form => ++prompts < 20, 20).Cast<object>().ToArray());
-            Menu("loadFromDefaultToolStripMenuItem");
-            Assert.True(prompts > 1);
-            Assert.Empty(Host.Messages);
-            Host.Run("OctaneRenderCloseViewport");
-            Host.Run("Environment None");
+                // The relink prompt stays up for a while, so the viewport's timer ticks under it.
+                File.Delete(sky);
+                int prompts = 0;
+                Host.Answer(Enumerable.Repeat<Func<Form, bool>>(form => ++prompts < 20, 20).Cast<object>().ToArray());
+                Menu("loadFromDefaultToolStripMenuItem");
+                Assert.True(prompts > 1);
+                Assert.Empty(Host.Messages);
+            }
+            finally
+            {
+                if (saved != null)
+                    File.WriteAllBytes(defaults, saved);
+                else
+                    File.Delete(defaults);
+                Host.Run("New");
+                Host.Run("OctaneRenderCloseViewport");
+                Host.Run("Environment None");
+            }
         }
 
         [Fact]
