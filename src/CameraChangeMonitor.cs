@@ -41,7 +41,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             m_Perspective = view.ActiveViewport.IsPerspectiveProjection || view.ActiveViewport.IsTwoPointPerspectiveProjection;
             m_LensLength = view.ActiveViewport.Camera35mmLensLength;
             // The double cast forces floating division: 1920 by 1080 gives 1.7778, not 1. A zero
-            // height gives Infinity, or NaN when the width is also zero.
+            // height gives Infinity, or NaN when the width is also zero; CameraHasChanged compares
+            // with Equals, so NaN matches NaN.
             m_AspectRatio = (double)view.ActiveViewport.Bounds.Width / view.ActiveViewport.Bounds.Height;
             m_SunOn = HostManager.HostSunTurnedOn();
             // The default points straight down and is kept when the host sun is off or there is no
@@ -116,7 +117,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             Math.Round(m_UpDirection.Z, 5) != Math.Round(view.ActiveViewport.CameraUp.Z, 5) ||
                             m_Perspective != (view.ActiveViewport.IsPerspectiveProjection || view.ActiveViewport.IsTwoPointPerspectiveProjection) ||
                             Math.Round(m_LensLength, 5) != Math.Round(view.ActiveViewport.Camera35mmLensLength, 5) ||
-                            Math.Round(m_AspectRatio, 5) != Math.Round((double)view.ActiveViewport.Bounds.Width / view.ActiveViewport.Bounds.Height, 5))
+                            !Math.Round(m_AspectRatio, 5).Equals(Math.Round((double)view.ActiveViewport.Bounds.Width / view.ActiveViewport.Bounds.Height, 5)))
                         {
                             UpdateValues(view);
                             return true;
@@ -161,6 +162,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     }
                 }
             }
+            // Without an active view there is no snapshot to refresh; a change is found once a
+            // view is active again.
+            if (view == null)
+                return false;
             // A node that disappears while correction was on still counts as a change.
             Node cam = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
             Node pc = cam.GetChildNode("perspectiveCorrection");

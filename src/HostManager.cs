@@ -166,9 +166,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(diffuseBitmap, "power");
                     OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
                     Transform uvwTransform = diffuseTexture.UvwTransform;
-                    // The UVW transform is passed as its upper 3x3 block plus row 3 (M30..M32);
-                    // column 3 is not sent.
-                    OctaneWrapper.SetTransformMatrix(diffuseBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M30, (float)uvwTransform.M31, (float)uvwTransform.M32);
+                    // The UVW transform is passed as its upper 3x3 block plus its translation
+                    // column (M03, M13, M23).
+                    OctaneWrapper.SetTransformMatrix(diffuseBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M03, (float)uvwTransform.M13, (float)uvwTransform.M23);
                 }
                 else
                 {
@@ -185,7 +185,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     IntPtr bump_gamma_node = OctaneWrapper.GetPinNodeByName(bumpBitmap, "gamma");
                     OctaneWrapper.SetFloat4Param(bump_gamma_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
                     Transform uvwTransform = bumpTexture.UvwTransform;
-                    OctaneWrapper.SetTransformMatrix(bumpBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M30, (float)uvwTransform.M31, (float)uvwTransform.M32);
+                    OctaneWrapper.SetTransformMatrix(bumpBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M03, (float)uvwTransform.M13, (float)uvwTransform.M23);
                 }
             }
             else
@@ -219,7 +219,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(diffuseBitmap, "power");
                     OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
                     Transform uvwTransform = diffuseTexture.UvwTransform;
-                    OctaneWrapper.SetTransformMatrix(diffuseBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M30, (float)uvwTransform.M31, (float)uvwTransform.M32);
+                    OctaneWrapper.SetTransformMatrix(diffuseBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M03, (float)uvwTransform.M13, (float)uvwTransform.M23);
                 }
                 else
                 {
@@ -236,7 +236,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     IntPtr bump_gamma_node = OctaneWrapper.GetPinNodeByName(bumpBitmap, "gamma");
                     OctaneWrapper.SetFloat4Param(bump_gamma_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
                     Transform uvwTransform = bumpTexture.UvwTransform;
-                    OctaneWrapper.SetTransformMatrix(bumpBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M30, (float)uvwTransform.M31, (float)uvwTransform.M32);
+                    OctaneWrapper.SetTransformMatrix(bumpBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M03, (float)uvwTransform.M13, (float)uvwTransform.M23);
                 }
             }
             // The opacity texture is applied after the branch to every material kind. Where that
@@ -250,7 +250,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 IntPtr gamma_node = OctaneWrapper.GetPinNodeByName(opacityBitmap, "gamma");
                 OctaneWrapper.SetFloat4Param(gamma_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
                 Transform uvwTransform = opacityTexture.UvwTransform;
-                OctaneWrapper.SetTransformMatrix(opacityBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M30, (float)uvwTransform.M31, (float)uvwTransform.M32);
+                OctaneWrapper.SetTransformMatrix(opacityBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M03, (float)uvwTransform.M13, (float)uvwTransform.M23);
             }
 
             string materialName = material.Name;
@@ -374,9 +374,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                             if (UiManager.GetConfiguration().m_ConfigurationData.RefreshOnViewChange == true)
                             {
-                                // viewNode is null in this branch, so the refresh path sets a null
-                                // render target here.
-                                RenderManager.SetCurrentRenderTarget(viewNode);
+                                RenderManager.SetCurrentRenderTarget(ViewManager.GetDefaultSceneRenderTargetNode());
                                 if (UiManager.IsViewportOpen() == true)
                                 {
                                     RenderManager.MenuCommand_Refresh();
@@ -544,7 +542,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             double lightObject_geometry_difference = Vector3d.VectorAngle(lightObject_geometry.Direction, lightObject_geometry_planar_plane.Normal);
                             // If the normals agree within the document's angle tolerance, the
                             // plane is used as built.
-                            if (lightObject_geometry_difference < RhinoDoc.ActiveDoc.ModelAngleToleranceDegrees)
+                            if (lightObject_geometry_difference < RhinoDoc.ActiveDoc.ModelAngleToleranceRadians)
                             {
                                 // they are the same, but the length and width would be confused
                                 // for a rectangular light.
@@ -592,9 +590,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             lightObject_emitterMaterial.Name = "Emitter_" + unusedEmitterIndex;
 
                             System.Drawing.Color VALUE = lightObject_geometry.Diffuse;
-                            // The diffuse colour is scaled by intensity. A product above 255 makes
-                            // FromArgb throw, so for example R 200 at intensity 1.5 (300) fails.
-                            var VALUE1 = System.Drawing.Color.FromArgb((int)((float)VALUE.R * lightObject_geometry.Intensity), (int)((float)VALUE.G * lightObject_geometry.Intensity), (int)((float)VALUE.B * lightObject_geometry.Intensity));
+                            // The diffuse colour is scaled by intensity and each channel is
+                            // capped at 255, so for example R 200 at intensity 1.5 gives 255.
+                            var VALUE1 = System.Drawing.Color.FromArgb(Math.Min(255, (int)((float)VALUE.R * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)VALUE.G * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)VALUE.B * lightObject_geometry.Intensity)));
                             lightObject_emitterMaterial.EmissionColor = VALUE1;
 
                             var lightObject_emitterMaterial_index = RhinoDoc.ActiveDoc.Materials.Add(lightObject_emitterMaterial);

@@ -23,8 +23,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         /// <summary>
         /// Loads settings from the config file into m_ConfigurationData, falling back to defaults,
-        /// then always rewrites the file. Elements for newly added properties therefore appear in
-        /// the file after the first run.
+        /// then rewrites the file unless the user kept a file that failed to load. Elements for
+        /// newly added properties therefore appear in the file after the first run.
         /// </summary>
         public Configuration()
         {
@@ -41,6 +41,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             configurationFullPath = configurationPath + configurationFilename;
 
             m_ConfigurationData = new ConfigurationData();
+            bool keepFile = false;
             if (File.Exists(configurationFullPath))
             {
                 try
@@ -70,8 +71,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         {
                             File.Delete(configurationFullPath);
                         }
+                        else
+                        {
+                            keepFile = true;
+                        }
                         // Defaults replace any partly read data whether the user answers Yes or
-                        // No.
+                        // No; with No they are not saved over the file.
                         m_ConfigurationData = new ConfigurationData();           
                     }
                 }
@@ -85,9 +90,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
 
             //
-            // Make sure the configuration data descriptor is up to date by saving.
+            // Make sure the configuration data descriptor is up to date by saving, unless the
+            // user chose to keep a file that failed to load.
             //
-            SaveSettings();
+            if (!keepFile)
+                SaveSettings();
         }
 
         /// <summary>
@@ -203,12 +210,41 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         }
 
         /// <summary>
-        /// Stored in the XML file as plain element text, the same as every other string property.
+        /// Plain text in memory only: the XML file holds OctaneLivePasswordProtected under this
+        /// element's name.
         /// </summary>
+        [XmlIgnore]
         public string OctaneLivePassword
         {
             get { return octaneLivePassword; }
             set { octaneLivePassword = value; }
+        }
+
+        /// <summary>
+        /// The password as the XML file holds it: encrypted for the current user and Base64
+        /// encoded. A file written before it was encrypted holds plain text, which is read as it
+        /// is and encrypted at the next save.
+        /// </summary>
+        [XmlElement("OctaneLivePassword")]
+        public string OctaneLivePasswordProtected
+        {
+            get
+            {
+                if (octaneLivePassword.Length == 0)
+                    return "";
+                return Convert.ToBase64String(ProtectedData.Protect(System.Text.Encoding.UTF8.GetBytes(octaneLivePassword), null, DataProtectionScope.CurrentUser));
+            }
+            set
+            {
+                try
+                {
+                    octaneLivePassword = value.Length == 0 ? "" : System.Text.Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser));
+                }
+                catch (Exception e) when (e is FormatException || e is CryptographicException)
+                {
+                    octaneLivePassword = value;
+                }
+            }
         }
         public bool ProgressiveSaveEnabled
         {

@@ -695,7 +695,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         }
         
         /// <summary>
-        /// Points every mesh pin named after this material's Id or Name at this material's API
+        /// Points every mesh pin named "Name Id" after this material at this material's API
         /// node. Only the last node replaced is remembered, and it is deleted once all meshes are
         /// done.
         /// </summary>
@@ -726,14 +726,15 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 for (int j = 0; j < numMatNodes; j++)
                                 {
                                     string pinName = OctaneWrapper.GetPinName(objectMesh, j);
-                                    if (pinName == this.Id.ToString() || pinName == this.Name)
+                                    if (pinName.EndsWith(" " + this.Id.ToString()))
                                     {
                                         IntPtr objectMatNode = OctaneWrapper.GetPinNode(objectMesh, j);
-                                        if (objectMatNode != IntPtr.Zero)
+                                        if (objectMatNode != IntPtr.Zero && objectMatNode != m_MaterialNode.m_OctaneApiNode)
                                         {
                                             // The old node is not deleted inside the loop, because
                                             // other pins may still reference it until they have
-                                            // been relinked.
+                                            // been relinked. A pin already on this material's node
+                                            // keeps it.
                                             oldMaterialNode = objectMatNode;
                                         }
 

@@ -436,14 +436,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         // example 500/500. Returning false ends the modal loop.
                         RenderManager.SetRenderFinished(statistics.samplesPerPixel >= statistics.maxSamplesPerPixel);
 
+                        bitmap.Dispose();
                         if (RenderManager.GetRenderFinished())
                         {
+                            fullRenderChannel.Dispose();
                             return false; // If we return false, the plug-in will exit ContinueModal
                         }
-                        // bitmap is disposed only on the path that keeps rendering. The finished
-                        // path returns before reaching this line and before the channel is
-                        // disposed below.
-                        bitmap.Dispose();
                     }
                 }
 
@@ -493,16 +491,18 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         protected override bool ShouldCallWriteDocument(FileWriteOptions options)
         {
-            return true;
+            // WriteDocument writes nothing without history, so no empty plug-in chunk is asked
+            // for that ReadDocument would then fail to read.
+            return options.IncludeHistory;
         }
 
         protected override void WriteDocument(RhinoDoc doc, BinaryArchiveWriter archive, FileWriteOptions options)
         {
             try
             {
-                // Nothing is written when history is excluded. ReadDocument does not check for
-                // this and reads the header straight away, so the layout must stay in the same
-                // order as the reads there.
+                // Nothing is written when history is excluded; ShouldCallWriteDocument then asks
+                // for no plug-in data, so ReadDocument never meets an empty chunk. The layout must
+                // stay in the same order as the reads there.
                 if (!options.IncludeHistory)
                     return;
 
@@ -724,6 +724,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         protected override void CreatePreview(CreatePreviewEventArgs args)
         {
+            bool matNeedsDelete = false;
             try
             {
                 // Only this plug-in's materials get previews. A lower quality than Full gets the
@@ -739,7 +740,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 if (material == null)
                     return;
 
-                bool matNeedsDelete = false;
                 // Create node if needed
                 if(material.OctaneApiNode == IntPtr.Zero)
                 {
@@ -786,6 +786,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
             catch(Exception e)
             {
+                // The temporary node made for this preview goes too.
+                if (matNeedsDelete)
+                    ((OctaneRenderMaterial)args.PreviewContent).DeleteMaterialApiNode();
                 UiManager.DisplayException("CreatePreview", e);
             }
         }

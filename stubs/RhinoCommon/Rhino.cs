@@ -36,7 +36,7 @@ namespace Rhino
             GroundPlane = new GroundPlane();
             RenderSettings = new RenderSettings();
             ModelUnitSystem = UnitSystem.Millimeters;
-            ModelAngleToleranceDegrees = 1.0;
+            ModelAngleToleranceRadians = Math.PI / 180;
         }
 
         public static RhinoDoc ActiveDoc { get; internal set; }
@@ -51,7 +51,7 @@ namespace Rhino
         public GroundPlane GroundPlane { get; private set; }
         public RenderSettings RenderSettings { get; set; }
         public UnitSystem ModelUnitSystem { get; internal set; }
-        public double ModelAngleToleranceDegrees { get; private set; }
+        public double ModelAngleToleranceRadians { get; private set; }
 
         /// <summary>Looks for a file as given, then by name next to the document; "" when not found.</summary>
         public string FindFile(string fileName)

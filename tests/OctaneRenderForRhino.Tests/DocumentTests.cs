@@ -173,16 +173,46 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
-        public void ADamagedConfigurationFileIsRecreatedWithDefaultsWhenTheUserAgrees()
+        public void ADamagedConfigurationFileIsRecreatedWithDefaultsOnlyWhenTheUserAgrees()
         {
             Host.Reset();
-            File.WriteAllText(ConfigFile(), "<ConfigurationData><RefreshRate>12");
+            const string damaged = "<ConfigurationData><RefreshRate>12";
+            File.WriteAllText(ConfigFile(), damaged);
+            Host.Answer("No");
+            Assert.Equal(200, Host.Ui(() => new Configuration().m_ConfigurationData).RefreshRate);
+            Assert.Equal(damaged, File.ReadAllText(ConfigFile()));
+
             Host.Answer("Yes");
             ConfigurationData loaded = Host.Ui(() => new Configuration().m_ConfigurationData);
-            Assert.Equal(new[] { "Error loading OctaneRender for Rhino configuration.  Recreate configuration file with default settings?" }, Host.Messages);
+            Assert.Equal(Enumerable.Repeat("Error loading OctaneRender for Rhino configuration.  Recreate configuration file with default settings?", 2), Host.Messages);
             Assert.Equal(200, loaded.RefreshRate);
             Assert.Contains("<RefreshRate>200</RefreshRate>", File.ReadAllText(ConfigFile()));
             Host.Ui(() => UiManager.GetConfiguration().SaveSettings());
+        }
+
+        [Fact]
+        public void TheOnlineAccountPasswordIsSavedEncryptedAndReadBack()
+        {
+            Host.Reset();
+            try
+            {
+                Host.Ui(() =>
+                {
+                    UiManager.Configuration.OctaneLivePassword = "pass-word 1";
+                    UiManager.GetConfiguration().SaveSettings();
+                });
+                Assert.DoesNotContain("pass-word 1", File.ReadAllText(ConfigFile()));
+                Assert.Equal("pass-word 1", Host.Ui(() => new Configuration().m_ConfigurationData.OctaneLivePassword));
+                Assert.Empty(Host.Messages);
+            }
+            finally
+            {
+                Host.Ui(() =>
+                {
+                    UiManager.Configuration.OctaneLivePassword = "";
+                    UiManager.GetConfiguration().SaveSettings();
+                });
+            }
         }
     }
 }

@@ -142,6 +142,8 @@ namespace OctaneRenderForRhino.Tests
             Host.Run("Select member");
             Host.Run("Block Tree");
             Host.Run("Light Rectangular 0 0 10 4 0 0 0 2 0");
+            // Brighter than its white diffuse colour can show: the emission stays white.
+            Host.Ui(() => typeof(Rhino.Geometry.Light).GetProperty("Intensity").SetValue(RhinoDoc.ActiveDoc.Lights.Last().LightGeometry, 1.5));
             Host.Run("OctaneRenderForRhino");
 
             Host.Run("Select plain");
@@ -504,6 +506,8 @@ namespace OctaneRenderForRhino.Tests
             // A point light selected beside it, ahead of it in the document.
             Host.Run("Light Point 0 0 5");
             Host.Run("Light Rectangular 0 0 10 4 0 0 0 2 0");
+            // Brighter than its white diffuse colour can show: the emission stays white.
+            Host.Ui(() => typeof(Rhino.Geometry.Light).GetProperty("Intensity").SetValue(RhinoDoc.ActiveDoc.Lights.Last().LightGeometry, 1.5));
             Host.Run("OctaneRenderForRhino");
             Host.Ui(() => Panel().tabControl1.SelectedTab = Panel().geometryTabPage);
             Host.Run("Select All");

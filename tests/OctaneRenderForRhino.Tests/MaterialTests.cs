@@ -119,8 +119,8 @@ namespace OctaneRenderForRhino.Tests
             });
         }
 
-        /// <summary>The engine node on the material's pin of the meshes under the render target's "mesh" pin.</summary>
-        static IntPtr MeshPin(OctaneRenderMaterial material)
+        /// <summary>The engine node on the material's pin of the meshes under the render target's "mesh" pin; puts another there first if given.</summary>
+        static IntPtr MeshPin(OctaneRenderMaterial material, IntPtr put = default(IntPtr))
         {
             return Host.Ui(() =>
             {
@@ -130,7 +130,11 @@ namespace OctaneRenderForRhino.Tests
                     IntPtr mesh = OctaneWrapper.GetPinNode(list, i);
                     for (int j = 0; j < OctaneWrapper.GetPinCount(mesh); j++)
                         if (OctaneWrapper.GetPinName(mesh, j).EndsWith(material.Id.ToString()))
+                        {
+                            if (put != IntPtr.Zero)
+                                OctaneWrapper.SetPinNodeByPinNumber(mesh, j, put);
                             return OctaneWrapper.GetPinNode(mesh, j);
+                        }
                 }
                 return IntPtr.Zero;
             });
@@ -287,6 +291,23 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void AHostMaterialsTextureOffsetReachesTheEngine()
+        {
+            Start();
+            string png = Path.Combine(Host.TempDir, "offset.png");
+            using (Bitmap bitmap = new Bitmap(4, 4))
+                bitmap.Save(png);
+            object offset = Rhino.Geometry.Transform.Identity;
+            typeof(Rhino.Geometry.Transform).GetProperty("M03").SetValue(offset, 0.25);
+            typeof(Rhino.Geometry.Transform).GetProperty("M13").SetValue(offset, 0.5);
+            Rhino.DocObjects.Material material = new Rhino.DocObjects.Material();
+            material.SetBitmapTexture(new Texture { FileName = png, UvwTransform = (Rhino.Geometry.Transform)offset });
+            IntPtr texture = Host.Ui(() => OctaneWrapper.GetPinNodeByName(HostManager.ConvertMaterial(material).m_OctaneApiNode, "diffuse"));
+            Float4 translation = Value(Host.Ui(() => OctaneWrapper.GetPinNodeByName(texture, "transform")), "translation");
+            Assert.Equal(new[] { 0.25f, 0.5f, 0f }, new[] { translation.x, translation.y, translation.z });
+        }
+
+        [Fact]
         public void PastingAWholeMaterialMovesItsObjectToThePastedEngineNode()
         {
             Start();
@@ -300,6 +321,16 @@ namespace OctaneRenderForRhino.Tests
             try
             {
                 IntPtr old = Host.Ui(() => matB.OctaneApiNode);
+                Assert.Equal(old, MeshPin(matB));
+                // Connecting puts the material's engine node back on its meshes and deletes the
+                // one there; a second connect keeps it.
+                IntPtr other = Host.Ui(() => OctaneWrapper.CreateNode(17));
+                MeshPin(matB, other);
+                Host.Ui(() => matB.ConnectThisMaterialToAllMeshes());
+                Assert.Equal(old, MeshPin(matB));
+                Assert.Equal(0, Type(other));
+                Host.Ui(() => matB.ConnectThisMaterialToAllMeshes());
+                Assert.Equal(16, Type(old));
                 Assert.Equal(old, MeshPin(matB));
                 Host.Ui(() => matA.OpenInEditor());
                 RootMenu("Copy");
