@@ -143,7 +143,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
 
         /// <summary>
-        /// Works like the pointer overload, but matches pins by name against the id's string form.
+        /// Works like the pointer overload, but matches pins by the id's string form at the end of
+        /// their name.
         /// The node that held the matched pin is deleted before the new node is connected in its
         /// place.
         /// </summary>
@@ -174,11 +175,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                         int numKeys = OctaneWrapper.GetPinCount(keychainApiNode);
                                         for (int keyNumber = 0; keyNumber < numKeys; keyNumber++)
                                         {
-                                            // Pin names are compared with the default
-                                            // Guid.ToString() format, so a pin name written in any
-                                            // other format never matches.
+                                            // Mesh pins are named "Name Id", with the id in the
+                                            // default Guid.ToString() format.
                                             string attribName = OctaneWrapper.GetPinName(keychainApiNode, keyNumber);
-                                            if (attribName == str)
+                                            if (attribName.EndsWith(" " + str))
                                             {
                                                 IntPtr materialNode = OctaneWrapper.GetPinNode(keychainApiNode, keyNumber);
                                                 if (materialNode != IntPtr.Zero)
@@ -204,7 +204,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 for (int keyNumber = 0; keyNumber < numKeys; keyNumber++)
                                 {
                                     string attribName = OctaneWrapper.GetPinName(stringApiNode, keyNumber);
-                                    if (attribName == str)
+                                    if (attribName.EndsWith(" " + str))
                                     {
                                         IntPtr keyApiNode = OctaneWrapper.GetPinNode(stringApiNode, keyNumber);
                                         if (keyApiNode != IntPtr.Zero)

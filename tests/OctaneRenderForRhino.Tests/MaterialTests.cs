@@ -340,6 +340,10 @@ namespace OctaneRenderForRhino.Tests
                 Assert.NotEqual(old, pasted);
                 Assert.Equal(0.5f, Value(pasted, "roughness").x);
                 Assert.Equal(pasted, MeshPin(matB));
+                // A changed host material's node replaces the one on its meshes by its id.
+                IntPtr converted = Host.Ui(() => OctaneWrapper.CreateNode(17));
+                Host.Ui(() => MaterialManager.ReplaceOctaneApiNode(matB.Id, converted));
+                Assert.Equal(converted, MeshPin(matB));
                 Assert.Empty(Host.Messages);
             }
             finally
