@@ -341,6 +341,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     Rhino.UI.Dialogs.ShowMessageBox("Error loading OCS/ORBX.  Either zero, or multiple disconnected material nodes were found.", "Error");
                 }
             }
+            openFileDialog.Dispose();
         }
 
 

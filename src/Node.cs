@@ -1419,6 +1419,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
                     m_NodeValueString = dlg.FileName;
+                    m_Package = "";
                     if (m_OctaneApiNode != IntPtr.Zero)
                     {
                         if (m_NodeValueString != origValue)
@@ -1451,7 +1452,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
                 if (MessageBox.Show("This texture is in an ORBX package.  Do you want to replace it with a texture from your file system?", "Warning", MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
-                    m_Package = "";
                     LoadImageFileWithDialog();
                 }
             }
@@ -2341,7 +2341,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     m_NodeEditCtrl_ColorButton.TabIndex = 0;
                     m_NodeEditCtrl_ColorButton.Text = "Click to Select";
                     Float4 rgbVal = ConvertLinearToRgb(m_NodeValueFloat4);
-                    m_NodeEditCtrl_ColorButton.BackColor = Color.FromArgb((int)(rgbVal.x * 255), (int)(rgbVal.y * 255), (int)(rgbVal.z * 255));
+                    // Clamped to 0-255 as in ColorButton_Click: linear values may lie outside [0, 1].
+                    m_NodeEditCtrl_ColorButton.BackColor = Color.FromArgb(Math.Max(0, Math.Min(255, (int)(rgbVal.x * 255))), Math.Max(0, Math.Min(255, (int)(rgbVal.y * 255))), Math.Max(0, Math.Min(255, (int)(rgbVal.z * 255))));
                     m_NodeEditCtrl_ColorButton.Click += ColorButton_Click;
                     m_NodeEditCtrl_ColorButton.HandleCreated += m_NodeEditCtrl_ColorButton_HandleCreated;
                     groupBox.Controls.Add(m_NodeEditCtrl_ColorButton);
@@ -2846,10 +2847,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             CreateNodeSerializerArray(nodeDataContainer);
 
             string saveFileName = fileName;
-            Stream saveFile = File.Open(saveFileName, FileMode.Create);
-            System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(nodeDataContainer.GetType());
-            s.Serialize(saveFile, nodeDataContainer);
-            saveFile.Close();
+            using (Stream saveFile = File.Open(saveFileName, FileMode.Create))
+            {
+                System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(nodeDataContainer.GetType());
+                s.Serialize(saveFile, nodeDataContainer);
+            }
         }
 
         public string SaveNodeTreeToXmlString()
@@ -2897,10 +2899,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         public static Node LoadNodeTreeFromXmlFile(string fileName)
         {
-            Stream loadFile = File.Open(fileName, FileMode.Open);
             NodeSerializerArrayContainer nodeDataContainer = new NodeSerializerArrayContainer();
             System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(nodeDataContainer.GetType());
-            nodeDataContainer = s.Deserialize(loadFile) as NodeSerializerArrayContainer;
+            using (Stream loadFile = File.Open(fileName, FileMode.Open))
+            {
+                nodeDataContainer = s.Deserialize(loadFile) as NodeSerializerArrayContainer;
+            }
 
             Node rootNode = null;
             foreach (NodeSerializer ns in nodeDataContainer.NodeSerializerList)
@@ -2915,7 +2919,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 }
             }
 
-            loadFile.Close();
             return rootNode;
         }
 
@@ -3316,6 +3319,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 m_NodeValueFloat4 = m_ClipboardNodes.NodeSerializerList[0].NodeValueFloat4;
                 m_NodeValueInt3 = m_ClipboardNodes.NodeSerializerList[0].NodeValueInt3;
                 m_NodeValueString = m_ClipboardNodes.NodeSerializerList[0].NodeValueString;
+                // A packaged texture is split at "pkg:" into file name and package, as on load.
+                m_Package = m_NodeValueString.Contains(PKG_STRING) ? m_NodeValueString.Substring(m_NodeValueString.IndexOf(PKG_STRING) + 4) : "";
+                m_NodeValueString = m_NodeValueString.Contains(PKG_STRING) ? m_NodeValueString.Substring(0, m_NodeValueString.IndexOf(PKG_STRING)) : m_NodeValueString;
                 // Taking over the copied root's reference number lets later entries, whose parent
                 // number points at that root, find this node through
                 // FindNodeByNodeReferenceNumber.
@@ -3725,7 +3731,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 case OctaneNodeType.NODETYPE_TEXTURE_IMAGE:
                 case OctaneNodeType.NODETYPE_TEXTURE_ALPHAIMAGE:
                 case OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE:
-                    dict.Set("S_" + nodeNumberStr, m_NodeValueString);
+                    // A packaged texture keeps its package after the "pkg:" marker, as in the XML.
+                    dict.Set("S_" + nodeNumberStr, m_Package != "" ? m_NodeValueString + PKG_STRING + m_Package : m_NodeValueString);
                     break;
                 case OctaneNodeType.NODETYPE_FLOAT2:
                     break;
@@ -3875,9 +3882,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         case OctaneNodeType.NODETYPE_TEXTURE_IMAGE:
                         case OctaneNodeType.NODETYPE_TEXTURE_ALPHAIMAGE:
                         case OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE:
-                            // Texture paths are taken as stored, with no package split or
-                            // missing-file search.
+                            // Texture paths are taken as stored, with no missing-file search;
+                            // a packaged texture is split at "pkg:" as in the XML loader.
                             node.m_NodeValueString = dict.GetString("S_" + nodeNumberStr);
+                            if (node.m_NodeValueString.Contains(PKG_STRING))
+                            {
+                                node.m_Package = node.m_NodeValueString.Substring(node.m_NodeValueString.IndexOf(PKG_STRING) + 4);
+                                node.m_NodeValueString = node.m_NodeValueString.Substring(0, node.m_NodeValueString.IndexOf(PKG_STRING));
+                            }
                             break;
                         case OctaneNodeType.NODETYPE_FLOAT2:
                             break;
@@ -4055,9 +4067,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         }
 
         /// <summary>
-        /// Depth-first search for the first image texture that has a file name. When a child sits
-        /// on a texture-map pin other than textureType, the search under this node ends with null,
-        /// so a map on a later sibling is not returned.
+        /// Depth-first search for the first image texture that has a file name. A child on a
+        /// texture-map pin other than textureType is skipped, so another slot's map is not
+        /// returned, and the search goes on with its later siblings.
         /// </summary>
         public static Node FindMap(Node node, string textureType)
         {
@@ -4078,7 +4090,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 {
                     if (child.m_PinName != textureType)
                     {
-                        return null;
+                        child = child.m_NextSibling;
+                        continue;
                     }
                 }
                 Node ret = FindMap(child, textureType);

@@ -120,18 +120,18 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     //convert the xml settings file into a class that contains all the settings
 
                     XmlSerializer x = new XmlSerializer(m_ResolutionList.GetType());
-                    // The whole file is read into memory before it is deserialized. If an
-                    // exception is thrown before Close, the stream is never closed. Any failure is
-                    // shown in a message box and leaves the empty list in place.
+                    // The whole file is read into memory and closed before it is deserialized,
+                    // so malformed XML does not keep the file open. Any failure is shown in a
+                    // message box and leaves the empty list in place.
                     FileStream fs = new FileStream(baseFilename, FileMode.Open);
 
                     byte[] data;
                     data = new byte[fs.Length];
                     fs.Read(data, 0, (int)fs.Length);
+                    fs.Close();
                     MemoryStream ms = new MemoryStream(data);
 
                     m_ResolutionList = (ResolutionList)x.Deserialize(ms);
-                    fs.Close();
                 }
                 catch (Exception e)
                 {

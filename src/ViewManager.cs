@@ -214,9 +214,17 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     materialFileName = defaultFilePath + "\\rendertarget.xml";
                 }
 
+		        // The default file is read from the "Defaults" folder whose name has a space
+		        // before the backslash; the path must stay identical to the one
+		        // SaveRendertargetAsDefault writes, or defaults saved there are never found.
+		        Node renderTarget = Node.LoadNodeTreeFromXmlFile(materialFileName);
+                if(renderTarget == null)
+                {
+                    return null;
+                }
+
                 // The previous holder of this view, or the previous default rendertarget, is
-                // removed before the file is read; if the read then fails, null is returned and
-                // the old entry is already gone.
+                // removed only once the file has been read, so a failed read leaves it in place.
                 if (viewName != null)
                 {
                     if (oldNode != null)
@@ -231,15 +239,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         m_DefaultRenderTargetNode.DeleteThisAndAllChildNodes();
                         m_DefaultRenderTargetNode = null;
                     }
-                }
-
-		        // The default file is read from the "Defaults" folder whose name has a space
-		        // before the backslash; the path must stay identical to the one
-		        // SaveRendertargetAsDefault writes, or defaults saved there are never found.
-		        Node renderTarget = Node.LoadNodeTreeFromXmlFile(materialFileName);
-                if(renderTarget == null)
-                {
-                    return null;
                 }
 
 		        IntPtr renderTargetNode = renderTarget.m_OctaneApiNode;
@@ -466,6 +465,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             ElementIndex viewId = node.m_ElementIndex;
 
             Node newRendertargetNode = ViewManager.LoadNodesFromViewFile(viewName, viewId);
+            // A file that could not be read leaves the current render target as it was.
+            if (newRendertargetNode == null)
+            {
+                return;
+            }
 
             RenderManager.SetCurrentRenderTarget(newRendertargetNode);
 
@@ -521,6 +525,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 ElementIndex viewId = node.m_ElementIndex;
 
                 Node newRendertargetNode = ViewManager.LoadNodesFromViewFile(viewName, viewId, openFileDialog.FileName);
+                if (newRendertargetNode == null)
+                {
+                    return;
+                }
 
                 RenderManager.SetCurrentRenderTarget(newRendertargetNode);
                 // The imported tree is flagged changed so the change manager sends it to the

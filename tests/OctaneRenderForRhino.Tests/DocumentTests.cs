@@ -88,6 +88,34 @@ namespace OctaneRenderForRhino.Tests
             Assert.Empty(Host.Messages);
         }
 
+        [Fact]
+        public void APackagedTextureKeepsItsPackageWhenTheFileIsOpened()
+        {
+            Host.Reset();
+            RenderTests.OpenPanel();
+            Host.Run("Environment " + Host.WriteFile("sky1.hdr", "x"));
+            PanelTests.Select("");
+            PanelTests.Menu("loadEnvironmentFromRhinoToolStripMenuItem");
+            Host.Run("Environment None");
+            Func<Node> texture = () => ViewManager.GetDefaultSceneRenderTargetNode().GetChildNode("environment").GetChildNode("texture");
+            // A texture read from an ORBX package: its name inside the package, and the package.
+            Host.Ui(() =>
+            {
+                texture().m_NodeValueString = "maps/sky.hdr";
+                texture().m_Package = "sky.orbx";
+            });
+            string file = Path.Combine(Host.TempDir, "packaged.3dm");
+            Host.Run("Save " + file);
+            Host.Run("Open " + file);
+            Host.Ui(() =>
+            {
+                Assert.Equal("maps/sky.hdr", texture().m_NodeValueString);
+                Assert.Equal("sky.orbx", texture().m_Package);
+                Assert.Equal("sky.orbx", OctaneWrapper.GetStringAttribute(texture().m_OctaneApiNode, "package"));
+            });
+            Assert.Empty(Host.Messages);
+        }
+
         static System.Collections.IDictionary Proxies()
         {
             return (System.Collections.IDictionary)typeof(UiManager).Assembly

@@ -233,6 +233,36 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void AnImportedColourAboveOneIsShownClampedOnTheColourButton()
+        {
+            Start();
+            Host.Run("Material Red");
+            OctaneMaterialTreeControl editor = Editor();
+            Host.Answer(Host.WriteFile("bright.orbx", "<scene><node type=\"diffuse\"><node type=\"rgbspectrum\" name=\"diffuse\" value=\"1.5 0.2 -0.1\"/></node></scene>"));
+            Host.Click(() => editor, "importMaterialButton");
+            Node diffuse = Select(editor, "diffuse");
+            Color shown = Host.Ui(() => Host.Field<Button>(diffuse, "m_NodeEditCtrl_ColorButton").BackColor);
+            Assert.Equal(new[] { 255, 0 }, new[] { (int)shown.R, (int)shown.B });
+            Assert.Empty(Host.Messages);
+        }
+
+        [Fact]
+        public void FindMapFindsTheBumpMapBehindTheDiffusePin()
+        {
+            Start();
+            Host.Run("Material Bumpy");
+            OctaneMaterialTreeControl editor = Editor();
+            string png = Path.Combine(Host.TempDir, "bumps.png");
+            using (Bitmap bitmap = new Bitmap(4, 4))
+                bitmap.Save(png);
+            Host.Answer(Host.WriteFile("bumpy.orbx", "<scene><node type=\"diffuse\"><node type=\"image\" name=\"bump\" filename=\"bumps.png\"/></node></scene>"));
+            Host.Click(() => editor, "importMaterialButton");
+            Node root = Select(editor, null);
+            Assert.Equal(png, Host.Ui(() => Node.FindMap(root, "bump")?.m_NodeValueString));
+            Assert.Null(Host.Ui(() => Node.FindMap(root, "diffuse")));
+        }
+
+        [Fact]
         public void LiveDbAndExportGiveTheDemoMessages()
         {
             Start();

@@ -393,6 +393,21 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void ImportingADamagedRenderTargetFileKeepsTheCurrentSettings()
+        {
+            Host.Reset();
+            Panel();
+            SetText(Select("imager/exposure"), "m_NodeEditCtrl_TextBox1", "1.25");
+            Node root = Select("");
+            Host.Answer(Host.WriteFile("damaged.xml", "<NodeSerializerArrayContainer><NodeSerializerList>"));
+            Menu("importRendertargetSettingsToolStripMenuItem");
+            Assert.Single(Host.Messages);
+            Assert.StartsWith("Exception in LoadNodesFromMaterialFile", Host.Messages[0]);
+            Assert.Same(root, Host.Ui(() => RenderManager.GetCurrentRenderTargetNode()));
+            Assert.Equal(1.25f, Pin("imager/exposure").m_NodeValueFloat4.x);
+        }
+
+        [Fact]
         public void RenderTargetSavedToAViewFollowsTheActiveView()
         {
             Host.Reset();
