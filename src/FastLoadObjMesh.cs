@@ -274,7 +274,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 Rhino.Render.RenderMaterial material = Rhino.Render.RenderContent.FromId(doc, id) as Rhino.Render.RenderMaterial;
                 if (material != null)
                 {
-                    // The ANSI strings allocated here are not freed anywhere in this method.
+                    // The ANSI strings allocated here are freed once the mesh has been evaluated.
                     materialNames[nextMaterialName++] = Marshal.StringToHGlobalAnsi(material.Name + " " + material.Id.ToString());
                 }
                 else
@@ -309,6 +309,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             OctaneWrapper.SetMaterialNames(m_ObjectMesh, ref materialNames[0], m_Materials.Count);
 
             OctaneWrapper.Evaluate(m_ObjectMesh);
+            foreach (IntPtr materialName in materialNames)
+            {
+                Marshal.FreeHGlobal(materialName);
+            }
 
             // Dropping the large buffers and forcing a collection frees the memory sized to the
             // polygon limit right after the data has been handed over.

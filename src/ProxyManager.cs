@@ -196,7 +196,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     {
                         MessageBox.Show("Unable to populate proxy info - no proxy selected");
                     }
-                    if (m_Proxys.ContainsKey(m_CurrentSelectedElementIndex.m_ProxyIndex))
+                    else if (m_Proxys.ContainsKey(m_CurrentSelectedElementIndex.m_ProxyIndex))
                     {
                         ProxyInfo proxy = m_Proxys[m_CurrentSelectedElementIndex.m_ProxyIndex];
 
@@ -642,17 +642,17 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     loadFilename += ".xml";
                 }
 
-                // The old entry is removed before loading. If loading then returns null, the
-                // material is left with no entry at all.
-                if ((materialName != null) && (nodeToReplace != null))
-                {
-                    DeleteMaterialNode(materialName);
-                }
-
                 Node loadedNodes = Node.LoadNodeTreeFromXmlFile(loadFilename);
                 if (loadedNodes == null)
                 {
                     return (null);
+                }
+
+                // The old entry is removed only once the file has loaded, so a missing or
+                // unreadable file leaves the material as it was.
+                if ((materialName != null) && (nodeToReplace != null))
+                {
+                    DeleteMaterialNode(materialName);
                 }
 
                 IntPtr octaneMaterialApiNode = loadedNodes.m_OctaneApiNode;

@@ -3339,6 +3339,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
           }
           catch (System.Exception ex)
           {
+            this.Cursor = Cursors.Default;
             UiManager.DisplayException("objSelectFileButton_Click", ex);
           }
         }
@@ -3964,6 +3965,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             OctaneWrapper.SetImageBitmap(textureNode.m_OctaneApiNode, ref texturemapData[0], imageWidth, imageHeight);
                             textureNode.UpdateWithoutRestarting();
                           }
+                          if (theTextureEvaluator != null)
+                          {
+                            theTextureEvaluator.Dispose();
+                          }
                         }
                       }
                     }
@@ -4110,6 +4115,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
           }
           catch (System.Exception ex)
           {
+            this.Cursor = Cursors.Default;
             UiManager.DisplayException("objSelectORBXButton_Click", ex);
           }
         }

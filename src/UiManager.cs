@@ -232,6 +232,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 {
                     sg.FillRectangle(outside_region_brush, aspectedWidth, 0, actualWidth - aspectedWidth, scaledHeight);
                 }
+                sg.Dispose();
                 {
                     ViewportForm.DrawRenderRegion(m_ScaledRenderBitmap);
                 }
@@ -260,7 +261,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         {
             try
             {
-                // The previous scaled bitmap is not disposed here before it is replaced.
+                // The previous scaled bitmap is disposed once the picture box shows its replacement.
+                Bitmap previousScaledBitmap = m_ScaledRenderBitmap;
                 m_ScaledRenderBitmap = (Bitmap)m_FullSizeRenderBitmap.Clone();
 
                 Graphics sg = Graphics.FromImage(m_ScaledRenderBitmap);
@@ -298,11 +300,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 {
                     sg.FillRectangle(outside_region_brush, aspectedWidth, 0, actualWidth - aspectedWidth, scaledHeight);
                 }
+                sg.Dispose();
                 {
                     ViewportForm.DrawRenderRegion(m_ScaledRenderBitmap);
                 }
 
                 GetViewportForm().pictureBox1.Image = m_ScaledRenderBitmap;
+                previousScaledBitmap.Dispose();
             }
             catch (Exception ex)
             {
@@ -575,6 +579,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 Process process = Process.GetCurrentProcess();
 
                 IntPtr handle = process.MainWindowHandle;
+                process.Dispose();
 
                 SetupForm setupForm = GetSetupForm();
 
@@ -631,6 +636,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 Process process = Process.GetCurrentProcess();
 
                 IntPtr handle = process.MainWindowHandle;
+                process.Dispose();
 
 
                 // start the render

@@ -481,10 +481,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
         public void ShutdownViewport()
         {
-            UiManager.GetConfiguration().m_ConfigurationData.ViewportX = Location.X;
-            UiManager.GetConfiguration().m_ConfigurationData.ViewportY = Location.Y;
-            UiManager.GetConfiguration().m_ConfigurationData.ViewportWidth = Size.Width;
-            UiManager.GetConfiguration().m_ConfigurationData.ViewportHeight = Size.Height;
+            // A minimized or maximized window keeps the bounds it had in its normal state.
+            Rectangle bounds = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
+            UiManager.GetConfiguration().m_ConfigurationData.ViewportX = bounds.X;
+            UiManager.GetConfiguration().m_ConfigurationData.ViewportY = bounds.Y;
+            UiManager.GetConfiguration().m_ConfigurationData.ViewportWidth = bounds.Width;
+            UiManager.GetConfiguration().m_ConfigurationData.ViewportHeight = bounds.Height;
             UiManager.GetConfiguration().SaveSettings();
 
             OctaneWrapper.UnregisterLogCallback();
@@ -1363,6 +1365,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
                 form.ShowDialog();
             }
+            form.Dispose();
         }
 
         public static void DrawRenderRegion(Bitmap bitmap)
@@ -1408,6 +1411,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     Pen pen = new Pen(Color.FromArgb(255, 255, 0, 0), 2);
                     pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
                     graphics.DrawRectangle(pen, startX, startY, endX - startX, endY - startY);
+                    pen.Dispose();
+                    graphics.Dispose();
 
                 }
             }

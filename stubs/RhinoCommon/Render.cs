@@ -258,9 +258,10 @@ namespace Rhino.Render
         }
     }
 
-    public abstract class TextureEvaluator
+    public abstract class TextureEvaluator : IDisposable
     {
         public abstract Color4f GetColor(Point3d uvw, Vector3d duvwdx, Vector3d duvwdy);
+        public void Dispose() { }
     }
 
     public class RenderContentEventArgs : EventArgs

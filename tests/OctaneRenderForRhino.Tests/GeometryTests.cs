@@ -462,6 +462,30 @@ namespace OctaneRenderForRhino.Tests
         }
 
         [Fact]
+        public void AProxyMaterialFileThatCannotBeLoadedKeepsTheMaterial()
+        {
+            Host.Reset();
+            IDictionary materials = (IDictionary)Static("ProxyManager", "m_ProxyMaterials");
+            MethodInfo load = typeof(UiManager).Assembly.GetType("MelveRo.OctaneRender.RhinoPlugin.ProxyManager").GetMethod("LoadNodesFromMaterialFile");
+            Node material = new Node(OctaneNodeType.NODETYPE_FLOAT, "leaf_green", null);
+            string missing = System.IO.Path.Combine(Host.TempDir, "missing.xml");
+            string unreadable = Host.WriteFile("unreadable.xml", "not xml");
+            try
+            {
+                foreach (string file in new[] { missing, unreadable })
+                {
+                    Host.Ui(() => { materials["leaf_green"] = material; });
+                    Assert.Null(Host.Ui(() => load.Invoke(null, new object[] { "leaf_green", file })));
+                    Assert.Same(material, Host.Ui(() => materials["leaf_green"]));
+                }
+            }
+            finally
+            {
+                Host.Ui(() => materials.Remove("leaf_green"));
+            }
+        }
+
+        [Fact]
         public void ReplicateCopiesTheProxyToEveryInstanceOfTheBlock()
         {
             Host.Reset();
