@@ -3422,9 +3422,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 double dx1 = 0;
                 double dx2 = m_SliderMaxValue;
-                double dTempA = 0;
-                double dTempB = 0;
-                double dTempC = 0;
+                double dMin = 0;
+                double dMax = 0;
+                double dStep = 0;
                 long ret;
 
                 if (m_PinInfo.mUseLogByDefault)
@@ -3438,23 +3438,23 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     {
                         if (m_PinInfo.mMinValue == 0)
                         {
-                            dTempA = Math.Log(0.000001);
+                            dMin = Math.Log(0.000001);
                         }
                         else
                         {
-                            dTempA = Math.Log(m_PinInfo.mMinValue);
+                            dMin = Math.Log(m_PinInfo.mMinValue);
                         }
-                        dTempB = Math.Log(m_PinInfo.mMaxValue);
-                        dTempC = (dTempB - dTempA) / (dx2 - dx1);
-                        ret = (long)((Math.Log(value) - dTempA) / dTempC + dx1);
+                        dMax = Math.Log(m_PinInfo.mMaxValue);
+                        dStep = (dMax - dMin) / (dx2 - dx1);
+                        ret = (long)((Math.Log(value) - dMin) / dStep + dx1);
                     }
                 }
                 else
                 {
-                    dTempA = m_PinInfo.mMinValue;
-                    dTempB = m_PinInfo.mMaxValue;
-                    dTempC = (dTempB - dTempA) / (dx2 - dx1);
-                    ret = (long)((value - dTempA) / dTempC);
+                    dMin = m_PinInfo.mMinValue;
+                    dMax = m_PinInfo.mMaxValue;
+                    dStep = (dMax - dMin) / (dx2 - dx1);
+                    ret = (long)((value - dMin) / dStep);
                 }
 
                 // Setting Value raises ValueChanged. The flag stops Trackbar_ValueChanged from
@@ -3505,9 +3505,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 double dx1 = 0;
                 double dx2 = m_SliderMaxValue;
-                double dTempA = 0;
-                double dTempB = 0;
-                double dTempC = 0;
+                double dMin = 0;
+                double dMax = 0;
+                double dStep = 0;
 
                 switch (m_OctaneApiNodeType)
                 {
@@ -3519,25 +3519,25 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         {
                             if (m_PinInfo.mMinValue == 0)
                             {
-                                dTempA = Math.Log(0.000001);
+                                dMin = Math.Log(0.000001);
                             }
                             else
                             {
-                                dTempA = Math.Log(m_PinInfo.mMinValue);
+                                dMin = Math.Log(m_PinInfo.mMinValue);
                             }
-                            dTempB = Math.Log(m_PinInfo.mMaxValue);
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMax = Math.Log(m_PinInfo.mMaxValue);
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
-                            sliderValue = Math.Exp(dTempA + dTempC * (sliderValue - dx1));
+                            sliderValue = Math.Exp(dMin + dStep * (sliderValue - dx1));
                         }
                         else
                         {
-                            dTempA = m_PinInfo.mMinValue;
-                            dTempB = m_PinInfo.mMaxValue;
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMin = m_PinInfo.mMinValue;
+                            dMax = m_PinInfo.mMaxValue;
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
                             // In linear mode, min 0, max 10 and position 2500 give 2.5.
-                            sliderValue = dTempA + sliderValue * dTempC;
+                            sliderValue = dMin + sliderValue * dStep;
                         }
                         textBox.Text = FormatFloatText(sliderValue);
                         break;
@@ -3551,24 +3551,24 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             {
                                 // e^-50 is effectively 0, so position 0 gives 0 after the int
                                 // cast. Float pins use ln(0.000001) instead.
-                                dTempA = -50;
+                                dMin = -50;
                             }
                             else
                             {
-                                dTempA = Math.Log(m_PinInfo.mMinValue);
+                                dMin = Math.Log(m_PinInfo.mMinValue);
                             }
-                            dTempB = Math.Log(m_PinInfo.mMaxValue);
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMax = Math.Log(m_PinInfo.mMaxValue);
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
-                            sliderValue = Math.Exp(dTempA + dTempC * (sliderValue - dx1));
+                            sliderValue = Math.Exp(dMin + dStep * (sliderValue - dx1));
                         }
                         else
                         {
-                            dTempA = m_PinInfo.mMinValue;
-                            dTempB = m_PinInfo.mMaxValue;
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMin = m_PinInfo.mMinValue;
+                            dMax = m_PinInfo.mMaxValue;
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
-                            sliderValue = dTempA + sliderValue * dTempC;
+                            sliderValue = dMin + sliderValue * dStep;
                         }
                         // The cast truncates toward zero.
                         textBox.Text = ((int)sliderValue).ToString();
