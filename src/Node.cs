@@ -3642,18 +3642,18 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
 
             // re-load the octane nodes from the plugin - this will make all the pins live on the object
-            IntPtr retNode = rootNode.m_OctaneApiNode;
+            IntPtr rootOctaneNode = rootNode.m_OctaneApiNode;
             string name = rootNode.m_PinName;
             ElementIndex ei = rootNode.m_ElementIndex;
 
-            if (retNode != IntPtr.Zero)
+            if (rootOctaneNode != IntPtr.Zero)
             {
                 // The tree read from the dictionary is discarded. Rebuilding from the live root
                 // gives the tree every pin the Octane node has, and the name and element index are
                 // restored afterwards because the rebuild does not carry them.
                 rootNode.DeleteThisAndAllChildNodes();
 
-                rootNode = CreateNodesFromOctaneApiNodes(retNode, name, null);
+                rootNode = CreateNodesFromOctaneApiNodes(rootOctaneNode, name, null);
                 rootNode.m_PinName = name;
                 rootNode.m_ElementIndex = ei;
             }
@@ -3991,7 +3991,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     string searchPath = UiManager.Configuration.MissingTexturemapsSearchFolder;
                     string foundFilePath="";
 
-                    string[] directories = new string[0];
+                    string[] foundFiles = new string[0];
 
                     // The cancel flag is static and public. Once the user cancels, later textures
                     // skip both the search and the prompt until other code resets the flag.
@@ -4000,7 +4000,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         // Ignore it if cancelled this search
                         try
                         {
-                            directories = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
+                            foundFiles = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
                         }
                         catch (UnauthorizedAccessException)
                         {
@@ -4014,7 +4014,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     }
 
                     // Ask user to search for it if not already found
-                    while (directories.Length == 0 &&
+                    while (foundFiles.Length == 0 &&
                            !m_SearchMissingTexturemapCancelled)
                     {
                         FolderBrowserDialog dlg = new FolderBrowserDialog();
@@ -4031,7 +4031,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             searchPath = UiManager.Configuration.MissingTexturemapsSearchFolder;
                             try
                             {
-                                directories = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
+                                foundFiles = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
                             }
                             catch (UnauthorizedAccessException)
                             {
@@ -4050,11 +4050,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         }
                     }
 
-                    if (directories.Length > 0)
+                    if (foundFiles.Length > 0)
                     {
                         // When the name exists in several subfolders, the first path returned by
                         // Directory.GetFiles is used.
-                        foundFilePath = directories[0];
+                        foundFilePath = foundFiles[0];
                         Rhino.UI.Dialogs.ShowMessageBox("Re-linked " + filename + " to " + foundFilePath, "Success");
                     }
 
