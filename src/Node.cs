@@ -1041,29 +1041,29 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 {
                     // The filters below compare against fixed row numbers of ApiNodeTypesStr.
                     // Inserting or reordering rows in that table changes which types appear here.
-                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && i != 12)
+                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && i != (int)OctaneNodeType.NODETYPE_INT2RESOLUTION)
                     {
                         i++;
                         continue;
                     }
 
-                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_LISTINT && i != 57)
+                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_LISTINT && i != (int)OctaneNodeType.NODETYPE_LISTINT)
                     {
                         i++;
                         continue;
                     }
-                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_LISTINT && i == 57)
+                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_LISTINT && i == (int)OctaneNodeType.NODETYPE_LISTINT)
                     {
                         i++;
                         continue;
                     }
 
-                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && i != 56)
+                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && i != (int)OctaneNodeType.NODETYPE_RENDER_TARGET)
                     {
                         i++;
                         continue;
                     }
-                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_RENDER_TARGET && i == 56)
+                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_RENDER_TARGET && i == (int)OctaneNodeType.NODETYPE_RENDER_TARGET)
                     {
                         i++;
                         continue;
@@ -1072,12 +1072,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     // Restrict choices for some pin types based on the pin data itself
                     // e.g. we know the use of the pin must be a float value, not a float2, float3, or float 4
                     // but some nodes types both types, e.g. specular which can be a texture.
-                    if (m_PinInfo.mType == PinType.PINTYPE_FLOAT && m_PinInfo.mComponentCount < 2 && i == 7)
+                    if (m_PinInfo.mType == PinType.PINTYPE_FLOAT && m_PinInfo.mComponentCount < 2 && i == (int)OctaneNodeType.NODETYPE_FLOAT2)
                     {
                         i++;
                         continue;
                     }
-                    if (m_PinInfo.mComponentCount < 3 && i == 8)
+                    if (m_PinInfo.mComponentCount < 3 && i == (int)OctaneNodeType.NODETYPE_FLOAT3)
                     {
                         i++;
                         continue;
@@ -1085,7 +1085,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                     if (m_PinInfo.mType == PinType.PINTYPE_INT && m_PinInfo.mComponentCount < 2)
                     {
-                        if (i == 10 || i == 12)
+                        if (i == (int)OctaneNodeType.NODETYPE_INT2 || i == (int)OctaneNodeType.NODETYPE_INT2RESOLUTION)
                         {
                             i++;
                             continue;
