@@ -1013,13 +1013,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 m_NodeEditCtrl_NodeTypeComboBox.Items.Add(NOT_CONNECTED_STRING);
 
-                while (OctaneWrapper.ApiNodeTypesStr[(int)i, 0] != "end")
+                while (OctaneWrapper.ApiNodeTypesStr[i, 0] != "end")
                 {
-                    if (OctaneWrapper.ApiNodeTypesStr[(int)i, 1] == pinType)
+                    if (OctaneWrapper.ApiNodeTypesStr[i, 1] == pinType)
                     {
                         m_NodeEditCtrl_NodeTypeComboBox.Items.Add(OctaneWrapper.ApiNodeTypesStr
                                                                     [
-                                                                        (int)i,
+                                                                        i,
                                                                         2
                                                                     ]);
                         count++;
@@ -1033,10 +1033,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             i = 0;
             int j = 0;
 
-            while (OctaneWrapper.ApiNodeTypesStr[(int)i, 0] != "end")
+            while (OctaneWrapper.ApiNodeTypesStr[i, 0] != "end")
             {
                 if
-                    (OctaneWrapper.ApiNodeTypesStr[(int)i, 1] ==
+                    (OctaneWrapper.ApiNodeTypesStr[i, 1] ==
                      OctaneWrapper.ApiNodeTypesStr[(int)m_OctaneApiNodeType, 1])
                 {
                     // The filters below compare against fixed row numbers of ApiNodeTypesStr.
@@ -1092,7 +1092,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         }
                     }
                     m_NodeEditCtrl_NodeTypeComboBox.Items.Add(OctaneWrapper.ApiNodeTypesStr
-                                                           [(int)i, 2]);
+                                                           [i, 2]);
                     j++;
                 }
                 i++;
@@ -1305,7 +1305,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 // so typing x = 1280 sets y to 720 (truncated).
                                 if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && UiManager.IsResolutionLocked() && m_NodeEditCtrl_LockAspectRatioCheckBox.Checked)
                                 {
-                                    m_NodeValueInt3.y = (int)(((double)val) / m_ResolutionLockAspectRatio);
+                                    m_NodeValueInt3.y = (int)(val / m_ResolutionLockAspectRatio);
                                     m_IgnoreTextChangedEvent = true;
                                     m_NodeEditCtrl_TextBox2.Text = m_NodeValueInt3.y.ToString();
                                     TrackBar slider = m_NodeEditCtrl_TextBox2.Tag as TrackBar;
@@ -1321,7 +1321,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 {
                                     // The reverse direction multiplies: y = 720 with ratio 1.7778
                                     // gives x = 1280.
-                                    m_NodeValueInt3.x = (int)(((double)val) * m_ResolutionLockAspectRatio);
+                                    m_NodeValueInt3.x = (int)(val * m_ResolutionLockAspectRatio);
                                     m_IgnoreTextChangedEvent = true;
                                     m_NodeEditCtrl_TextBox1.Text = m_NodeValueInt3.x.ToString();
                                     TrackBar slider = m_NodeEditCtrl_TextBox1.Tag as TrackBar;
