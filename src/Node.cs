@@ -2846,8 +2846,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             nodeDataContainer.NodeSerializerList = new List<NodeSerializer>();
             CreateNodeSerializerArray(nodeDataContainer);
 
-            string saveFileName = fileName;
-            using (Stream saveFile = File.Open(saveFileName, FileMode.Create))
+            using (Stream saveFile = File.Open(fileName, FileMode.Create))
             {
                 System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(nodeDataContainer.GetType());
                 s.Serialize(saveFile, nodeDataContainer);
