@@ -505,17 +505,17 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             if (r <= 0.0031308f)
                 red = r * 12.92f;
             else
-                red = (1.0f + a) * (float)Math.Pow(r, (1.0 / 2.4000000953674316)) - a;
+                red = (1.0f + a) * (float)Math.Pow(r, (1.0 / 2.4f)) - a;
 
             if (g <= 0.0031308f)
                 green = g * 12.92f;
             else
-                green = (1.0f + a) * (float)Math.Pow(g, (1.0 / 2.4000000953674316)) - a;
+                green = (1.0f + a) * (float)Math.Pow(g, (1.0 / 2.4f)) - a;
 
             if (b <= 0.0031308f)
                 blue = b * 12.92f;
             else
-                blue = (1.0f + a) * (float)Math.Pow(b, (1.0 / 2.4000000953674316)) - a;
+                blue = (1.0f + a) * (float)Math.Pow(b, (1.0 / 2.4f)) - a;
 
             return new Float4(red, green, blue, 0);
 
@@ -537,17 +537,17 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             if (r <= 0.04045f)
                 red = r * (1.0f / 12.92f);
             else
-                red = (float)Math.Pow((r + a) * (1.0f / (1.0f + a)), 2.4000000953674316f);
+                red = (float)Math.Pow((r + a) * (1.0f / (1.0f + a)), 2.4f);
 
             if (g <= 0.04045f)
                 green = g * (1.0f / 12.92f);
             else
-                green = (float)Math.Pow((g + a) * (1.0f / (1.0f + a)), 2.4000000953674316f);
+                green = (float)Math.Pow((g + a) * (1.0f / (1.0f + a)), 2.4f);
 
             if (b <= 0.04045f)
                 blue = b * (1.0f / 12.92f);
             else
-                blue = (float)Math.Pow((b + a) * (1.0f / (1.0f + a)), 2.4000000953674316f);
+                blue = (float)Math.Pow((b + a) * (1.0f / (1.0f + a)), 2.4f);
 
             return new Float4(red, green, blue, 0);
         }
