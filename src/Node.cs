@@ -505,17 +505,17 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             if (r <= 0.0031308f)
                 red = r * 12.92f;
             else
-                red = (1.0f + a) * (float)Math.Pow(r, (1.0 / 2.4000000953674316)) - a;
+                red = (1.0f + a) * (float)Math.Pow(r, (1.0 / 2.4f)) - a;
 
             if (g <= 0.0031308f)
                 green = g * 12.92f;
             else
-                green = (1.0f + a) * (float)Math.Pow(g, (1.0 / 2.4000000953674316)) - a;
+                green = (1.0f + a) * (float)Math.Pow(g, (1.0 / 2.4f)) - a;
 
             if (b <= 0.0031308f)
                 blue = b * 12.92f;
             else
-                blue = (1.0f + a) * (float)Math.Pow(b, (1.0 / 2.4000000953674316)) - a;
+                blue = (1.0f + a) * (float)Math.Pow(b, (1.0 / 2.4f)) - a;
 
             return new Float4(red, green, blue, 0);
 
@@ -537,17 +537,17 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             if (r <= 0.04045f)
                 red = r * (1.0f / 12.92f);
             else
-                red = (float)Math.Pow((r + a) * (1.0f / (1.0f + a)), 2.4000000953674316f);
+                red = (float)Math.Pow((r + a) * (1.0f / (1.0f + a)), 2.4f);
 
             if (g <= 0.04045f)
                 green = g * (1.0f / 12.92f);
             else
-                green = (float)Math.Pow((g + a) * (1.0f / (1.0f + a)), 2.4000000953674316f);
+                green = (float)Math.Pow((g + a) * (1.0f / (1.0f + a)), 2.4f);
 
             if (b <= 0.04045f)
                 blue = b * (1.0f / 12.92f);
             else
-                blue = (float)Math.Pow((b + a) * (1.0f / (1.0f + a)), 2.4000000953674316f);
+                blue = (float)Math.Pow((b + a) * (1.0f / (1.0f + a)), 2.4f);
 
             return new Float4(red, green, blue, 0);
         }
@@ -1013,13 +1013,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 m_NodeEditCtrl_NodeTypeComboBox.Items.Add(NOT_CONNECTED_STRING);
 
-                while (OctaneWrapper.ApiNodeTypesStr[(int)i, 0] != "end")
+                while (OctaneWrapper.ApiNodeTypesStr[i, 0] != "end")
                 {
-                    if (OctaneWrapper.ApiNodeTypesStr[(int)i, 1] == pinType)
+                    if (OctaneWrapper.ApiNodeTypesStr[i, 1] == pinType)
                     {
                         m_NodeEditCtrl_NodeTypeComboBox.Items.Add(OctaneWrapper.ApiNodeTypesStr
                                                                     [
-                                                                        (int)i,
+                                                                        i,
                                                                         2
                                                                     ]);
                         count++;
@@ -1033,37 +1033,37 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             i = 0;
             int j = 0;
 
-            while (OctaneWrapper.ApiNodeTypesStr[(int)i, 0] != "end")
+            while (OctaneWrapper.ApiNodeTypesStr[i, 0] != "end")
             {
                 if
-                    (OctaneWrapper.ApiNodeTypesStr[(int)i, 1] ==
+                    (OctaneWrapper.ApiNodeTypesStr[i, 1] ==
                      OctaneWrapper.ApiNodeTypesStr[(int)m_OctaneApiNodeType, 1])
                 {
                     // The filters below compare against fixed row numbers of ApiNodeTypesStr.
                     // Inserting or reordering rows in that table changes which types appear here.
-                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && i != 12)
+                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && i != (int)OctaneNodeType.NODETYPE_INT2RESOLUTION)
                     {
                         i++;
                         continue;
                     }
 
-                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_LISTINT && i != 57)
+                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_LISTINT && i != (int)OctaneNodeType.NODETYPE_LISTINT)
                     {
                         i++;
                         continue;
                     }
-                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_LISTINT && i == 57)
+                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_LISTINT && i == (int)OctaneNodeType.NODETYPE_LISTINT)
                     {
                         i++;
                         continue;
                     }
 
-                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && i != 56)
+                    if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_RENDER_TARGET && i != (int)OctaneNodeType.NODETYPE_RENDER_TARGET)
                     {
                         i++;
                         continue;
                     }
-                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_RENDER_TARGET && i == 56)
+                    if (m_OctaneApiNodeType != OctaneNodeType.NODETYPE_RENDER_TARGET && i == (int)OctaneNodeType.NODETYPE_RENDER_TARGET)
                     {
                         i++;
                         continue;
@@ -1072,12 +1072,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     // Restrict choices for some pin types based on the pin data itself
                     // e.g. we know the use of the pin must be a float value, not a float2, float3, or float 4
                     // but some nodes types both types, e.g. specular which can be a texture.
-                    if (m_PinInfo.mType == PinType.PINTYPE_FLOAT && m_PinInfo.mComponentCount < 2 && i == 7)
+                    if (m_PinInfo.mType == PinType.PINTYPE_FLOAT && m_PinInfo.mComponentCount < 2 && i == (int)OctaneNodeType.NODETYPE_FLOAT2)
                     {
                         i++;
                         continue;
                     }
-                    if (m_PinInfo.mComponentCount < 3 && i == 8)
+                    if (m_PinInfo.mComponentCount < 3 && i == (int)OctaneNodeType.NODETYPE_FLOAT3)
                     {
                         i++;
                         continue;
@@ -1085,14 +1085,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                     if (m_PinInfo.mType == PinType.PINTYPE_INT && m_PinInfo.mComponentCount < 2)
                     {
-                        if (i == 10 || i == 12)
+                        if (i == (int)OctaneNodeType.NODETYPE_INT2 || i == (int)OctaneNodeType.NODETYPE_INT2RESOLUTION)
                         {
                             i++;
                             continue;
                         }
                     }
                     m_NodeEditCtrl_NodeTypeComboBox.Items.Add(OctaneWrapper.ApiNodeTypesStr
-                                                           [(int)i, 2]);
+                                                           [i, 2]);
                     j++;
                 }
                 i++;
@@ -1305,7 +1305,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 // so typing x = 1280 sets y to 720 (truncated).
                                 if (m_OctaneApiNodeType == OctaneNodeType.NODETYPE_INT2RESOLUTION && UiManager.IsResolutionLocked() && m_NodeEditCtrl_LockAspectRatioCheckBox.Checked)
                                 {
-                                    m_NodeValueInt3.y = (int)(((double)val) / m_ResolutionLockAspectRatio);
+                                    m_NodeValueInt3.y = (int)(val / m_ResolutionLockAspectRatio);
                                     m_IgnoreTextChangedEvent = true;
                                     m_NodeEditCtrl_TextBox2.Text = m_NodeValueInt3.y.ToString();
                                     TrackBar slider = m_NodeEditCtrl_TextBox2.Tag as TrackBar;
@@ -1321,7 +1321,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 {
                                     // The reverse direction multiplies: y = 720 with ratio 1.7778
                                     // gives x = 1280.
-                                    m_NodeValueInt3.x = (int)(((double)val) * m_ResolutionLockAspectRatio);
+                                    m_NodeValueInt3.x = (int)(val * m_ResolutionLockAspectRatio);
                                     m_IgnoreTextChangedEvent = true;
                                     m_NodeEditCtrl_TextBox1.Text = m_NodeValueInt3.x.ToString();
                                     TrackBar slider = m_NodeEditCtrl_TextBox1.Tag as TrackBar;
@@ -2846,8 +2846,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             nodeDataContainer.NodeSerializerList = new List<NodeSerializer>();
             CreateNodeSerializerArray(nodeDataContainer);
 
-            string saveFileName = fileName;
-            using (Stream saveFile = File.Open(saveFileName, FileMode.Create))
+            using (Stream saveFile = File.Open(fileName, FileMode.Create))
             {
                 System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(nodeDataContainer.GetType());
                 s.Serialize(saveFile, nodeDataContainer);
@@ -3422,9 +3421,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 double dx1 = 0;
                 double dx2 = m_SliderMaxValue;
-                double dTempA = 0;
-                double dTempB = 0;
-                double dTempC = 0;
+                double dMin = 0;
+                double dMax = 0;
+                double dStep = 0;
                 long ret;
 
                 if (m_PinInfo.mUseLogByDefault)
@@ -3438,23 +3437,23 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     {
                         if (m_PinInfo.mMinValue == 0)
                         {
-                            dTempA = Math.Log(0.000001);
+                            dMin = Math.Log(0.000001);
                         }
                         else
                         {
-                            dTempA = Math.Log(m_PinInfo.mMinValue);
+                            dMin = Math.Log(m_PinInfo.mMinValue);
                         }
-                        dTempB = Math.Log(m_PinInfo.mMaxValue);
-                        dTempC = (dTempB - dTempA) / (dx2 - dx1);
-                        ret = (long)((Math.Log(value) - dTempA) / dTempC + dx1);
+                        dMax = Math.Log(m_PinInfo.mMaxValue);
+                        dStep = (dMax - dMin) / (dx2 - dx1);
+                        ret = (long)((Math.Log(value) - dMin) / dStep + dx1);
                     }
                 }
                 else
                 {
-                    dTempA = m_PinInfo.mMinValue;
-                    dTempB = m_PinInfo.mMaxValue;
-                    dTempC = (dTempB - dTempA) / (dx2 - dx1);
-                    ret = (long)((value - dTempA) / dTempC);
+                    dMin = m_PinInfo.mMinValue;
+                    dMax = m_PinInfo.mMaxValue;
+                    dStep = (dMax - dMin) / (dx2 - dx1);
+                    ret = (long)((value - dMin) / dStep);
                 }
 
                 // Setting Value raises ValueChanged. The flag stops Trackbar_ValueChanged from
@@ -3505,9 +3504,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 double dx1 = 0;
                 double dx2 = m_SliderMaxValue;
-                double dTempA = 0;
-                double dTempB = 0;
-                double dTempC = 0;
+                double dMin = 0;
+                double dMax = 0;
+                double dStep = 0;
 
                 switch (m_OctaneApiNodeType)
                 {
@@ -3519,25 +3518,25 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         {
                             if (m_PinInfo.mMinValue == 0)
                             {
-                                dTempA = Math.Log(0.000001);
+                                dMin = Math.Log(0.000001);
                             }
                             else
                             {
-                                dTempA = Math.Log(m_PinInfo.mMinValue);
+                                dMin = Math.Log(m_PinInfo.mMinValue);
                             }
-                            dTempB = Math.Log(m_PinInfo.mMaxValue);
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMax = Math.Log(m_PinInfo.mMaxValue);
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
-                            sliderValue = Math.Exp(dTempA + dTempC * (sliderValue - dx1));
+                            sliderValue = Math.Exp(dMin + dStep * (sliderValue - dx1));
                         }
                         else
                         {
-                            dTempA = m_PinInfo.mMinValue;
-                            dTempB = m_PinInfo.mMaxValue;
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMin = m_PinInfo.mMinValue;
+                            dMax = m_PinInfo.mMaxValue;
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
                             // In linear mode, min 0, max 10 and position 2500 give 2.5.
-                            sliderValue = dTempA + sliderValue * dTempC;
+                            sliderValue = dMin + sliderValue * dStep;
                         }
                         textBox.Text = FormatFloatText(sliderValue);
                         break;
@@ -3551,24 +3550,24 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             {
                                 // e^-50 is effectively 0, so position 0 gives 0 after the int
                                 // cast. Float pins use ln(0.000001) instead.
-                                dTempA = -50;
+                                dMin = -50;
                             }
                             else
                             {
-                                dTempA = Math.Log(m_PinInfo.mMinValue);
+                                dMin = Math.Log(m_PinInfo.mMinValue);
                             }
-                            dTempB = Math.Log(m_PinInfo.mMaxValue);
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMax = Math.Log(m_PinInfo.mMaxValue);
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
-                            sliderValue = Math.Exp(dTempA + dTempC * (sliderValue - dx1));
+                            sliderValue = Math.Exp(dMin + dStep * (sliderValue - dx1));
                         }
                         else
                         {
-                            dTempA = m_PinInfo.mMinValue;
-                            dTempB = m_PinInfo.mMaxValue;
-                            dTempC = (dTempB - dTempA) / (dx2 - dx1);
+                            dMin = m_PinInfo.mMinValue;
+                            dMax = m_PinInfo.mMaxValue;
+                            dStep = (dMax - dMin) / (dx2 - dx1);
 
-                            sliderValue = dTempA + sliderValue * dTempC;
+                            sliderValue = dMin + sliderValue * dStep;
                         }
                         // The cast truncates toward zero.
                         textBox.Text = ((int)sliderValue).ToString();
@@ -3642,18 +3641,18 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
 
             // re-load the octane nodes from the plugin - this will make all the pins live on the object
-            IntPtr retNode = rootNode.m_OctaneApiNode;
+            IntPtr rootOctaneNode = rootNode.m_OctaneApiNode;
             string name = rootNode.m_PinName;
             ElementIndex ei = rootNode.m_ElementIndex;
 
-            if (retNode != IntPtr.Zero)
+            if (rootOctaneNode != IntPtr.Zero)
             {
                 // The tree read from the dictionary is discarded. Rebuilding from the live root
                 // gives the tree every pin the Octane node has, and the name and element index are
                 // restored afterwards because the rebuild does not carry them.
                 rootNode.DeleteThisAndAllChildNodes();
 
-                rootNode = CreateNodesFromOctaneApiNodes(retNode, name, null);
+                rootNode = CreateNodesFromOctaneApiNodes(rootOctaneNode, name, null);
                 rootNode.m_PinName = name;
                 rootNode.m_ElementIndex = ei;
             }
@@ -3991,7 +3990,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     string searchPath = UiManager.Configuration.MissingTexturemapsSearchFolder;
                     string foundFilePath="";
 
-                    string[] directories = new string[0];
+                    string[] foundFiles = new string[0];
 
                     // The cancel flag is static and public. Once the user cancels, later textures
                     // skip both the search and the prompt until other code resets the flag.
@@ -4000,7 +3999,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         // Ignore it if cancelled this search
                         try
                         {
-                            directories = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
+                            foundFiles = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
                         }
                         catch (UnauthorizedAccessException)
                         {
@@ -4014,7 +4013,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     }
 
                     // Ask user to search for it if not already found
-                    while (directories.Length == 0 &&
+                    while (foundFiles.Length == 0 &&
                            !m_SearchMissingTexturemapCancelled)
                     {
                         FolderBrowserDialog dlg = new FolderBrowserDialog();
@@ -4031,7 +4030,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             searchPath = UiManager.Configuration.MissingTexturemapsSearchFolder;
                             try
                             {
-                                directories = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
+                                foundFiles = Directory.GetFiles(searchPath, filename, SearchOption.AllDirectories);
                             }
                             catch (UnauthorizedAccessException)
                             {
@@ -4050,11 +4049,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         }
                     }
 
-                    if (directories.Length > 0)
+                    if (foundFiles.Length > 0)
                     {
                         // When the name exists in several subfolders, the first path returned by
                         // Directory.GetFiles is used.
-                        foundFilePath = directories[0];
+                        foundFilePath = foundFiles[0];
                         Rhino.UI.Dialogs.ShowMessageBox("Re-linked " + filename + " to " + foundFilePath, "Success");
                     }
 
