@@ -115,7 +115,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // becomes an emitter.
             if (emission_value > UiManager.GetConfiguration().m_ConfigurationData.EmissionThreshold)
             {
-                octaneMaterialNode = OctaneWrapper.CreateNode(17); // Octane Emissive Mat
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_DIFFUSE); // Octane Emissive Mat
 
                 IntPtr emission_opacity_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "opacity");
                 OctaneWrapper.SetFloat4Param(emission_opacity_node, 0, new Float4((Single)(1.0 - material.Transparency), 0, 0, 0));//alpha
@@ -125,7 +125,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // Power is the 0..300 emission value divided by 5000, so full white emission gives
                 // a power of 0.06.
                 OctaneWrapper.SetFloat4Param(emission_power_node, 0, new Float4((float)emission_value / 5000, 0, 0, 0));//alpha
-                IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(emessionNodeInternal, "efficiency or texture", 33);
+                IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(emessionNodeInternal, "efficiency or texture", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
 
                 // Host colours are 0..255 sRGB bytes. They are normalised to 0..1 and then
                 // linearised before being handed to the renderer.
@@ -135,7 +135,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
             else if ((int)(material.Transparency * 100) > UiManager.GetConfiguration().m_ConfigurationData.SpecularThreshold)
             {
-                octaneMaterialNode = OctaneWrapper.CreateNode(18); // Octane Specular
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_SPECULAR); // Octane Specular
 
                 IntPtr spec_color_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "reflection");
                 // The host's single reflectivity value is copied into all three colour channels,
@@ -154,14 +154,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             else if (material.Reflectivity < UiManager.Configuration.GlossyDiffuseThreshold / 100.0 && (int)material.Shine < UiManager.GetConfiguration().m_ConfigurationData.GlossyDiffuseThreshold)
             {
                 // Diffuse material
-                octaneMaterialNode = OctaneWrapper.CreateNode(17); // Octane Diffuse Mat
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_DIFFUSE); // Octane Diffuse Mat
 
                 IntPtr opacity_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "opacity");
                 OctaneWrapper.SetFloat4Param(opacity_node, 0, new Float4((Single)(1.0 - material.Transparency), 0, 0, 0));//alpha
 
                 if (diffuseTextureFilename != "")
                 {
-                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 34);
+                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_IMAGE);
                     OctaneWrapper.SetStringAttribute(diffuseBitmap, "filename", diffuseTextureFilename);
                     IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(diffuseBitmap, "power");
                     OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -172,13 +172,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 }
                 else
                 {
-                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 33);
+                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
                     Float4 diffuseColor = Node.ConvertRgbToLinear(new Float4((float)material.DiffuseColor.R / 255, (float)material.DiffuseColor.G / 255, (float)material.DiffuseColor.B / 255, 0));
                     OctaneWrapper.SetFloat4Param(diffuseNodeInternal, 0, diffuseColor);
                 }
                 if (bumpTextureFilename != "")
                 {
-                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", 36);
+                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", (int)OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE);
                     OctaneWrapper.SetStringAttribute(bumpBitmap, "filename", bumpTextureFilename);
                     IntPtr bump_power_node = OctaneWrapper.GetPinNodeByName(bumpBitmap, "power");
                     OctaneWrapper.SetFloat4Param(bump_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -190,7 +190,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
             else
             {
-                octaneMaterialNode = OctaneWrapper.CreateNode(16); // Octane Glossy
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_GLOSSY); // Octane Glossy
 
                 IntPtr opacity_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "opacity");
                 OctaneWrapper.SetFloat4Param(opacity_node, 0, new Float4((Single)(1.0f - material.Transparency), 0, 0, 0));//alpha
@@ -214,7 +214,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 if (diffuseTextureFilename != "")
                 {
-                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 34);
+                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_IMAGE);
                     OctaneWrapper.SetStringAttribute(diffuseBitmap, "filename", diffuseTextureFilename);
                     IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(diffuseBitmap, "power");
                     OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -223,13 +223,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 }
                 else
                 {
-                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 33);
+                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
                     Float4 diffuseColor = Node.ConvertRgbToLinear(new Float4((float)material.DiffuseColor.R / 255, (float)material.DiffuseColor.G / 255, (float)material.DiffuseColor.B / 255, 0));
                     OctaneWrapper.SetFloat4Param(diffuseNodeInternal, 0, diffuseColor);
                 }
                 if (bumpTextureFilename != "")
                 {
-                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", 36);
+                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", (int)OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE);
                     OctaneWrapper.SetStringAttribute(bumpBitmap, "filename", bumpTextureFilename);
                     IntPtr bump_power_node = OctaneWrapper.GetPinNodeByName(bumpBitmap, "power");
                     OctaneWrapper.SetFloat4Param(bump_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -243,7 +243,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // kind already has an opacity pin value, this texture node is attached in its place.
             if (opacityTextureFilename != "")
             {
-                IntPtr opacityBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "opacity", 36);
+                IntPtr opacityBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "opacity", (int)OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE);
                 OctaneWrapper.SetStringAttribute(opacityBitmap, "filename", opacityTextureFilename);
                 IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(opacityBitmap, "power");
                 OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha

@@ -460,7 +460,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     }
                     else
                     {
-                        IntPtr materialApiNode = OctaneWrapper.CreateNode(16);
+                        IntPtr materialApiNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_GLOSSY);
 
                         m_MaterialNode = Node.CreateNodesFromOctaneApiNodes(materialApiNode, this.Name, null);
                         m_MaterialNode.RenderMaterialGuid = Id;
@@ -709,7 +709,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 			{
 				IntPtr octaneScene = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
 
-				if ((octaneScene != IntPtr.Zero) && (OctaneWrapper.GetNodeType(octaneScene) == 3))
+				if ((octaneScene != IntPtr.Zero) && (OctaneWrapper.GetNodeType(octaneScene) == (int)NodeTypeEnum.NT_GEO_MESH_LIST))
 				{
 					IntPtr combinedMesh = octaneScene;
 
