@@ -125,13 +125,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // Power is the 0..300 emission value divided by 5000, so full white emission gives
                 // a power of 0.06.
                 OctaneWrapper.SetFloat4Param(emission_power_node, 0, new Float4((float)emission_value / 5000, 0, 0, 0));//alpha
-                IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(emessionNodeInternal, "efficiency or texture", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
+                IntPtr efficiencyNodeInternal = OctaneWrapper.CreateInternalNode(emessionNodeInternal, "efficiency or texture", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
 
                 // Host colours are 0..255 sRGB bytes. They are normalised to 0..1 and then
                 // linearised before being handed to the renderer.
                 Float4 emissionColor = Node.ConvertRgbToLinear(new Float4((float)material.EmissionColor.R / 255, (float)material.EmissionColor.G / 255,
                     (float)material.EmissionColor.B / 255, 0));
-                OctaneWrapper.SetFloat4Param(diffuseNodeInternal, 0, emissionColor);
+                OctaneWrapper.SetFloat4Param(efficiencyNodeInternal, 0, emissionColor);
             }
             else if ((int)(material.Transparency * 100) > UiManager.GetConfiguration().m_ConfigurationData.SpecularThreshold)
             {
@@ -439,14 +439,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 return null;
         }
 
-        public static bool IsOrthographicView()
+        public static bool IsPerspectiveView()
         {
-            // Returns true for perspective and two-point perspective viewports, which is the
-            // opposite of what the method name suggests. It throws if there is no active view.
-            bool orthographicViewTest = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsPerspectiveProjection |
+            // Returns true for perspective and two-point perspective viewports. It throws if there
+            // is no active view.
+            bool perspectiveViewTest = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsPerspectiveProjection |
                                         RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsTwoPointPerspectiveProjection;
             
-            return orthographicViewTest;
+            return perspectiveViewTest;
         }
 
         public static bool CheckInstallation()
@@ -576,8 +576,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                     string numberSubstring = material.Name.Substring(8);
                                     try
                                     {
-                                        int count = int.Parse(numberSubstring);
-                                        unusedEmitterIndex = Math.Max(unusedEmitterIndex, count + 1);
+                                        int emitterNumber = int.Parse(numberSubstring);
+                                        unusedEmitterIndex = Math.Max(unusedEmitterIndex, emitterNumber + 1);
                                     }
                                     catch (Exception)
                                     {
@@ -589,22 +589,22 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             var lightObject_emitterMaterial = new Material();
                             lightObject_emitterMaterial.Name = "Emitter_" + unusedEmitterIndex;
 
-                            System.Drawing.Color VALUE = lightObject_geometry.Diffuse;
+                            System.Drawing.Color lightColor = lightObject_geometry.Diffuse;
                             // The diffuse colour is scaled by intensity and each channel is
                             // capped at 255, so for example R 200 at intensity 1.5 gives 255.
-                            var VALUE1 = System.Drawing.Color.FromArgb(Math.Min(255, (int)((float)VALUE.R * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)VALUE.G * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)VALUE.B * lightObject_geometry.Intensity)));
-                            lightObject_emitterMaterial.EmissionColor = VALUE1;
+                            var emissionColor = System.Drawing.Color.FromArgb(Math.Min(255, (int)((float)lightColor.R * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)lightColor.G * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)lightColor.B * lightObject_geometry.Intensity)));
+                            lightObject_emitterMaterial.EmissionColor = emissionColor;
 
                             var lightObject_emitterMaterial_index = RhinoDoc.ActiveDoc.Materials.Add(lightObject_emitterMaterial);
 
-                            ObjectAttributes emitterObject = new ObjectAttributes();
-                            emitterObject.Name = lightObject_emitterMaterial.Name;
+                            ObjectAttributes emitterAttributes = new ObjectAttributes();
+                            emitterAttributes.Name = lightObject_emitterMaterial.Name;
                             // MaterialFromObject makes the new surface use the emitter material by
                             // index rather than its layer's material.
-                            emitterObject.MaterialSource = ObjectMaterialSource.MaterialFromObject;
-                            emitterObject.MaterialIndex = lightObject_emitterMaterial_index;
+                            emitterAttributes.MaterialSource = ObjectMaterialSource.MaterialFromObject;
+                            emitterAttributes.MaterialIndex = lightObject_emitterMaterial_index;
 
-                          Guid lightObject_geometry_converted = RhinoDoc.ActiveDoc.Objects.AddSurface(lightObjectNewShape, emitterObject);
+                          Guid lightObject_geometry_converted = RhinoDoc.ActiveDoc.Objects.AddSurface(lightObjectNewShape, emitterAttributes);
 
                             if (lightObject_geometry_converted != Guid.Empty)
                             {
@@ -704,12 +704,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     } // if layer material is null
                     else if (layer.RenderMaterial != null && layer.RenderMaterial.Name != "Default material")
                     {
-                        var rhinoMaterial = layer.RenderMaterial as OctaneRenderMaterial;
-                        if (rhinoMaterial == null)
+                        var octaneRenderMaterial = layer.RenderMaterial as OctaneRenderMaterial;
+                        if (octaneRenderMaterial == null)
                         {
-                            Material octaneRenderMaterialSimulator = new Material();
-                            layer.RenderMaterial.SimulateMaterial(ref octaneRenderMaterialSimulator, true);
-                            string materialName = octaneRenderMaterialSimulator.Name;
+                            Material simulatedMaterial = new Material();
+                            layer.RenderMaterial.SimulateMaterial(ref simulatedMaterial, true);
+                            string materialName = simulatedMaterial.Name;
 
                             if (UiManager.Configuration.AppendOctaneToMaterialName == true)
                                 materialName = materialName + " (Octane)";
@@ -722,13 +722,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             }
                             else
                             {
-                                var convertedMaterial = HostManager.ConvertMaterial(octaneRenderMaterialSimulator);
-                                rhinoMaterial = RenderContent.Create(typeof(OctaneRenderMaterial), RenderContent.ShowContentChooserFlags.None, RhinoDoc.ActiveDoc) as OctaneRenderMaterial;
-                                rhinoMaterial.Name = materialName;
-                                rhinoMaterial.CreateNodesFromApiNodes(convertedMaterial.m_OctaneApiNode);
-                                RenderContent.AddPersistentRenderContent(rhinoMaterial);
+                                var convertedMaterial = HostManager.ConvertMaterial(simulatedMaterial);
+                                octaneRenderMaterial = RenderContent.Create(typeof(OctaneRenderMaterial), RenderContent.ShowContentChooserFlags.None, RhinoDoc.ActiveDoc) as OctaneRenderMaterial;
+                                octaneRenderMaterial.Name = materialName;
+                                octaneRenderMaterial.CreateNodesFromApiNodes(convertedMaterial.m_OctaneApiNode);
+                                RenderContent.AddPersistentRenderContent(octaneRenderMaterial);
 
-                                layer.RenderMaterial = rhinoMaterial;
+                                layer.RenderMaterial = octaneRenderMaterial;
                                 layer.CommitChanges();
                             }
                         }
@@ -789,10 +789,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             if (rhinoObjectRenderMaterial == null)
             {
                 // if we didn't find a render material, let's try to make one
-                int v = RhinoDoc.ActiveDoc.Materials.Find(rhinoObjectMaterialGuid, true);
-                if (v > -1)
+                int materialIndex = RhinoDoc.ActiveDoc.Materials.Find(rhinoObjectMaterialGuid, true);
+                if (materialIndex > -1)
                 {
-                    rhinoObjectMaterial = RhinoDoc.ActiveDoc.Materials[v];
+                    rhinoObjectMaterial = RhinoDoc.ActiveDoc.Materials[materialIndex];
                     string Name = rhinoObjectMaterial.Name;
                 }
                 else
