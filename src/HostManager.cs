@@ -209,8 +209,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 IntPtr glossy_index = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "index");
                 // Maps reflectivity 0..1 onto an index of 1..8. For example, reflectivity 0.5
                 // gives an index of 4.5.
-                float reflectivityScaleFactor = (float)material.Reflectivity * 7.0f + 1.0f;
-                OctaneWrapper.SetFloat4Param(glossy_index, 0, new Float4(reflectivityScaleFactor, 0, 0, 0));
+                OctaneWrapper.SetFloat4Param(glossy_index, 0, new Float4((float)material.Reflectivity * 7.0f + 1.0f, 0, 0, 0));
 
                 if (diffuseTextureFilename != "")
                 {
@@ -253,11 +252,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 OctaneWrapper.SetTransformMatrix(opacityBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M03, (float)uvwTransform.M13, (float)uvwTransform.M23);
             }
 
-            string materialName = material.Name;
-
             // Wraps the native material node in a Node tree named after the host material.
-            Node n = Node.CreateNodesFromOctaneApiNodes(octaneMaterialNode, materialName, null);
-            return n;
+            return Node.CreateNodesFromOctaneApiNodes(octaneMaterialNode, material.Name, null);
         }
 
         public static void PopulateSelectionMaterialsComboBox()
@@ -367,7 +363,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         Node currentRenderTarget = RenderManager.GetCurrentRenderTargetNode();
                         // Reference comparison: no action is taken if the default scene target is
                         // already current.
-                        if ((object)currentRenderTarget != (object)ViewManager.GetDefaultSceneRenderTargetNode())
+                        if (currentRenderTarget != ViewManager.GetDefaultSceneRenderTargetNode())
                         {
                             Node oldRendertarget = RenderManager.GetCurrentRenderTargetNode();
                             IntPtr meshToUse = IntPtr.Zero;
@@ -443,10 +439,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         {
             // Returns true for perspective and two-point perspective viewports. It throws if there
             // is no active view.
-            bool perspectiveViewTest = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsPerspectiveProjection |
-                                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsTwoPointPerspectiveProjection;
-            
-            return perspectiveViewTest;
+            return RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsPerspectiveProjection |
+                   RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsTwoPointPerspectiveProjection;
         }
 
         public static bool CheckInstallation()
@@ -592,8 +586,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             System.Drawing.Color lightColor = lightObject_geometry.Diffuse;
                             // The diffuse colour is scaled by intensity and each channel is
                             // capped at 255, so for example R 200 at intensity 1.5 gives 255.
-                            var emissionColor = System.Drawing.Color.FromArgb(Math.Min(255, (int)((float)lightColor.R * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)lightColor.G * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)lightColor.B * lightObject_geometry.Intensity)));
-                            lightObject_emitterMaterial.EmissionColor = emissionColor;
+                            lightObject_emitterMaterial.EmissionColor = System.Drawing.Color.FromArgb(Math.Min(255, (int)(lightColor.R * lightObject_geometry.Intensity)), Math.Min(255, (int)(lightColor.G * lightObject_geometry.Intensity)), Math.Min(255, (int)(lightColor.B * lightObject_geometry.Intensity)));
 
                             var lightObject_emitterMaterial_index = RhinoDoc.ActiveDoc.Materials.Add(lightObject_emitterMaterial);
 
