@@ -626,7 +626,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 }
 
                 // This default is used when the version was not stored in the file.
-                int saved3Version = 2000000;
+                int savedOctaneVersion = 2000000;
                 // The sync menu is cleared first, so a file without the flag loads with it off.
                 if(UiManager.GetSetupForm() != null)
                     UiManager.GetSetupForm().syncEnvironmentStripMenuItem.Checked = false;
@@ -636,7 +636,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     // ends before them, the version keeps its default, shutter speed keeps its
                     // current value and the sync menu stays unchecked, and the rest of the load
                     // still goes ahead.
-                    saved3Version = archive.ReadInt();
+                    savedOctaneVersion = archive.ReadInt();
                     AnimationForm.m_ShutterSpeed = archive.ReadInt();
                     // A negative shutter speed is clamped to 0. Zero is the value that makes
                     // SetCameraAndSunDirection write the camera target, pos and up directly
@@ -655,7 +655,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // so they are treated as the old format. Exposure is scaled by 0.4627450980392157
                 // raised to (gamma - 1). With gamma 2.2 that is about 0.397, and with gamma 1.0
                 // the exposure stays the same.
-                if (saved3Version < 2050000 && OctaneWrapper.GetOctaneVersion() >= 2050000)
+                if (savedOctaneVersion < 2050000 && OctaneWrapper.GetOctaneVersion() >= 2050000)
                 {
                     // if old file format, adjust the exposure values to match octane behavior for older files
                     Node imagerNode = ViewManager.m_DefaultRenderTargetNode.GetChildNode("imager");
