@@ -209,7 +209,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 							chnode = node.GetChildNode("target");
 							if (chnode != null)
 							{
-								ApiVector vector = HostManager.ConvertAxis((float)target.X, (float)target.Y, (float)target.Z);
+								ApiVector vector = HostManager.ConvertAxis(target.X, target.Y, target.Z);
 								nodeValueFloat4.x = vector.x;
 								nodeValueFloat4.y = vector.y;
 								nodeValueFloat4.z = vector.z;
@@ -224,7 +224,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 							chnode = node.GetChildNode("pos");
 							if (chnode != null)
 							{
-								ApiVector vector = HostManager.ConvertAxis((float)eye.X, (float)eye.Y, (float)eye.Z);
+								ApiVector vector = HostManager.ConvertAxis(eye.X, eye.Y, eye.Z);
 								nodeValueFloat4.x = vector.x;
 								nodeValueFloat4.y = vector.y;
 								nodeValueFloat4.z = vector.z;
@@ -236,7 +236,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 							chnode = node.GetChildNode("up");
 							if (chnode != null)
 							{
-								ApiVector vector = HostManager.ConvertAxis((float)up.X, (float)up.Y, (float)up.Z);
+								ApiVector vector = HostManager.ConvertAxis(up.X, up.Y, up.Z);
 								nodeValueFloat4.x = vector.x;
 								nodeValueFloat4.y = vector.y;
 								nodeValueFloat4.z = vector.z;
@@ -777,8 +777,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 // FromHbitmap copies the pixels, so the native handle can be freed immediately
                 // afterward.
-                Bitmap image = Bitmap.FromHbitmap(bitmap);
-                args.PreviewImage = image;
+                args.PreviewImage = Bitmap.FromHbitmap(bitmap);
                 OctaneWrapper.DeleteObject(bitmap);
 
                 if (matNeedsDelete)
