@@ -441,10 +441,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
                 if (m_MaterialNode == null)
                 {
-                    StringField doc = Fields.GetField("octanenodes") as StringField;
-                    if ((doc != null) && (doc.Value != ""))
+                    StringField nodesField = Fields.GetField("octanenodes") as StringField;
+                    if ((nodesField != null) && (nodesField.Value != ""))
                     {
-                        string doc2 = doc.Value;
+                        string doc2 = nodesField.Value;
                         Node tempMaterialNode = Node.LoadNodeTreeFromXmlString(doc2);
                         IntPtr tempMaterialApiNode = tempMaterialNode.m_OctaneApiNode;
                         if (tempMaterialApiNode != IntPtr.Zero)
