@@ -444,8 +444,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     StringField nodesField = Fields.GetField("octanenodes") as StringField;
                     if ((nodesField != null) && (nodesField.Value != ""))
                     {
-                        string doc2 = nodesField.Value;
-                        Node tempMaterialNode = Node.LoadNodeTreeFromXmlString(doc2);
+                        Node tempMaterialNode = Node.LoadNodeTreeFromXmlString(nodesField.Value);
                         IntPtr tempMaterialApiNode = tempMaterialNode.m_OctaneApiNode;
                         if (tempMaterialApiNode != IntPtr.Zero)
                         {
@@ -619,8 +618,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             newMaterialNode.RenderMaterialGuid = materialId;
             newMaterialNode.IsOctaneRenderMaterial = true;
 
-            RhinoDoc activeDoc = RhinoDoc.ActiveDoc;
-            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(activeDoc, newMaterialNode.RenderMaterialGuid) as OctaneRenderMaterial;
+            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(RhinoDoc.ActiveDoc, newMaterialNode.RenderMaterialGuid) as OctaneRenderMaterial;
             if (octaneRenderMaterial != null)
             {
                 octaneRenderMaterial.m_MaterialNode = newMaterialNode;
@@ -637,8 +635,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         {
             string doc = node.SaveNodeTreeToXmlString();
 
-            RhinoDoc activeDoc = RhinoDoc.ActiveDoc;
-            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(activeDoc, node.RenderMaterialGuid) as OctaneRenderMaterial;
+            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(RhinoDoc.ActiveDoc, node.RenderMaterialGuid) as OctaneRenderMaterial;
 
             if (octaneRenderMaterial != null)
             {
