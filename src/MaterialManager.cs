@@ -85,31 +85,31 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                 if (RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode != IntPtr.Zero)
                 {
-                    IntPtr piNnodeMesh = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode,
+                    IntPtr meshPinNode = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode,
                                                                         "mesh");
-                    if (piNnodeMesh != IntPtr.Zero)
+                    if (meshPinNode != IntPtr.Zero)
                     {
-                        if (OctaneWrapper.GetNodeType(piNnodeMesh) == (int)(NodeTypeEnum.NT_GEO_MESH_LIST))
-                        // string may be connected to a mesh list.  If so we need to go one level down.
+                        if (OctaneWrapper.GetNodeType(meshPinNode) == (int)(NodeTypeEnum.NT_GEO_MESH_LIST))
+                        // the mesh pin may be connected to a mesh list.  If so we need to go one level down.
                         {
-                            IntPtr stringApiNode = piNnodeMesh;
-                            if (stringApiNode != IntPtr.Zero)
+                            IntPtr meshListApiNode = meshPinNode;
+                            if (meshListApiNode != IntPtr.Zero)
                             {
-                                int numKeychains = OctaneWrapper.GetPinCount(stringApiNode);
-                                for (int keychainNumber = 0; keychainNumber < numKeychains; keychainNumber++)
+                                int numMeshes = OctaneWrapper.GetPinCount(meshListApiNode);
+                                for (int meshNumber = 0; meshNumber < numMeshes; meshNumber++)
                                 {
-                                    IntPtr keychainApiNode = OctaneWrapper.GetPinNode(stringApiNode, keychainNumber);
-                                    if (keychainApiNode != IntPtr.Zero)
+                                    IntPtr meshApiNode = OctaneWrapper.GetPinNode(meshListApiNode, meshNumber);
+                                    if (meshApiNode != IntPtr.Zero)
                                     {
-                                        int numKeys = OctaneWrapper.GetPinCount(keychainApiNode);
-                                        for (int keyNumber = 0; keyNumber < numKeys; keyNumber++)
+                                        int numPins = OctaneWrapper.GetPinCount(meshApiNode);
+                                        for (int pinNumber = 0; pinNumber < numPins; pinNumber++)
                                         {
-                                            IntPtr keyApiNode = OctaneWrapper.GetPinNode(keychainApiNode, keyNumber);
+                                            IntPtr materialApiNode = OctaneWrapper.GetPinNode(meshApiNode, pinNumber);
                                             // Each match triggers its own change update, so
                                             // several matches send several updates.
-                                            if (keyApiNode.Equals(oldOctaneApiNode))
+                                            if (materialApiNode.Equals(oldOctaneApiNode))
                                             {
-                                                OctaneWrapper.SetPinNodeByPinNumber(keychainApiNode, keyNumber, newOctaneApiNode);
+                                                OctaneWrapper.SetPinNodeByPinNumber(meshApiNode, pinNumber, newOctaneApiNode);
                                                 RenderManager.UpdateChangeManager(false);
                                             }
 
@@ -121,15 +121,15 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         }
                         else
                         {
-                            IntPtr stringApiNode = piNnodeMesh;
-                            if (stringApiNode != IntPtr.Zero)
+                            IntPtr meshApiNode = meshPinNode;
+                            if (meshApiNode != IntPtr.Zero)
                             {
-                                int numKeys = OctaneWrapper.GetPinCount(stringApiNode);
-                                for (int keyNumber = 0; keyNumber < numKeys; keyNumber++)
+                                int numPins = OctaneWrapper.GetPinCount(meshApiNode);
+                                for (int pinNumber = 0; pinNumber < numPins; pinNumber++)
                                 {
-                                    if (OctaneWrapper.GetPinNode(stringApiNode, keyNumber).Equals(oldOctaneApiNode))
+                                    if (OctaneWrapper.GetPinNode(meshApiNode, pinNumber).Equals(oldOctaneApiNode))
                                     {
-                                        OctaneWrapper.SetPinNodeByPinNumber(stringApiNode, keyNumber, newOctaneApiNode);
+                                        OctaneWrapper.SetPinNodeByPinNumber(meshApiNode, pinNumber, newOctaneApiNode);
                                         RenderManager.UpdateChangeManager(false);
                                     }
                                 }
@@ -148,44 +148,44 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         /// The node that held the matched pin is deleted before the new node is connected in its
         /// place.
         /// </summary>
-        static public void ReplaceOctaneApiNode(Guid oldOctaneApiNodeId, IntPtr newOctaneApiNode)
+        static public void ReplaceOctaneApiNode(Guid materialId, IntPtr newOctaneApiNode)
         {
-            string str = oldOctaneApiNodeId.ToString();
+            string str = materialId.ToString();
 
             if (RenderManager.GetCurrentRenderTargetNode() != null)
             {
 
                 if (RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode != IntPtr.Zero)
                 {
-                    IntPtr piNnodeMesh = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
-                    if (piNnodeMesh != IntPtr.Zero)
+                    IntPtr meshPinNode = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
+                    if (meshPinNode != IntPtr.Zero)
                     {
-                        if (OctaneWrapper.GetNodeType(piNnodeMesh) == (int)(NodeTypeEnum.NT_GEO_MESH_LIST))
-                        // string may be connected to a mesh list.  If so we need to go one level down.
+                        if (OctaneWrapper.GetNodeType(meshPinNode) == (int)(NodeTypeEnum.NT_GEO_MESH_LIST))
+                        // the mesh pin may be connected to a mesh list.  If so we need to go one level down.
                         {
-                            IntPtr stringApiNode = piNnodeMesh;
-                            if (stringApiNode != IntPtr.Zero)
+                            IntPtr meshListApiNode = meshPinNode;
+                            if (meshListApiNode != IntPtr.Zero)
                             {
-                                int numKeychains = OctaneWrapper.GetPinCount(stringApiNode);
-                                for (int keychainNumber = 0; keychainNumber < numKeychains; keychainNumber++)
+                                int numMeshes = OctaneWrapper.GetPinCount(meshListApiNode);
+                                for (int meshNumber = 0; meshNumber < numMeshes; meshNumber++)
                                 {
-                                    IntPtr keychainApiNode = OctaneWrapper.GetPinNode(stringApiNode, keychainNumber);
-                                    if (keychainApiNode != IntPtr.Zero)
+                                    IntPtr meshApiNode = OctaneWrapper.GetPinNode(meshListApiNode, meshNumber);
+                                    if (meshApiNode != IntPtr.Zero)
                                     {
-                                        int numKeys = OctaneWrapper.GetPinCount(keychainApiNode);
-                                        for (int keyNumber = 0; keyNumber < numKeys; keyNumber++)
+                                        int numPins = OctaneWrapper.GetPinCount(meshApiNode);
+                                        for (int pinNumber = 0; pinNumber < numPins; pinNumber++)
                                         {
                                             // Mesh pins are named "Name Id", with the id in the
                                             // default Guid.ToString() format.
-                                            string attribName = OctaneWrapper.GetPinName(keychainApiNode, keyNumber);
+                                            string attribName = OctaneWrapper.GetPinName(meshApiNode, pinNumber);
                                             if (attribName.EndsWith(" " + str))
                                             {
-                                                IntPtr materialNode = OctaneWrapper.GetPinNode(keychainApiNode, keyNumber);
+                                                IntPtr materialNode = OctaneWrapper.GetPinNode(meshApiNode, pinNumber);
                                                 if (materialNode != IntPtr.Zero)
                                                 {
                                                     OctaneWrapper.DeleteNode(materialNode);
                                                 }
-                                                OctaneWrapper.SetPinNodeByPinNumber(keychainApiNode, keyNumber, newOctaneApiNode);
+                                                OctaneWrapper.SetPinNodeByPinNumber(meshApiNode, pinNumber, newOctaneApiNode);
                                                 RenderManager.UpdateChangeManager(false);
                                             }
 
@@ -197,21 +197,21 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         }
                         else
                         {
-                            IntPtr stringApiNode = piNnodeMesh;
-                            if (stringApiNode != IntPtr.Zero)
+                            IntPtr meshApiNode = meshPinNode;
+                            if (meshApiNode != IntPtr.Zero)
                             {
-                                int numKeys = OctaneWrapper.GetPinCount(stringApiNode);
-                                for (int keyNumber = 0; keyNumber < numKeys; keyNumber++)
+                                int numPins = OctaneWrapper.GetPinCount(meshApiNode);
+                                for (int pinNumber = 0; pinNumber < numPins; pinNumber++)
                                 {
-                                    string attribName = OctaneWrapper.GetPinName(stringApiNode, keyNumber);
+                                    string attribName = OctaneWrapper.GetPinName(meshApiNode, pinNumber);
                                     if (attribName.EndsWith(" " + str))
                                     {
-                                        IntPtr keyApiNode = OctaneWrapper.GetPinNode(stringApiNode, keyNumber);
-                                        if (keyApiNode != IntPtr.Zero)
+                                        IntPtr materialApiNode = OctaneWrapper.GetPinNode(meshApiNode, pinNumber);
+                                        if (materialApiNode != IntPtr.Zero)
                                         {
-                                            OctaneWrapper.DeleteNode(keyApiNode);
+                                            OctaneWrapper.DeleteNode(materialApiNode);
                                         }
-                                        OctaneWrapper.SetPinNodeByPinNumber(stringApiNode, keyNumber, newOctaneApiNode);
+                                        OctaneWrapper.SetPinNodeByPinNumber(meshApiNode, pinNumber, newOctaneApiNode);
                                         RenderManager.UpdateChangeManager(false);
                                     }
                                 }
@@ -304,7 +304,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 if (groupNode != IntPtr.Zero)
                 {
                     Node rootNode = treeView.Nodes[0].Tag as Node;
-                    IntPtr oldMaterialPin = rootNode.m_OctaneApiNode;
+                    IntPtr oldMaterialApiNode = rootNode.m_OctaneApiNode;
                     string pinName = rootNode.m_PinName;
                     Node newMaterialNode = null;
                     // Proxy materials are stored in ProxyManager under the pin name. Other
@@ -315,13 +315,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         newMaterialNode = Node.CreateNodesFromOctaneApiNodes(groupNode, pinName, null);
                         ProxyManager.AppendMaterialNode(newMaterialNode, pinName);
                         newMaterialNode.CreateOctaneApiNodesForAllPins();
-                        ReplaceOctaneApiNode(oldMaterialPin, newMaterialNode.m_OctaneApiNode);
+                        ReplaceOctaneApiNode(oldMaterialApiNode, newMaterialNode.m_OctaneApiNode);
                     }
                     else
                     {
                         newMaterialNode = Node.CreateNodesFromOctaneApiNodes(groupNode, pinName, null);
                         newMaterialNode.CreateOctaneApiNodesForAllPins();
-                        ReplaceOctaneApiNode(oldMaterialPin, newMaterialNode.m_OctaneApiNode);
+                        ReplaceOctaneApiNode(oldMaterialApiNode, newMaterialNode.m_OctaneApiNode);
                         OctaneRenderMaterial.SetRenderMaterialForAMaterialNode(newMaterialNode, materialId);
                     }
 
