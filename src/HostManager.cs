@@ -115,7 +115,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // becomes an emitter.
             if (emission_value > UiManager.GetConfiguration().m_ConfigurationData.EmissionThreshold)
             {
-                octaneMaterialNode = OctaneWrapper.CreateNode(17); // Octane Emissive Mat
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_DIFFUSE); // Octane Emissive Mat
 
                 IntPtr emission_opacity_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "opacity");
                 OctaneWrapper.SetFloat4Param(emission_opacity_node, 0, new Float4((Single)(1.0 - material.Transparency), 0, 0, 0));//alpha
@@ -125,17 +125,17 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // Power is the 0..300 emission value divided by 5000, so full white emission gives
                 // a power of 0.06.
                 OctaneWrapper.SetFloat4Param(emission_power_node, 0, new Float4((float)emission_value / 5000, 0, 0, 0));//alpha
-                IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(emessionNodeInternal, "efficiency or texture", 33);
+                IntPtr efficiencyNodeInternal = OctaneWrapper.CreateInternalNode(emessionNodeInternal, "efficiency or texture", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
 
                 // Host colours are 0..255 sRGB bytes. They are normalised to 0..1 and then
                 // linearised before being handed to the renderer.
                 Float4 emissionColor = Node.ConvertRgbToLinear(new Float4((float)material.EmissionColor.R / 255, (float)material.EmissionColor.G / 255,
                     (float)material.EmissionColor.B / 255, 0));
-                OctaneWrapper.SetFloat4Param(diffuseNodeInternal, 0, emissionColor);
+                OctaneWrapper.SetFloat4Param(efficiencyNodeInternal, 0, emissionColor);
             }
             else if ((int)(material.Transparency * 100) > UiManager.GetConfiguration().m_ConfigurationData.SpecularThreshold)
             {
-                octaneMaterialNode = OctaneWrapper.CreateNode(18); // Octane Specular
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_SPECULAR); // Octane Specular
 
                 IntPtr spec_color_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "reflection");
                 // The host's single reflectivity value is copied into all three colour channels,
@@ -154,14 +154,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             else if (material.Reflectivity < UiManager.Configuration.GlossyDiffuseThreshold / 100.0 && (int)material.Shine < UiManager.GetConfiguration().m_ConfigurationData.GlossyDiffuseThreshold)
             {
                 // Diffuse material
-                octaneMaterialNode = OctaneWrapper.CreateNode(17); // Octane Diffuse Mat
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_DIFFUSE); // Octane Diffuse Mat
 
                 IntPtr opacity_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "opacity");
                 OctaneWrapper.SetFloat4Param(opacity_node, 0, new Float4((Single)(1.0 - material.Transparency), 0, 0, 0));//alpha
 
                 if (diffuseTextureFilename != "")
                 {
-                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 34);
+                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_IMAGE);
                     OctaneWrapper.SetStringAttribute(diffuseBitmap, "filename", diffuseTextureFilename);
                     IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(diffuseBitmap, "power");
                     OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -172,13 +172,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 }
                 else
                 {
-                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 33);
+                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
                     Float4 diffuseColor = Node.ConvertRgbToLinear(new Float4((float)material.DiffuseColor.R / 255, (float)material.DiffuseColor.G / 255, (float)material.DiffuseColor.B / 255, 0));
                     OctaneWrapper.SetFloat4Param(diffuseNodeInternal, 0, diffuseColor);
                 }
                 if (bumpTextureFilename != "")
                 {
-                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", 36);
+                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", (int)OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE);
                     OctaneWrapper.SetStringAttribute(bumpBitmap, "filename", bumpTextureFilename);
                     IntPtr bump_power_node = OctaneWrapper.GetPinNodeByName(bumpBitmap, "power");
                     OctaneWrapper.SetFloat4Param(bump_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -190,7 +190,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
             else
             {
-                octaneMaterialNode = OctaneWrapper.CreateNode(16); // Octane Glossy
+                octaneMaterialNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_GLOSSY); // Octane Glossy
 
                 IntPtr opacity_node = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "opacity");
                 OctaneWrapper.SetFloat4Param(opacity_node, 0, new Float4((Single)(1.0f - material.Transparency), 0, 0, 0));//alpha
@@ -209,12 +209,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 IntPtr glossy_index = OctaneWrapper.GetPinNodeByName(octaneMaterialNode, "index");
                 // Maps reflectivity 0..1 onto an index of 1..8. For example, reflectivity 0.5
                 // gives an index of 4.5.
-                float reflectivityScaleFactor = (float)material.Reflectivity * 7.0f + 1.0f;
-                OctaneWrapper.SetFloat4Param(glossy_index, 0, new Float4(reflectivityScaleFactor, 0, 0, 0));
+                OctaneWrapper.SetFloat4Param(glossy_index, 0, new Float4((float)material.Reflectivity * 7.0f + 1.0f, 0, 0, 0));
 
                 if (diffuseTextureFilename != "")
                 {
-                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 34);
+                    IntPtr diffuseBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_IMAGE);
                     OctaneWrapper.SetStringAttribute(diffuseBitmap, "filename", diffuseTextureFilename);
                     IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(diffuseBitmap, "power");
                     OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -223,13 +222,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 }
                 else
                 {
-                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", 33);
+                    IntPtr diffuseNodeInternal = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "diffuse", (int)OctaneNodeType.NODETYPE_TEXTURE_RGBSPECTRUM);
                     Float4 diffuseColor = Node.ConvertRgbToLinear(new Float4((float)material.DiffuseColor.R / 255, (float)material.DiffuseColor.G / 255, (float)material.DiffuseColor.B / 255, 0));
                     OctaneWrapper.SetFloat4Param(diffuseNodeInternal, 0, diffuseColor);
                 }
                 if (bumpTextureFilename != "")
                 {
-                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", 36);
+                    IntPtr bumpBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "bump", (int)OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE);
                     OctaneWrapper.SetStringAttribute(bumpBitmap, "filename", bumpTextureFilename);
                     IntPtr bump_power_node = OctaneWrapper.GetPinNodeByName(bumpBitmap, "power");
                     OctaneWrapper.SetFloat4Param(bump_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -243,7 +242,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // kind already has an opacity pin value, this texture node is attached in its place.
             if (opacityTextureFilename != "")
             {
-                IntPtr opacityBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "opacity", 36);
+                IntPtr opacityBitmap = OctaneWrapper.CreateInternalNode(octaneMaterialNode, "opacity", (int)OctaneNodeType.NODETYPE_TEXTURE_FLOATIMAGE);
                 OctaneWrapper.SetStringAttribute(opacityBitmap, "filename", opacityTextureFilename);
                 IntPtr inner_power_node = OctaneWrapper.GetPinNodeByName(opacityBitmap, "power");
                 OctaneWrapper.SetFloat4Param(inner_power_node, 0, new Float4(1.0f, 0, 0, 0));//alpha
@@ -253,11 +252,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 OctaneWrapper.SetTransformMatrix(opacityBitmap, "transform", (float)uvwTransform.M00, (float)uvwTransform.M01, (float)uvwTransform.M02, (float)uvwTransform.M10, (float)uvwTransform.M11, (float)uvwTransform.M12, (float)uvwTransform.M20, (float)uvwTransform.M21, (float)uvwTransform.M22, (float)uvwTransform.M03, (float)uvwTransform.M13, (float)uvwTransform.M23);
             }
 
-            string materialName = material.Name;
-
             // Wraps the native material node in a Node tree named after the host material.
-            Node n = Node.CreateNodesFromOctaneApiNodes(octaneMaterialNode, materialName, null);
-            return n;
+            return Node.CreateNodesFromOctaneApiNodes(octaneMaterialNode, material.Name, null);
         }
 
         public static void PopulateSelectionMaterialsComboBox()
@@ -367,7 +363,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         Node currentRenderTarget = RenderManager.GetCurrentRenderTargetNode();
                         // Reference comparison: no action is taken if the default scene target is
                         // already current.
-                        if ((object)currentRenderTarget != (object)ViewManager.GetDefaultSceneRenderTargetNode())
+                        if (currentRenderTarget != ViewManager.GetDefaultSceneRenderTargetNode())
                         {
                             Node oldRendertarget = RenderManager.GetCurrentRenderTargetNode();
                             IntPtr meshToUse = IntPtr.Zero;
@@ -439,14 +435,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 return null;
         }
 
-        public static bool IsOrthographicView()
+        public static bool IsPerspectiveView()
         {
-            // Returns true for perspective and two-point perspective viewports, which is the
-            // opposite of what the method name suggests. It throws if there is no active view.
-            bool orthographicViewTest = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsPerspectiveProjection |
-                                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsTwoPointPerspectiveProjection;
-            
-            return orthographicViewTest;
+            // Returns true for perspective and two-point perspective viewports. It throws if there
+            // is no active view.
+            return RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsPerspectiveProjection |
+                   RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsTwoPointPerspectiveProjection;
         }
 
         public static bool CheckInstallation()
@@ -576,8 +570,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                     string numberSubstring = material.Name.Substring(8);
                                     try
                                     {
-                                        int count = int.Parse(numberSubstring);
-                                        unusedEmitterIndex = Math.Max(unusedEmitterIndex, count + 1);
+                                        int emitterNumber = int.Parse(numberSubstring);
+                                        unusedEmitterIndex = Math.Max(unusedEmitterIndex, emitterNumber + 1);
                                     }
                                     catch (Exception)
                                     {
@@ -589,22 +583,21 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             var lightObject_emitterMaterial = new Material();
                             lightObject_emitterMaterial.Name = "Emitter_" + unusedEmitterIndex;
 
-                            System.Drawing.Color VALUE = lightObject_geometry.Diffuse;
+                            System.Drawing.Color lightColor = lightObject_geometry.Diffuse;
                             // The diffuse colour is scaled by intensity and each channel is
                             // capped at 255, so for example R 200 at intensity 1.5 gives 255.
-                            var VALUE1 = System.Drawing.Color.FromArgb(Math.Min(255, (int)((float)VALUE.R * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)VALUE.G * lightObject_geometry.Intensity)), Math.Min(255, (int)((float)VALUE.B * lightObject_geometry.Intensity)));
-                            lightObject_emitterMaterial.EmissionColor = VALUE1;
+                            lightObject_emitterMaterial.EmissionColor = System.Drawing.Color.FromArgb(Math.Min(255, (int)(lightColor.R * lightObject_geometry.Intensity)), Math.Min(255, (int)(lightColor.G * lightObject_geometry.Intensity)), Math.Min(255, (int)(lightColor.B * lightObject_geometry.Intensity)));
 
                             var lightObject_emitterMaterial_index = RhinoDoc.ActiveDoc.Materials.Add(lightObject_emitterMaterial);
 
-                            ObjectAttributes emitterObject = new ObjectAttributes();
-                            emitterObject.Name = lightObject_emitterMaterial.Name;
+                            ObjectAttributes emitterAttributes = new ObjectAttributes();
+                            emitterAttributes.Name = lightObject_emitterMaterial.Name;
                             // MaterialFromObject makes the new surface use the emitter material by
                             // index rather than its layer's material.
-                            emitterObject.MaterialSource = ObjectMaterialSource.MaterialFromObject;
-                            emitterObject.MaterialIndex = lightObject_emitterMaterial_index;
+                            emitterAttributes.MaterialSource = ObjectMaterialSource.MaterialFromObject;
+                            emitterAttributes.MaterialIndex = lightObject_emitterMaterial_index;
 
-                          Guid lightObject_geometry_converted = RhinoDoc.ActiveDoc.Objects.AddSurface(lightObjectNewShape, emitterObject);
+                          Guid lightObject_geometry_converted = RhinoDoc.ActiveDoc.Objects.AddSurface(lightObjectNewShape, emitterAttributes);
 
                             if (lightObject_geometry_converted != Guid.Empty)
                             {
@@ -704,12 +697,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     } // if layer material is null
                     else if (layer.RenderMaterial != null && layer.RenderMaterial.Name != "Default material")
                     {
-                        var rhinoMaterial = layer.RenderMaterial as OctaneRenderMaterial;
-                        if (rhinoMaterial == null)
+                        var octaneRenderMaterial = layer.RenderMaterial as OctaneRenderMaterial;
+                        if (octaneRenderMaterial == null)
                         {
-                            Material octaneRenderMaterialSimulator = new Material();
-                            layer.RenderMaterial.SimulateMaterial(ref octaneRenderMaterialSimulator, true);
-                            string materialName = octaneRenderMaterialSimulator.Name;
+                            Material simulatedMaterial = new Material();
+                            layer.RenderMaterial.SimulateMaterial(ref simulatedMaterial, true);
+                            string materialName = simulatedMaterial.Name;
 
                             if (UiManager.Configuration.AppendOctaneToMaterialName == true)
                                 materialName = materialName + " (Octane)";
@@ -722,13 +715,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             }
                             else
                             {
-                                var convertedMaterial = HostManager.ConvertMaterial(octaneRenderMaterialSimulator);
-                                rhinoMaterial = RenderContent.Create(typeof(OctaneRenderMaterial), RenderContent.ShowContentChooserFlags.None, RhinoDoc.ActiveDoc) as OctaneRenderMaterial;
-                                rhinoMaterial.Name = materialName;
-                                rhinoMaterial.CreateNodesFromApiNodes(convertedMaterial.m_OctaneApiNode);
-                                RenderContent.AddPersistentRenderContent(rhinoMaterial);
+                                var convertedMaterial = HostManager.ConvertMaterial(simulatedMaterial);
+                                octaneRenderMaterial = RenderContent.Create(typeof(OctaneRenderMaterial), RenderContent.ShowContentChooserFlags.None, RhinoDoc.ActiveDoc) as OctaneRenderMaterial;
+                                octaneRenderMaterial.Name = materialName;
+                                octaneRenderMaterial.CreateNodesFromApiNodes(convertedMaterial.m_OctaneApiNode);
+                                RenderContent.AddPersistentRenderContent(octaneRenderMaterial);
 
-                                layer.RenderMaterial = rhinoMaterial;
+                                layer.RenderMaterial = octaneRenderMaterial;
                                 layer.CommitChanges();
                             }
                         }
@@ -789,10 +782,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             if (rhinoObjectRenderMaterial == null)
             {
                 // if we didn't find a render material, let's try to make one
-                int v = RhinoDoc.ActiveDoc.Materials.Find(rhinoObjectMaterialGuid, true);
-                if (v > -1)
+                int materialIndex = RhinoDoc.ActiveDoc.Materials.Find(rhinoObjectMaterialGuid, true);
+                if (materialIndex > -1)
                 {
-                    rhinoObjectMaterial = RhinoDoc.ActiveDoc.Materials[v];
+                    rhinoObjectMaterial = RhinoDoc.ActiveDoc.Materials[materialIndex];
                     string Name = rhinoObjectMaterial.Name;
                 }
                 else

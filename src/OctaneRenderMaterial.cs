@@ -441,11 +441,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
                 if (m_MaterialNode == null)
                 {
-                    StringField doc = Fields.GetField("octanenodes") as StringField;
-                    if ((doc != null) && (doc.Value != ""))
+                    StringField nodesField = Fields.GetField("octanenodes") as StringField;
+                    if ((nodesField != null) && (nodesField.Value != ""))
                     {
-                        string doc2 = doc.Value;
-                        Node tempMaterialNode = Node.LoadNodeTreeFromXmlString(doc2);
+                        Node tempMaterialNode = Node.LoadNodeTreeFromXmlString(nodesField.Value);
                         IntPtr tempMaterialApiNode = tempMaterialNode.m_OctaneApiNode;
                         if (tempMaterialApiNode != IntPtr.Zero)
                         {
@@ -460,7 +459,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     }
                     else
                     {
-                        IntPtr materialApiNode = OctaneWrapper.CreateNode(16);
+                        IntPtr materialApiNode = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_MATERIAL_GLOSSY);
 
                         m_MaterialNode = Node.CreateNodesFromOctaneApiNodes(materialApiNode, this.Name, null);
                         m_MaterialNode.RenderMaterialGuid = Id;
@@ -619,8 +618,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             newMaterialNode.RenderMaterialGuid = materialId;
             newMaterialNode.IsOctaneRenderMaterial = true;
 
-            RhinoDoc activeDoc = RhinoDoc.ActiveDoc;
-            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(activeDoc, newMaterialNode.RenderMaterialGuid) as OctaneRenderMaterial;
+            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(RhinoDoc.ActiveDoc, newMaterialNode.RenderMaterialGuid) as OctaneRenderMaterial;
             if (octaneRenderMaterial != null)
             {
                 octaneRenderMaterial.m_MaterialNode = newMaterialNode;
@@ -637,8 +635,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         {
             string doc = node.SaveNodeTreeToXmlString();
 
-            RhinoDoc activeDoc = RhinoDoc.ActiveDoc;
-            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(activeDoc, node.RenderMaterialGuid) as OctaneRenderMaterial;
+            OctaneRenderMaterial octaneRenderMaterial = RenderContent.FromId(RhinoDoc.ActiveDoc, node.RenderMaterialGuid) as OctaneRenderMaterial;
 
             if (octaneRenderMaterial != null)
             {
@@ -709,7 +706,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 			{
 				IntPtr octaneScene = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode, "mesh");
 
-				if ((octaneScene != IntPtr.Zero) && (OctaneWrapper.GetNodeType(octaneScene) == 3))
+				if ((octaneScene != IntPtr.Zero) && (OctaneWrapper.GetNodeType(octaneScene) == (int)NodeTypeEnum.NT_GEO_MESH_LIST))
 				{
 					IntPtr combinedMesh = octaneScene;
 
