@@ -111,8 +111,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
             IntPtr apiNodeRendertarget = OctaneWrapper.CreateNode(OctaneApiNodeType.RENDERTARGET_NODE);
             IntPtr apiNodeDireclight = OctaneWrapper.CreateNode(OctaneApiNodeType.DIRECTLIGHT_NODE);
-            IntPtr apiNodePins = OctaneWrapper.GetPinNodeByName(apiNodeDireclight, "model");
-            OctaneWrapper.SetInt3Param(apiNodePins, 0, new Int3(1, 0, 0));
+            IntPtr apiNodeModel = OctaneWrapper.GetPinNodeByName(apiNodeDireclight, "model");
+            OctaneWrapper.SetInt3Param(apiNodeModel, 0, new Int3(1, 0, 0));
             OctaneWrapper.SetPinNodeByPinName(apiNodeRendertarget, "environment", apiNodeDireclight);
 
             IntPtr cameraApiNode = OctaneWrapper.GetPinNodeByName(apiNodeRendertarget, "camera");
@@ -159,24 +159,24 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 return;
             }
             
-            string materialPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            materialPath += viewsFolder;
+            string viewsFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            viewsFolderPath += viewsFolder;
 
-            if (!System.IO.Directory.Exists(materialPath))
+            if (!System.IO.Directory.Exists(viewsFolderPath))
             {
-                System.IO.Directory.CreateDirectory(materialPath);
+                System.IO.Directory.CreateDirectory(viewsFolderPath);
             }
 
-            SaveFileDialog openFileDialog = new SaveFileDialog();
-            openFileDialog.Filter = "Xml File|*.xml";            
-            openFileDialog.Title = "Export View";
-            openFileDialog.InitialDirectory = materialPath;
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Filter = "Xml File|*.xml";            
+            saveFileDialog.Title = "Export View";
+            saveFileDialog.InitialDirectory = viewsFolderPath;
 
-            openFileDialog.ShowDialog(Rhino.RhinoApp.MainWindow());
+            saveFileDialog.ShowDialog(Rhino.RhinoApp.MainWindow());
 
-            if (openFileDialog.FileName != "")
+            if (saveFileDialog.FileName != "")
             {
-                node.SaveNodeTreeToXmlFile(openFileDialog.FileName);
+                node.SaveNodeTreeToXmlFile(saveFileDialog.FileName);
             }
         }
 
@@ -200,24 +200,24 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     oldNode = FindViewNode(viewName);
                 }
 
-                string materialFileName = "";
+                string viewFileName = "";
 
                 if (fileName != null)
                 {
-                    materialFileName = fileName;
+                    viewFileName = fileName;
                 }
                 else
                 {
                     string defaultFilePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     defaultFilePath += "\\OctaneRender for Rhinoceros \\Defaults";
 
-                    materialFileName = defaultFilePath + "\\rendertarget.xml";
+                    viewFileName = defaultFilePath + "\\rendertarget.xml";
                 }
 
 		        // The default file is read from the "Defaults" folder whose name has a space
 		        // before the backslash; the path must stay identical to the one
 		        // SaveRendertargetAsDefault writes, or defaults saved there are never found.
-		        Node renderTarget = Node.LoadNodeTreeFromXmlFile(materialFileName);
+		        Node renderTarget = Node.LoadNodeTreeFromXmlFile(viewFileName);
                 if(renderTarget == null)
                 {
                     return null;
@@ -241,9 +241,9 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     }
                 }
 
-		        IntPtr renderTargetNode = renderTarget.m_OctaneApiNode;
+		        IntPtr renderTargetApiNode = renderTarget.m_OctaneApiNode;
 
-		        if(renderTargetNode != IntPtr.Zero)
+		        if(renderTargetApiNode != IntPtr.Zero)
 		        {
 			        // The loaded node tree is discarded but its api node is kept and the tree is
 			        // rebuilt from it, so the pin name and element index can be set to the view
@@ -254,13 +254,13 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 			        // as a way of identifying it.
                     if(viewName == null)
                     {
-			            renderTarget = Node.CreateNodesFromOctaneApiNodes(renderTargetNode, "rendertarget", null);
+			            renderTarget = Node.CreateNodesFromOctaneApiNodes(renderTargetApiNode, "rendertarget", null);
                         renderTarget.m_PinName = "default rendertarget";
                         renderTarget.m_ElementIndex = null;
                     }
                     else
                     {
-                        renderTarget = Node.CreateNodesFromOctaneApiNodes(renderTargetNode, viewName, null);
+                        renderTarget = Node.CreateNodesFromOctaneApiNodes(renderTargetApiNode, viewName, null);
                         renderTarget.m_PinName = viewName;
                         renderTarget.m_ElementIndex = viewId;
                     }
@@ -306,16 +306,16 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     System.IO.Directory.CreateDirectory(defaultFilePath);
                 }
 
-                string materialName = Node.CleanseFileName(node.m_PinName);
+                string rendertargetName = Node.CleanseFileName(node.m_PinName);
 
-                string materialFileName = defaultFilePath + "\\" + materialName + viewFileExtension;
+                string rendertargetFileName = defaultFilePath + "\\" + rendertargetName + viewFileExtension;
 
                 // This assignment replaces the name built from the pin name, so every default is
                 // written to rendertarget.xml, the one file LoadNodesFromViewFile and
                 // GetDefaultSceneRenderTargetNode read back.
-                materialFileName = defaultFilePath + "\\rendertarget.xml";
+                rendertargetFileName = defaultFilePath + "\\rendertarget.xml";
 
-                node.SaveNodeTreeToXmlFile(materialFileName);
+                node.SaveNodeTreeToXmlFile(rendertargetFileName);
             }
             catch(Exception e)
             {
