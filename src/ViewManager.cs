@@ -452,8 +452,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // if the user already has a default view selected, that's where we want to load the rendertarget for
             Node node = m_TreeView.Nodes[0].Tag as Node;
 
-            IntPtr apiNode = node.m_OctaneApiNode;
-
             string viewName = node.m_PinName;
             // The default rendertarget is identified by its pin name here and passed on as a null
             // view name. This check is case-sensitive while MenuCommand_Import lowercases first.
@@ -514,8 +512,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             {
                 Node node = m_TreeView.Nodes[0].Tag as Node;
 
-                IntPtr apiNode = node.m_OctaneApiNode;
-
                 string viewName = node.m_PinName;
                 if (viewName.ToLower() == "default rendertarget")
                 {
@@ -548,8 +544,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             StoreGeometrygroupApiNode();
            // if the user already has a default view selected, that's where we want to load the rendertarget for
             Node node = m_TreeView.Nodes[0].Tag as Node;
-
-            IntPtr apiNode = node.m_OctaneApiNode;
 
             string viewName = node.m_PinName;
             if (viewName == "default rendertarget")
