@@ -63,11 +63,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // Reset first so a missing "perspectiveCorrection" node counts as off, matching the
             // null branch in CameraHasChanged.
             m_PerspectiveCorrection = false;
-            Node target = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
-            Node parcam = target.GetChildNode("perspectiveCorrection");
-            if (parcam != null)
+            Node cameraNode = RenderManager.GetCurrentRenderTargetNode().GetChildNode("camera");
+            Node perspectiveCorrectionNode = cameraNode.GetChildNode("perspectiveCorrection");
+            if (perspectiveCorrectionNode != null)
             {
-                m_PerspectiveCorrection = parcam.m_NodeValueInt3.x != 0;
+                m_PerspectiveCorrection = perspectiveCorrectionNode.m_NodeValueInt3.x != 0;
             }
         }
 
@@ -197,24 +197,24 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             // Returns the full angle in degrees for perspective. For parallel views it returns the
             // negative view width in millimetres, and UpdateOctaneCamera reads the negative sign
             // as an orthographic size. 50 is returned when neither applies or anything throws.
-            double ang1;
-            double ang2;
-            double ang3;
+            double halfDiagonalAngle;
+            double halfVerticalAngle;
+            double halfHorizontalAngle;
             float fov = 50f;
             try
             {
                 RhinoDoc _RhinoDoc = RhinoDoc.ActiveDoc;
                 RhinoViewport rvp = _RhinoDoc.Views.ActiveView.ActiveViewport;
-                rvp.GetCameraAngle(out ang1, out ang2, out ang3);
+                rvp.GetCameraAngle(out halfDiagonalAngle, out halfVerticalAngle, out halfHorizontalAngle);
                 if (!Perspective)
                 {
                     double left;
                     double right;
                     double bottom;
                     double top;
-                    double val1;
-                    double val2;
-                    if (rvp.IsParallelProjection && rvp.GetFrustum(out left, out right, out bottom, out top, out val1, out val2))
+                    double nearDistance;
+                    double farDistance;
+                    if (rvp.IsParallelProjection && rvp.GetFrustum(out left, out right, out bottom, out top, out nearDistance, out farDistance))
                     {
                         // The frustum width in model units is converted to metres, then to
                         // millimetres. A 2.5 m wide view gives -2500.
@@ -225,7 +225,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 {
                     // GetCameraAngle gives half-angles in radians. A half-angle of 0.4 rad doubles
                     // to 0.8 rad, which is about 45.84°.
-                    fov = (float)(ang3 * 2 * 180 / Math.PI);
+                    fov = (float)(halfHorizontalAngle * 2 * 180 / Math.PI);
                 }
                 return fov;
             }
@@ -252,12 +252,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                     if (camNode != null)
                     {
-                        Node octNode = camNode.GetChildNode("orthographic");
-                        if (octNode != null)
+                        Node orthographicNode = camNode.GetChildNode("orthographic");
+                        if (orthographicNode != null)
                         {
                             // 1 turns orthographic mode on.
-                            octNode.m_NodeValueInt3.x = m_Perspective ? 0 : 1;
-                            octNode.SetOctaneApiNodeValue();
+                            orthographicNode.m_NodeValueInt3.x = m_Perspective ? 0 : 1;
+                            orthographicNode.SetOctaneApiNodeValue();
                         }
                         Node fovNode = camNode.GetChildNode("fov");
                         if (fovNode != null)
