@@ -324,7 +324,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                                 floatValues.z = up.z;
                                 // Normalises to unit length. A zero-length up vector would give
                                 // NaN components.
-                                float LEN = (float)Math.Sqrt((double)(floatValues.x * floatValues.x + floatValues.y * floatValues.y + floatValues.z * floatValues.z));
+                                float LEN = (float)Math.Sqrt(floatValues.x * floatValues.x + floatValues.y * floatValues.y + floatValues.z * floatValues.z);
                                 floatValues.x = floatValues.x / LEN;
                                 floatValues.y = floatValues.y / LEN;
                                 floatValues.z = floatValues.z / LEN;
