@@ -119,7 +119,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 {
                     //convert the xml settings file into a class that contains all the settings
 
-                    XmlSerializer x = new XmlSerializer(m_ResolutionList.GetType());
+                    XmlSerializer serializer = new XmlSerializer(m_ResolutionList.GetType());
                     // The whole file is read into memory and closed before it is deserialized,
                     // so malformed XML does not keep the file open. Any failure is shown in a
                     // message box and leaves the empty list in place.
@@ -131,7 +131,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     fs.Close();
                     MemoryStream ms = new MemoryStream(data);
 
-                    m_ResolutionList = (ResolutionList)x.Deserialize(ms);
+                    m_ResolutionList = (ResolutionList)serializer.Deserialize(ms);
                 }
                 catch (Exception e)
                 {
@@ -152,8 +152,8 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // existing file of the same name.
                 Stream writer = File.Open(baseFilename2, FileMode.Create);
 
-                XmlSerializer x = new XmlSerializer(m_ResolutionList.GetType());
-                x.Serialize(writer, m_ResolutionList);
+                XmlSerializer serializer = new XmlSerializer(m_ResolutionList.GetType());
+                serializer.Serialize(writer, m_ResolutionList);
                 writer.Close();
 
             }
