@@ -109,7 +109,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         public ResolutionArray()
         {
             string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
-            path += @resolutionFolder;
+            path += resolutionFolder;
             string baseFilename = path + resolutionFilename;
 
             m_ResolutionList = new ResolutionList();
@@ -145,7 +145,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // save our resolutions.xml file to disk
 
                 string path2 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
-                path2 += @resolutionFolder;
+                path2 += resolutionFolder;
                 string baseFilename2 = path2 + resolutionFilename;
 
                 // Writing assumes the folder already exists. FileMode.Create overwrites any
