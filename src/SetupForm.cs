@@ -4015,39 +4015,39 @@ namespace MelveRo.OctaneRender.RhinoPlugin
               InstanceObject theInstanceObject = theRhinoObject as InstanceObject;
               if ((theInstanceObject != null) && (theInstanceObject.Id != startInstanceObject.Id) && (theInstanceObject.InstanceDefinition.Id == theInstanceDefinition.Id))
               {
-                ProxyInfo theReplniceInfo = null;
+                ProxyInfo theReplicaInfo = null;
                 if (ProxyManager.m_Proxys.ContainsKey(theInstanceObject.Id))
                 {
-                  theReplniceInfo = ProxyManager.m_Proxys[theInstanceObject.Id];
+                  theReplicaInfo = ProxyManager.m_Proxys[theInstanceObject.Id];
                 }
                 bool newInfo = false;
-                if (theReplniceInfo == null)
+                if (theReplicaInfo == null)
                 {
                   newInfo = true;
-                  theReplniceInfo = new ProxyInfo();
+                  theReplicaInfo = new ProxyInfo();
                 }
                 // The element index is reset to the target instance, so the copied settings save
                 // under that instance and not the source.
-                theReplniceInfo.m_ElementIndex = new ElementIndex(theInstanceObject.Id);
-                theReplniceInfo.m_ObjFilename = theStartProxyInfo.m_ObjFilename;
-                theReplniceInfo.SetIsOrbx();
-                theReplniceInfo.m_CsvFilename = theStartProxyInfo.m_CsvFilename;
-                theReplniceInfo.m_ScaleAllAxis = theStartProxyInfo.m_ScaleAllAxis;
-                theReplniceInfo.m_Scale = theStartProxyInfo.m_Scale;
-                theReplniceInfo.m_XScale = theStartProxyInfo.m_XScale;
-                theReplniceInfo.m_YScale = theStartProxyInfo.m_YScale;
-                theReplniceInfo.m_ZScale = theStartProxyInfo.m_ZScale;
-                theReplniceInfo.m_XRotation = theStartProxyInfo.m_XRotation;
-                theReplniceInfo.m_YRotation = theStartProxyInfo.m_YRotation;
-                theReplniceInfo.m_ZRotation = theStartProxyInfo.m_ZRotation;
-                theReplniceInfo.m_HideProxyItem = theStartProxyInfo.m_HideProxyItem;
-                theReplniceInfo.m_OctaneScale = theStartProxyInfo.m_OctaneScale;
+                theReplicaInfo.m_ElementIndex = new ElementIndex(theInstanceObject.Id);
+                theReplicaInfo.m_ObjFilename = theStartProxyInfo.m_ObjFilename;
+                theReplicaInfo.SetIsOrbx();
+                theReplicaInfo.m_CsvFilename = theStartProxyInfo.m_CsvFilename;
+                theReplicaInfo.m_ScaleAllAxis = theStartProxyInfo.m_ScaleAllAxis;
+                theReplicaInfo.m_Scale = theStartProxyInfo.m_Scale;
+                theReplicaInfo.m_XScale = theStartProxyInfo.m_XScale;
+                theReplicaInfo.m_YScale = theStartProxyInfo.m_YScale;
+                theReplicaInfo.m_ZScale = theStartProxyInfo.m_ZScale;
+                theReplicaInfo.m_XRotation = theStartProxyInfo.m_XRotation;
+                theReplicaInfo.m_YRotation = theStartProxyInfo.m_YRotation;
+                theReplicaInfo.m_ZRotation = theStartProxyInfo.m_ZRotation;
+                theReplicaInfo.m_HideProxyItem = theStartProxyInfo.m_HideProxyItem;
+                theReplicaInfo.m_OctaneScale = theStartProxyInfo.m_OctaneScale;
                 if (newInfo == true)
                 {
-                  ProxyManager.m_Proxys.Add(theReplniceInfo.m_ElementIndex.m_ProxyIndex, theReplniceInfo);
+                  ProxyManager.m_Proxys.Add(theReplicaInfo.m_ElementIndex.m_ProxyIndex, theReplicaInfo);
                 }
-                ProxyManager.m_Proxys[theReplniceInfo.m_ElementIndex.m_ProxyIndex].LoadObj();
-                theReplniceInfo.SaveToSceneData();
+                ProxyManager.m_Proxys[theReplicaInfo.m_ElementIndex.m_ProxyIndex].LoadObj();
+                theReplicaInfo.SaveToSceneData();
               }
             }
 
