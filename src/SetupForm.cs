@@ -3515,19 +3515,19 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         {
           try
           {
-            OpenFileDialog objFileDialog = new OpenFileDialog();
-            objFileDialog.Filter = "CSV Files|*.csv";
-            objFileDialog.Title = "Select a Transform File";
+            OpenFileDialog csvFileDialog = new OpenFileDialog();
+            csvFileDialog.Filter = "CSV Files|*.csv";
+            csvFileDialog.Title = "Select a Transform File";
             if (csvFileTextBox.Text != "")
             {
-              objFileDialog.InitialDirectory = Path.GetDirectoryName(csvFileTextBox.Text);
+              csvFileDialog.InitialDirectory = Path.GetDirectoryName(csvFileTextBox.Text);
             }
 
-            if (objFileDialog.ShowDialog() == DialogResult.OK)
+            if (csvFileDialog.ShowDialog() == DialogResult.OK)
             {
-              csvFileTextBox.Text = objFileDialog.FileName;
+              csvFileTextBox.Text = csvFileDialog.FileName;
               ProxyInfo theProxyInfo = ProxyManager.m_Proxys[ProxyManager.m_CurrentSelectedElementIndex.m_ProxyIndex];
-              theProxyInfo.m_CsvFilename = objFileDialog.FileName;
+              theProxyInfo.m_CsvFilename = csvFileDialog.FileName;
               theProxyInfo.LoadCsv();
               theProxyInfo.SaveToSceneData();
               SetCsvButtonStatus();
