@@ -3246,7 +3246,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         }
 
 
-        private void estToolStripMenuItem_Click(object sender, EventArgs e)
+        private void showNodeWindowToolStripMenuItem_Click(object sender, EventArgs e)
         {
           try
           {
