@@ -3919,13 +3919,12 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                         }
                         else
                         {
-                          RenderTexture theTextureColor = theTexture;
-                          TextureEvaluator theTextureEvaluator = theTextureColor.CreateEvaluator();
-                          object aValue = theTextureColor.GetParameter("pixel-height");
+                          TextureEvaluator theTextureEvaluator = theTexture.CreateEvaluator();
+                          object aValue = theTexture.GetParameter("pixel-height");
                           // Convert.ToInt32 turns a missing parameter into 0. The size check below
                           // then skips the sampling.
                           Int32 imageHeight = Convert.ToInt32(aValue);
-                          aValue = theTextureColor.GetParameter("pixel-width");
+                          aValue = theTexture.GetParameter("pixel-width");
                           Int32 imageWidth = Convert.ToInt32(aValue);
     
                           int size;
