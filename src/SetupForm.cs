@@ -2236,7 +2236,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
           try
           {
             // update the network render status (once every second)
-            if ((DateTime.Now.Ticks - m_LastNetRenderStatusUpdate.Ticks) > 1e7)
+            if ((DateTime.Now.Ticks - m_LastNetRenderStatusUpdate.Ticks) > TimeSpan.TicksPerSecond)
             {
               networkRenderStatusLabel.Text = OctaneWrapper.GetNetworkRenderStatusStr();
               m_LastNetRenderStatusUpdate = DateTime.Now;
