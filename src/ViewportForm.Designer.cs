@@ -378,7 +378,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             this.animationButton.Text = "animationButton";
             this.animationButton.ToolTipText = "Open the Camera Animation panel.  Only available if there in a Rhino animation (" +
     "Sun Study, Fly Thru, etc) setup.";
-            this.animationButton.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.animationButton.Click += new System.EventHandler(this.animationButton_Click);
             // 
             // zoomComboBox
             // 
@@ -1354,7 +1354,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             OctaneWrapper.SetClayMode(2);
         }
 
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void animationButton_Click(object sender, EventArgs e)
         {
             AnimationForm form = new AnimationForm();
             if (AnimationForm.m_CameraEyePositions.Count == 0)
