@@ -761,18 +761,18 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     m_RotationPoint = HostManager.ConvertAxis(point.X, point.Y, point.Z);
 
                     //Set the rotation point to the center of any selected Geometry.
-                    List<Rhino.DocObjects.RhinoObject> localList = new List<Rhino.DocObjects.RhinoObject>();
+                    List<Rhino.DocObjects.RhinoObject> selectedObjects = new List<Rhino.DocObjects.RhinoObject>();
                     foreach (Rhino.DocObjects.RhinoObject rhinoObject in Rhino.RhinoDoc.ActiveDoc.Objects)
                     {
                         if (rhinoObject.IsSelected(true) != 0 && rhinoObject.IsMeshable(MeshType.Render))
                         {
-                            localList.Add(rhinoObject);
+                            selectedObjects.Add(rhinoObject);
                         }
                     }
 
-                    if (localList.Count == 1)
+                    if (selectedObjects.Count == 1)
                     {
-                        Rhino.Geometry.GeometryBase geometry = localList[0].Geometry;
+                        Rhino.Geometry.GeometryBase geometry = selectedObjects[0].Geometry;
                         if (geometry != null)
                         {
                             Rhino.Geometry.BoundingBox bb = geometry.GetBoundingBox(false);
@@ -1454,11 +1454,11 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 return 0;
             }
 
-            string x = renderPassComboBox.SelectedItem.ToString();
+            string selectedRenderPass = renderPassComboBox.SelectedItem.ToString();
             int renderPass = -1;
             for (int i = 0; i < RenderPasses.Length; i++)
             {
-                if (RenderPasses[i] == x)
+                if (RenderPasses[i] == selectedRenderPass)
                 {
                     renderPass = i;
                 }
