@@ -34,14 +34,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         /// </summary>
         static public void ConnectAllProxiesToGeometryGroup(IntPtr geometryGroupApiNode, int firstPinNum)
         {
-            int count = firstPinNum;
+            int pinNum = firstPinNum;
             foreach (ProxyInfo proxy in m_Proxys.Values)
             {
                 if (proxy.m_MeshApiNode != IntPtr.Zero)
                 {
-                    IntPtr renderTargetNode = OctaneWrapper.CreateNode((int)NodeType.NT_GEO_PLACEMENT);
-                    IntPtr projectionApiNode = OctaneWrapper.CreateNode((int)NodeType.NT_GEO_PLACEMENT);
-                    IntPtr cameraTargetNode = OctaneWrapper.CreateNode((int)NodeType.NT_GEO_PLACEMENT);
+                    IntPtr translationPlacementNode = OctaneWrapper.CreateNode((int)NodeType.NT_GEO_PLACEMENT);
+                    IntPtr scaleRotationPlacementNode = OctaneWrapper.CreateNode((int)NodeType.NT_GEO_PLACEMENT);
+                    IntPtr hostRotationPlacementNode = OctaneWrapper.CreateNode((int)NodeType.NT_GEO_PLACEMENT);
                     IntPtr octaneTransformApi = OctaneWrapper.CreateNode((int)NodeType.NT_TRANSFORM_VALUE);
                     IntPtr octaneHostOffsetTransformApi = OctaneWrapper.CreateNode((int)NodeType.NT_TRANSFORM_VALUE);
                     IntPtr octaneOffsetToCorrectOvershootApi = OctaneWrapper.CreateNode((int)NodeType.NT_TRANSFORM_VALUE);
@@ -56,21 +56,21 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     OctaneWrapper.SetPinNodeByPinName(octaneTransformApi, "rotation", proxy.m_RotationApiNode);
                     OctaneWrapper.SetPinNodeByPinName(octaneTransformApi, "scale", proxy.m_ScaleApiNode);
 
-                    OctaneWrapper.SetPinNodeByPinName(projectionApiNode, "transform", octaneTransformApi);
-                    OctaneWrapper.SetPinNodeByPinName(projectionApiNode, "geometry", proxy.m_MeshApiNode);
+                    OctaneWrapper.SetPinNodeByPinName(scaleRotationPlacementNode, "transform", octaneTransformApi);
+                    OctaneWrapper.SetPinNodeByPinName(scaleRotationPlacementNode, "geometry", proxy.m_MeshApiNode);
 
                     OctaneWrapper.SetPinNodeByPinName(octaneHostOffsetTransformApi, "rotation", proxy.m_HostRotationApiNode);
-                    OctaneWrapper.SetPinNodeByPinName(cameraTargetNode, "transform", octaneHostOffsetTransformApi);
-                    OctaneWrapper.SetPinNodeByPinName(cameraTargetNode, "geometry", projectionApiNode);
+                    OctaneWrapper.SetPinNodeByPinName(hostRotationPlacementNode, "transform", octaneHostOffsetTransformApi);
+                    OctaneWrapper.SetPinNodeByPinName(hostRotationPlacementNode, "geometry", scaleRotationPlacementNode);
 
                     OctaneWrapper.SetPinNodeByPinName(octaneOffsetToCorrectOvershootApi, "translation", proxy.m_TranslationApiNode);
-                    OctaneWrapper.SetPinNodeByPinName(renderTargetNode, "transform", octaneOffsetToCorrectOvershootApi);
-                    OctaneWrapper.SetPinNodeByPinName(renderTargetNode, "geometry", cameraTargetNode);
+                    OctaneWrapper.SetPinNodeByPinName(translationPlacementNode, "transform", octaneOffsetToCorrectOvershootApi);
+                    OctaneWrapper.SetPinNodeByPinName(translationPlacementNode, "geometry", hostRotationPlacementNode);
 
                     // Pin 0 of the scatter node takes the whole placement chain. This assumes
                     // m_ScatterApiNode was already created for every proxy that has a mesh node.
-                    OctaneWrapper.SetPinNodeByPinNumber(proxy.m_ScatterApiNode, 0, renderTargetNode);
-                    OctaneWrapper.SetPinNodeByPinNumber(geometryGroupApiNode, count++, proxy.m_ScatterApiNode);
+                    OctaneWrapper.SetPinNodeByPinNumber(proxy.m_ScatterApiNode, 0, translationPlacementNode);
+                    OctaneWrapper.SetPinNodeByPinNumber(geometryGroupApiNode, pinNum++, proxy.m_ScatterApiNode);
 
                     // This runs last, after the stored value nodes are wired in, so the current
                     // scale, rotation and translation values reach the nodes that the render
