@@ -390,14 +390,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                     }
                 }
 
-                // Any added transforms make this mesh instanced, wrapped in a node of type 5 that
+                // Any added transforms make this mesh instanced, wrapped in a scatter node that
                 // holds all the transforms. With no transforms, the mesh is attached directly.
                 if (m_Transforms.Count > 0)
                 {
                     // Packs each transform as 12 floats, a row-major 3x4 matrix whose translations
                     // sit at offsets 3, 7 and 11; the rotation rows and columns are reordered and
                     // negated to match the axis change that ConvertAxis applies to points.
-                    IntPtr multiXform = OctaneWrapper.CreateNode(5);
+                    IntPtr multiXform = OctaneWrapper.CreateNode((int)OctaneNodeType.NODETYPE_GEOMETRY_SCATTER);
 
                     float[] xforms = new float[m_Transforms.Count * 12];
                     int nxform = 0;
