@@ -487,10 +487,10 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
             else if (ProxyManager.m_LiveGeometryReferences.ContainsKey(guid))
             {
-                IntPtr renderTarget = IntPtr.Zero;
-                renderTarget = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode,
+                IntPtr groupNode = IntPtr.Zero;
+                groupNode = OctaneWrapper.GetPinNodeByName(RenderManager.GetCurrentRenderTargetNode().m_OctaneApiNode,
                                                                "mesh");
-                if (renderTarget != IntPtr.Zero)
+                if (groupNode != IntPtr.Zero)
                 {
                     if (obj != null)
                     {
@@ -502,7 +502,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             // The old node is deleted before the new mesh is built. If the new
                             // mesh overflows, the pin is left without a mesh and no change update
                             // is sent.
-                            IntPtr oldObjectMesh = OctaneWrapper.GetPinNode(renderTarget, ProxyManager.m_LiveGeometryReferences[guid]);
+                            IntPtr oldObjectMesh = OctaneWrapper.GetPinNode(groupNode, ProxyManager.m_LiveGeometryReferences[guid]);
                             if (oldObjectMesh != IntPtr.Zero)
                             {
                                 OctaneWrapper.DeleteNode(oldObjectMesh);
@@ -511,14 +511,14 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             if (!objMesh.Overflow)
                             {
                                 objMesh.PackBuffers();
-                                objMesh.ConnectMaterials(renderTarget, ProxyManager.m_LiveGeometryReferences[obj.Id]);
+                                objMesh.ConnectMaterials(groupNode, ProxyManager.m_LiveGeometryReferences[obj.Id]);
                                 RenderManager.UpdateChangeManager(false);
                             }
                         }
                     }
                     else
                     {
-                        IntPtr oldObjectMesh = OctaneWrapper.GetPinNode(renderTarget, ProxyManager.m_LiveGeometryReferences[guid]);
+                        IntPtr oldObjectMesh = OctaneWrapper.GetPinNode(groupNode, ProxyManager.m_LiveGeometryReferences[guid]);
                         if (oldObjectMesh != IntPtr.Zero)
                         {
                             OctaneWrapper.DeleteNode(oldObjectMesh);
