@@ -202,7 +202,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
 
                                 {
                                     int layerIndex = rhinoObject.Attributes.LayerIndex;
-                                    Layer layer = (inst as RhinoObject).Document.Layers[layerIndex];
+                                    Layer layer = inst.Document.Layers[layerIndex];
                                     if (layer.IsVisible)
                                     {
                                         if (rhinoObject.ObjectType == ObjectType.InstanceReference)
@@ -233,7 +233,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                             }
 
                             int layerIndex2 = rh.Attributes.LayerIndex;
-                            Layer layer2 = (inst as RhinoObject).Document.Layers[layerIndex2];
+                            Layer layer2 = inst.Document.Layers[layerIndex2];
                             // Visibility is checked per instance, using the instance's own layer.
                             // A hidden instance contributes no transform, but its definition's
                             // mesh is still cached.
