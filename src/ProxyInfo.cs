@@ -358,7 +358,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // saved without these keys still load; a failure keeps the current value.
                 try
                 {
-                    string t = rhinoObject.Geometry.GetUserString("OctaneProxy_HideProxyItem");
                     m_HideProxyItem = Boolean.Parse(rhinoObject.Geometry.GetUserString("OctaneProxy_HideProxyItem"));
                 }
                 catch (Exception) { }
