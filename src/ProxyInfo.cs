@@ -60,7 +60,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             float[] tranformArray = { 1, 0, 0, 0,
                         0, 1, 0, 0,
                         0, 0, 1, 0 };
-            OctaneWrapper.SetFloatArrayParam(m_ScatterApiNode, 0, ref tranformArray[0], (UInt32)(12));
+            OctaneWrapper.SetFloatArrayParam(m_ScatterApiNode, 0, ref tranformArray[0], 12);
         }
 
 
