@@ -90,7 +90,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             this.loadFromLiveDbButton.TabIndex = 1;
             this.loadFromLiveDbButton.Text = "LiveDb";
             this.loadFromLiveDbButton.UseVisualStyleBackColor = true;
-            this.loadFromLiveDbButton.Click += new System.EventHandler(this.button1_Click);
+            this.loadFromLiveDbButton.Click += new System.EventHandler(this.loadFromLiveDbButton_Click);
             // 
             // groupBoxMaterials
             // 
@@ -182,7 +182,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             this.exportMaterialToOrbxButton.TabIndex = 7;
             this.exportMaterialToOrbxButton.Text = "Export";
             this.exportMaterialToOrbxButton.UseVisualStyleBackColor = true;
-            this.exportMaterialToOrbxButton.Click += new System.EventHandler(this.button1_Click_1);
+            this.exportMaterialToOrbxButton.Click += new System.EventHandler(this.exportMaterialToOrbxButton_Click);
             // 
             // OctaneMaterialTreeControl
             // 

@@ -100,7 +100,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         {
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void loadFromLiveDbButton_Click(object sender, EventArgs e)
         {
             try
             {
@@ -229,7 +229,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
         }
 
 
-        private void button1_Click_1(object sender, EventArgs e)
+        private void exportMaterialToOrbxButton_Click(object sender, EventArgs e)
         {
             try
             {
