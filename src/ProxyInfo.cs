@@ -60,7 +60,7 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             float[] tranformArray = { 1, 0, 0, 0,
                         0, 1, 0, 0,
                         0, 0, 1, 0 };
-            OctaneWrapper.SetFloatArrayParam(m_ScatterApiNode, 0, ref tranformArray[0], (UInt32)(12));
+            OctaneWrapper.SetFloatArrayParam(m_ScatterApiNode, 0, ref tranformArray[0], 12);
         }
 
 
@@ -358,7 +358,6 @@ namespace MelveRo.OctaneRender.RhinoPlugin
                 // saved without these keys still load; a failure keeps the current value.
                 try
                 {
-                    string t = rhinoObject.Geometry.GetUserString("OctaneProxy_HideProxyItem");
                     m_HideProxyItem = Boolean.Parse(rhinoObject.Geometry.GetUserString("OctaneProxy_HideProxyItem"));
                 }
                 catch (Exception) { }
