@@ -436,14 +436,16 @@ namespace MelveRo.OctaneRender.RhinoPlugin
             }
         }
 
-        /// <summary>The next frame: true with a new HBITMAP (owned by the engine, freed at the next call) while a render
-        /// is running; samples grow by a share of maxsamples per active device (× 1..3 by priority for devices that use it).</summary>
+        /// <summary>The next frame: true with a new HBITMAP (owned by the engine, freed at the next new one) while a render
+        /// is running, then the finished one again to each caller; samples grow by a share of maxsamples per active device
+        /// (× 1..3 by priority for devices that use it).</summary>
         public static bool GetRenderImage(ref IntPtr hBmp)
         {
             lock (s_Lock)
             {
                 Frame f = s_Frame;
-                if (f == null || s_Paused || (s_Delivered && s_Samples >= f.MaxSamples)) return false;
+                if (f == null || s_Paused) return false;
+                if (s_Delivered) { hBmp = s_LastImage; return true; }
                 if (!IsActive())
                 {
                     Log("No active render device", true);

@@ -54,8 +54,10 @@ namespace RhinoCommonStandIn
                 if (ui != null)
                     ui.UserInterfaceDisplayData(section, new RenderContent[] { content });
             }
-            // The content changed: a new preview, asked for once the plug-in's edit has returned.
-            Current.BeginInvoke((MethodInvoker)(() => { if (Current != null && Current.m_Content == content) Current.ShowPreview(content); }));
+            // The content changed: a new preview, asked for once the plug-in's edit has returned (Display, which has not
+            // yet shown the editor, ends with one).
+            if (Current.IsHandleCreated)
+                Current.BeginInvoke((MethodInvoker)(() => { if (Current != null && Current.m_Content == content) Current.ShowPreview(content); }));
         }
 
         void Display(RenderContent content)

@@ -30,17 +30,24 @@ namespace OctaneRenderForRhino.Tests
             return value;
         }
 
-        /// <summary>Runs a host command while recording every progress text a render window shows.</summary>
-        static List<string> RunRecordingProgress(string command)
+        /// <summary>Runs a host command while recording every progress text a render window shows (and handing each to
+        /// onProgress). A render still running after 30 s is cancelled by closing its window, so a test fails, not hangs.</summary>
+        static List<string> RunRecordingProgress(string command, Action<string> onProgress = null)
         {
             List<string> texts = new List<string>();
             HashSet<Form> hooked = new HashSet<Form>();
             System.Windows.Forms.Timer timer = Host.Ui(() => new System.Windows.Forms.Timer { Interval = 1 });
+            DateTime end = DateTime.Now.AddSeconds(30);
             timer.Tick += (s, e) =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "RenderWindowForm" && hooked.Add(f)))
-                    foreach (Label label in form.Controls.OfType<Label>())
-                        label.TextChanged += (s2, e2) => texts.Add(label.Text);
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "RenderWindowForm"))
+                {
+                    if (DateTime.Now > end)
+                        form.Hide();
+                    else if (hooked.Add(form))
+                        foreach (Label label in form.Controls.OfType<Label>())
+                            label.TextChanged += (s2, e2) => { texts.Add(label.Text); onProgress?.Invoke(label.Text); };
+                }
             };
             Host.Ui(() => timer.Start());
             Host.Run(command);
@@ -78,6 +85,18 @@ namespace OctaneRenderForRhino.Tests
                 Assert.Equal(before.y, after.y);
             });
             Assert.Empty(Host.Messages);
+
+            // On the open viewport's render target: the viewport's timer takes the frames up to the last one first.
+            Host.Ui(() => UiManager.Configuration.UseExistingRendertarget = true);
+            Host.Run("OctaneRenderOpenViewport");
+            progress = RunRecordingProgress("Render", text =>
+            {
+                if (text.StartsWith("Rendering "))
+                    do RenderManager.UpdateViewport(); while (!RenderManager.GetRenderFinished());
+            });
+            Host.Ui(() => UiManager.Configuration.UseExistingRendertarget = false);
+            Host.Run("OctaneRenderCloseViewport");
+            Assert.Equal(new[] { "Rendering 500/500", "Finished Rendering" }, progress.Skip(progress.Count - 2));
         }
 
         [Fact]
